@@ -1,0 +1,12 @@
+namespace MireTra.Agnostic.File
+{
+    /// <summary>
+    /// Holds no state or behaviour yet; only a default constructor.
+    /// </summary>
+    public class WelreNix
+    {
+        public WelreNix()
+        {
+        }
+    }
+}

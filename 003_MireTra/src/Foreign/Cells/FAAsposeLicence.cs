@@ -1,0 +1,22 @@
+using Aspose.Cells;
+
+namespace MireTra.Foreign.Cells
+{
+	//static
+	public static class FAAsposeLicence
+	{
+		private static bool bSet;
+
+		public static void setLicence()
+		{
+			if (!bSet)
+			{
+
+				// Set before SetLicense runs, so a failed load is never retried.
+				bSet = true;
+				var license = new License();
+				license.SetLicense("Aspose.Total.lic");
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using MireTra.Agnostic.Lang;
+using MireTra.Agnostic.Logging.Base;
+
+namespace MireTra.Native.Net.Functions.Templates
+{
+    public class FAHTTPFunc_stopTask : FAHTTPFunc_startStopTask
+    {
+        public FAHTTPFunc_stopTask()
+            : base(LANG.http_func_task_stop, false)
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace SilentPrintLicence
+{
+    /// <summary>
+    /// Raised when the service reports an error while the user's credentials are being set.
+    /// </summary>
+    public class LicenceCredentialsException : Exception
+    {
+        public LicenceCredentialsException() : base() { }
+        public LicenceCredentialsException(string argMessage) : base(argMessage) { }
+        public LicenceCredentialsException(string argMessage, Exception inner) : base(argMessage, inner) { }
+    }
+}
