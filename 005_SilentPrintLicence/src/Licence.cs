@@ -375,9 +375,7 @@ namespace SilentPrintLicence
                 {
                     XmlDocument xmlDoc = new XmlDocument();
                     xmlDoc.XmlResolver = null;
-                    // Load takes a path or URL, not XML text, so this normally throws and is
-                    // swallowed by the bare catch below; the error check then does nothing.
-                    xmlDoc.Load(strBuffer);
+                    xmlDoc.LoadXml(strBuffer);
                     foreach (XmlNode xn in xmlDoc.DocumentElement.ChildNodes)
                     {
                         // A licence-compatibility notice is never raised as an error, even inside

@@ -21,5 +21,8 @@ namespace SilentPrintLicence
         public LicenceCredentialsException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        public LicenceCredentialsException() : base() { }
+        public LicenceCredentialsException(string argMessage) : base(argMessage) { }
     }
 }

@@ -21,5 +21,11 @@ namespace SilentPrintLicence
         public LicenceException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        /// <summary>
+        /// Raised when the service rejects an activation or deactivation request.
+        /// </summary>
+        public LicenceException() : base() {}
+        public LicenceException(string argMessage) : base(argMessage) {}
     }
 }

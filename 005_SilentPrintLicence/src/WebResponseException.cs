@@ -21,5 +21,11 @@ namespace SilentPrintLicence
         public WebResponseException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        /// <summary>
+        /// Raised when the service gives an empty reply or reports an error or message.
+        /// </summary>
+        public WebResponseException() : base() {}
+        public WebResponseException(string argMessage) : base(argMessage) {}
     }
 }

@@ -174,7 +174,7 @@ namespace SilentPrintTracer
 				// date
 				DateTime dt = DateTime.Now;
 				// Thread id as four hex digits lets lines from concurrent requests be told apart.
-				thisMsg.Append(String.Format("{5} {0:D2}:{1:D2}:{2:D2}.{3:D3} T{4:X4} ", dt.Hour, dt.Minute, dt.Second, dt.Millisecond, GetCurrentThreadId(),dt.ToShortDateString()));
+				thisMsg.Append(String.Format("{5} {0:D2}:{1:D2}:{2:D2}.{3:D3} T{4:X4} ", dt.Hour, dt.Minute, dt.Second, dt.Millisecond, Thread.CurrentThread.ManagedThreadId,dt.ToShortDateString()));
 				thisMsg.Append(_sPrefix);
 
 				// Method Info

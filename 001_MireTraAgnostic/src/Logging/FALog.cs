@@ -44,6 +44,7 @@ namespace MireTra.Agnostic.Logging
         private bool bDailyLog = false;
         private int iLastDay = -1;
         private bool bCacheLog = true;
+        private bool bCacheWipe = true;
         private Exception bigEx = null;
         private LogPriority lMinimumLoggingLevel = LogPriority.IMPORTANT;
         private string sServiceName = "MireTra";
@@ -185,6 +186,7 @@ namespace MireTra.Agnostic.Logging
         public string getType() { return sFAType; }
         public bool isCachingLog() { return bCacheLog; }
         public void setCachingLog(bool c) { bCacheLog = c; }
+        public void setCacheWipe(bool b) { bCacheWipe = b; }
         public void setLoggingEnabled(bool b) { bLoggingEnabled = b; }
         public bool isDisabled() { return !bLoggingEnabled; }
         public void disable() { bLoggingEnabled = false; }
@@ -273,7 +275,7 @@ namespace MireTra.Agnostic.Logging
                         delayLogLine(new FALogLine(LogPriority.DEVELOPMENT, Languages.getTextFormatted(LANG.dev_log_stack_1p, ee.StackTrace)));
                     }
                 }
-                deleteCache(false);
+                if (bCacheWipe) deleteCache(false);
                 information(LANG.log_daily_cleanup);
             }
         }

@@ -17,11 +17,12 @@ namespace MireTra.Agnostic.Net
     /// </summary>
     public class FAHttpWebRequest
     {
-        public static string post(string url, string xmlPost)
+        public static string post(string url, string xmlPost, WebProxy wProxy = null)
         {
             string post = xmlPost;
             HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create(url);
             req.Method = "POST";
+            if (wProxy != null) req.Proxy = wProxy;
 
             // ASCII encoding turns any non-ASCII character into '?'. ContentLength must equal the
             // encoded byte count.

@@ -1,4 +1,3 @@
-using MireTra.Agnostic.Repetition;
 using System.Management;
 using Microsoft.VisualBasic.Devices;
 using MireTra.Agnostic.Lang;

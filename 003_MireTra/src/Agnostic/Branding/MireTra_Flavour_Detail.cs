@@ -1,6 +1,5 @@
 using MireTra.Agnostic;
 using MireTra.Agnostic.Properties;
-using MireTra.Agnostic.Mathematics;
 using MireTra.Agnostic.Extensions;
 using MireTra.Agnostic.Licensing;
 

@@ -8,6 +8,7 @@ using MireTra.Agnostic.Security;
 using MireTra.Agnostic.Proc;
 using MireTra.Agnostic.File;
 using MireTra.Agnostic.Env;
+using MireTra.Agnostic.Extensions;
 
 namespace MireTra.Agnostic.Licensing
 {
@@ -355,7 +356,7 @@ namespace MireTra.Agnostic.Licensing
 						}
 
 						public void activateLic() {
-                                if (getLicenceStatus() == FALicenceStatus.NOT_YET_SET || getLicenceStatus() == FALicenceStatus.ERROR) {
+                                if (getLicenceStatus() == FALicenceStatus.UNLICENCED || getLicenceStatus() == FALicenceStatus.ERROR) {
                                     comms(FALicActivity.ACTIVATING);
                                 }
 						}

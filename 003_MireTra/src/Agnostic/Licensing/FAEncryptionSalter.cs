@@ -1,5 +1,4 @@
 using MireTra.Agnostic.Security;
-using MireTra.Agnostic.Locking;
 
 namespace MireTra.Agnostic.Licensing
 {

@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using System;
 using MireTra.Agnostic.Security;
 using MireTra.Agnostic.Proc;
-using MireTra.Agnostic.Repetition;
 
 namespace MireTra.Agnostic.Licensing
 {

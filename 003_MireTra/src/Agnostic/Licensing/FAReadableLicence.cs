@@ -1,5 +1,4 @@
 using MireTra.Agnostic.Security;
-using MireTra.Agnostic.Information;
 using MireTra.Agnostic.Extensions;
 
 namespace MireTra.Agnostic.Licensing

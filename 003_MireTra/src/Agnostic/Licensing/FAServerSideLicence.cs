@@ -2,7 +2,6 @@ using System;
 using MireTra.Agnostic.Security;
 using MireTra.Agnostic.Error;
 using System.Threading;
-using MireTra.Agnostic.Threading;
 using MireTra.Agnostic.File;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Extensions;

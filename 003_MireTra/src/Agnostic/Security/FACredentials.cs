@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using MireTra.Agnostic.Error;
 using System.Security;
+using MireTra.Agnostic.Extensions;
 
 namespace MireTra.Agnostic.Security
 {

@@ -5,6 +5,7 @@ namespace MireTra.Agnostic.Variables {
     public enum FAGroupLogic {
         AND,
         OR,
-        DEALBREAKER
+        DEALBREAKER,
+        REQUIRED
     }
 }

@@ -698,7 +698,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
                         break;
                 }
 
-                if (eScale == FAScaling.SCALE_DO_NOT_SCALE)
+                if (eScale == FAScaling.SCALE_NONE)
                 {
                     //Just prints the image without resizing
                     e.Graphics.DrawImageUnscaled(image, new Point(0, e.MarginBounds.Top));
