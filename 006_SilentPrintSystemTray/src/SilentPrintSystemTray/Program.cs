@@ -36,6 +36,7 @@ namespace SilentPrintSystemTray
             /// Explains itself
             /// </summary>
             public LicenceException(string message, Exception innerException) : base(message, innerException) { }
+            public LicenceException(string message) : base(message) { }
         }
 
         /// <summary>
@@ -47,6 +48,7 @@ namespace SilentPrintSystemTray
             /// Explains itself
             /// </summary>
             public ServerBusyException(string message, Exception innerException) : base(message, innerException) { }
+            public ServerBusyException(string message) : base(message) { }
         }
 
         /// <summary>
@@ -69,6 +71,7 @@ namespace SilentPrintSystemTray
             /// Explains itself
             /// </summary>
             public DeleteFileException(string message, Exception innerException) : base(message, innerException) { }
+            public DeleteFileException(string message) : base(message) { }
         }
 
         /// <summary>
@@ -113,6 +116,7 @@ namespace SilentPrintSystemTray
             /// Explains itself
             /// </summary>
             public MissingValuesException(string message, Exception innerException) : base(message, innerException) { }
+            public MissingValuesException(string message) : base(message) { }
         }
 
         /// <summary>
@@ -135,6 +139,7 @@ namespace SilentPrintSystemTray
             /// Explains itself
             /// </summary>
             public WebResponseException(string message, Exception innerException) : base(message, innerException) { }
+            public WebResponseException(string message) : base(message) { }
         }
 
         /// <summary>
@@ -707,7 +712,7 @@ namespace SilentPrintSystemTray
         /// <param name="optionalPathAndQueryString">the desired view on that site</param>
         /// <param name="portOrder">Will connect to the server under port number specified</param>
         /// <returns>the url built from the configuration file</returns>  
-        public static string FindUltiDevWebsiteURL(bool bAlertError, Guid appID, string host = null,
+        public static string FindObnoRelWebsiteURL(bool bAlertError, Guid appID, string host = null,
             string optionalPathAndQueryString = null, params ushort[] portOrder)
         {
             StringBuilder sbURL = null;

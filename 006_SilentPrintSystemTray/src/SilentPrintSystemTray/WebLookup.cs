@@ -9,7 +9,6 @@ using System.Xml;
 using UWS.Configuration;
 using SilentPrintLicence;
 using SilentPrintConfiguration;
-using Skybound.Gecko;
 using Alerts;
 using SilentPrintTracer;
 
