@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security;
+using MireTra.Agnostic.Lang;
+using MireTra.Agnostic.Net;
+using MireTra.Agnostic.Security;
+using SilentPrintConfiguration;
+using SilentPrintTracer;
+using Xunit;
+
+namespace Agnostic.Tests
+{
+    public class LibraryTests
+    {
+        static string tempFile(string sExt)
+        {
+            return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + sExt);
+        }
+
+        static SecureString secure(string s)
+        {
+            return FASecurityFunctions.charArrayToSecureString(s.ToCharArray());
+        }
+
+        [Fact]
+        public void TracedLineCarriesItsMessage()
+        {
+            string sLog = tempFile(".log");
+            Tracer.Init("Full", sLog);
+            Tracer.Trace("traced message 42");
+            Tracer.Init("Off", sLog);
+            string sText = File.ReadAllText(sLog);
+            Assert.Contains("traced message 42", sText);
+            Assert.DoesNotContain("EntryPoint", sText);
+        }
+
+        [Fact]
+        public void ConfigKeyRoundTripsThroughTheFile()
+        {
+            string sPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+                "SilentPrint3 Client", "Configuration", "SilentPrint3_Interface.config");
+            string sBackup = File.Exists(sPath) ? File.ReadAllText(sPath) : null;
+            Directory.CreateDirectory(Path.GetDirectoryName(sPath));
+            try
+            {
+                File.WriteAllText(sPath, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings><add key=\"logLevel\" value=\"off\" /></appSettings></configuration>");
+                SilentPrintConfigurationFile config = new SilentPrintConfigurationFile((int)SilentPrintApplicationTypes.Interface);
+                Assert.Equal("", config.m_ErrorText);
+                Assert.Equal("off", config["logLevel"]);
+                Assert.Equal("", config["NoSuchKey"]);
+                config["SPServiceIP"] = "http://127.0.0.1:7183/";
+                Assert.Equal("http://127.0.0.1:7183/", new SilentPrintConfigurationFile((int)SilentPrintApplicationTypes.Interface)["SPServiceIP"]);
+            }
+            finally
+            {
+                if (sBackup != null) File.WriteAllText(sPath, sBackup); else File.Delete(sPath);
+            }
+        }
+
+        [Fact]
+        public void MissingConfigFileIsReported()
+        {
+            SilentPrintConfigurationFile config = new SilentPrintConfigurationFile(99);
+            Assert.StartsWith("Unable to locate the SilentPrint3 configuration file", config.m_ErrorText);
+        }
+
+        [Fact]
+        public void LanguageTablesGiveFunctionNamesAndFormattedText()
+        {
+            Assert.Equal("http_func_handshake", LANG.http_func_handshake);
+            Assert.True(Languages.parameterExists(LANG.http_func_tasks_get));
+            Assert.Equal("name", Languages.getTextLower(LANG.func_noun_name));
+            Assert.Contains("7190", Languages.getTextFormatted(LANG.service_log_port_1p, "7190"));
+            Assert.Equal("func_var_file_name", Languages.getText(LANG.func_var_file_name));
+        }
+
+        [Fact]
+        public void PasswordEncryptionRoundTripsAndRefusesTamperedText()
+        {
+            string sPass = "LICENCE_SALT_PLACEHOLDER";
+            string sEnc = FASecurityFunctions.encryptStringWithPassword("secret text", sPass);
+            Assert.NotEqual(sEnc, FASecurityFunctions.encryptStringWithPassword("secret text", sPass));
+            Assert.Equal("secret text", FASecurityFunctions.decryptStringWithPassword(sEnc, secure(sPass)));
+            Assert.Null(FASecurityFunctions.decryptStringWithPassword(sEnc, "another password"));
+            byte[] b = Convert.FromBase64String(sEnc);
+            b[b.Length / 2] ^= 1;
+            Assert.Null(FASecurityFunctions.decryptStringWithPassword(Convert.ToBase64String(b), sPass));
+        }
+
+        [Fact]
+        public void CredentialsSavedToFileLoadBack()
+        {
+            string sPath = tempFile(".cred");
+            FACredentials c = new FACredentials(secure("FA_SP3_2"));
+            c.setEmail("user@example.com");
+            c.setPass(secure("a password"));
+            c.saveCredentialsToFile(sPath);
+            FACredentials d = new FACredentials(secure("FA_SP3_2"));
+            d.loadCredentialsFromFile(sPath);
+            Assert.Equal("user@example.com", d.getEmail());
+            Assert.Equal(c.getPass(), d.getPass());
+        }
+
+        [Fact]
+        public void OpenPortIsFoundPastABusyOne()
+        {
+            TcpListener busy = new TcpListener(IPAddress.Any, 0);
+            busy.Start();
+            try
+            {
+                int iBusy = ((IPEndPoint)busy.LocalEndpoint).Port;
+                int iFound = FAPortFunctions.getLocalOpenPortNumber(true, iBusy, iBusy + 1);
+                Assert.True(iFound > iBusy + 1);
+                Assert.Equal(iBusy, FAPortFunctions.getLocalOpenPortNumber(false, iBusy, 0));
+            }
+            finally { busy.Stop(); }
+        }
+    }
+}
