@@ -5,17 +5,14 @@ using System.ServiceProcess;
 using Ionic.Zip;
 using MireTra.Agnostic.Proc;
 using MireTra.Agnostic.Lang;                    //For Exception Text
-using MireTra.Agnostic.Errors;                  //For FAExceptionT
 using MireTra.Agnostic.Variables;               //For FAVariable(s)
 using MireTra.Agnostic.Logging;                 //For Logging
 using MireTra.Agnostic.File;                    //For File Functions
 using MireTra.Native.Files;                     //For FAFileType(s)
-using MireTra.Native.Functions;                 //For FAFunction_FileLogRow
 using MireTra.Native.IPOs.Inputs;               //For Archivist Inputs
 using MireTra.Native.IPOs.Outputs;              //For Archivist Outputs
 using MireTra.Native.Tasks;                     //For Archivist's Task(s)
 using MireTra.Native.Variables;                 //For FAVariableMatches
-using MireTra.Native.Database;                  //For Pending database Checking
 
 namespace MireTra.Native {
     /// <summary>

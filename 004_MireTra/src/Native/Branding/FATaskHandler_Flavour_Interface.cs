@@ -1,4 +1,3 @@
-using MireTra.Agnostic.Licence;
 using MireTra.Agnostic.Logging;
 using MireTra.Native.Tasks;
 using System.Security;

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MireTra.Agnostic.Files;
 using MireTra.Agnostic.Error;
 using MireTra.Agnostic.Variables;
-using MireTra.Agnostic.Contents;
 using MireTra.Agnostic.Lang;
-using MireTra.Agnostic.Patching;
 using MireTra.Agnostic.Logging;
 
 namespace MireTra.Native.Files

@@ -1,6 +1,7 @@
 using MireTra.Agnostic;
 using MireTra.Agnostic.Error;
 using MireTra.Agnostic.Lang;
+using MireTra.Agnostic.Variables;
 using System;
 using System.Collections.Generic;
 using System.Linq;

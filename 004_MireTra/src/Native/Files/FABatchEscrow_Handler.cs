@@ -4,8 +4,8 @@ using System.Linq;
 using MireTra.Native.Files;
 using MireTra.Agnostic;
 using MireTra.Agnostic.Error;
-using MireTra.Agnostic.Logs;
 using MireTra.Agnostic.Lang;
+using MireTra.Agnostic.Variables;
 
 
 namespace MireTra.Native.Files

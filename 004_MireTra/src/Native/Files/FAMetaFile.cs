@@ -8,7 +8,6 @@ using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.File;
 using MireTra.Agnostic.Variables;
 using MireTra.Agnostic.Error;
-using MireTra.Agnostic.Data;
 
 namespace MireTra.Native.Files
 {

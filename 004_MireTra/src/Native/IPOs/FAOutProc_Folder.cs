@@ -5,13 +5,11 @@ using System.ComponentModel;
 
 using MireTra.Agnostic;
 using MireTra.Agnostic.Variables;
-using MireTra.Agnostic.Printer;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.File;
 using MireTra.Native.Files;
 using MireTra.Native.Tasks;
 using MireTra.Native.Variables;
-using MireTra.Native.Printer;
 
 namespace MireTra.Native.IPOs
 {
@@ -185,12 +183,12 @@ namespace MireTra.Native.IPOs
 
 		public bool getOverwrite()
 		{
-			return isVariableTrue(LANG.func_var_bool_overwrite);
+			return isVariableTrue(LANG.func_var_bool_overwrite, false);
 		}
 
 		public void setOverwrite(bool o)
 		{
-			setVariable(LANG.func_var_bool_overwrite, o);
+			setVariable(LANG.func_var_bool_overwrite, o, FAVariableType.BOOL);
 		}
 
 		public String getPath()

@@ -29,9 +29,7 @@ using MireTra.Native.Utility;
 using MireTra.Native.Net.Functions;
 
 using MireTra.Agnostic.ID;
-using MireTra.Agnostic.Printer;
 using MireTra.Agnostic.Error;
-using MireTra.Agnostic.Net.Functions;
 using MireTra.Agnostic.Proc;
 using MireTra.Agnostic.Logging;
 using MireTra.Agnostic;
@@ -609,7 +607,7 @@ namespace MireTra.Native.Net
           // replace special characters in arguments
           for (int i = 0; i < args.Length; i++)
           {
-            args[i] = FATypeConversionFunctions.replaceSpecialCharacters(args[i]);
+            args[i] = MireTra.Agnostic.FATypeConversionFunctions.replaceSpecialCharacters(args[i]);
           }
 
           // prepare XDocs for output
@@ -1028,7 +1026,7 @@ namespace MireTra.Native.Net
           {
             if (p != null && p.Value.Length > 0)
             {
-              pPriointies.Add((LogPriority)FATypeConversionFunctions.stringValueToEnum(p.Value, typeof(LogPriority)));
+              pPriointies.Add((LogPriority)MireTra.Agnostic.FATypeConversionFunctions.stringValueToEnum(p.Value, typeof(LogPriority)));
             }
           }
         }
@@ -1161,7 +1159,7 @@ namespace MireTra.Native.Net
         FAFileAccessRights[] rs = MireTra.Native.Utility.FAFileFunctions.getDirAccessRightsAsString(p.Value.ToString());
         foreach (FAFileAccessRights r in rs)
         {
-          xRights.Add(new XElement(Languages.getText(LANG.func_noun_right), FATypeConversionFunctions.enumValueNameToString(r)));
+          xRights.Add(new XElement(Languages.getText(LANG.func_noun_right), MireTra.Agnostic.FATypeConversionFunctions.enumValueNameToString(r)));
         }
         xResult.Add(xRights);
       }

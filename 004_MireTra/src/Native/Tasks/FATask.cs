@@ -471,7 +471,7 @@ namespace MireTra.Native.Tasks
             {
                 // The file name is the literal "config.spc", whereas exportToXML builds it from a
                 // language string.
-                FileInfo oConfig = new FileInfo(FAFileFunctions.appendSubPaths(getConfigFolder(), "config.spc"));
+                FileInfo oConfig = new FileInfo(MireTra.Agnostic.File.FAFileFunctions.appendSubPaths(getConfigFolder(), "config.spc"));
 
                 if (oConfig.Exists == true)
                 {
@@ -703,11 +703,11 @@ namespace MireTra.Native.Tasks
         private FALogLine[] removeExtraTaskIfExists(string sName)
         {
             List<FALogLine> lLinesToLog = new List<FALogLine>();
-            String sNewPath = FAFileFunctions.appendSubPaths(getProcessingFolder(), sName);
+            String sNewPath = MireTra.Agnostic.File.FAFileFunctions.appendSubPaths(getProcessingFolder(), sName);
 
             try
             {
-                FAFileFunctions.deleteSubFolders(sNewPath, false);
+                MireTra.Agnostic.File.FAFileFunctions.deleteSubFolders(sNewPath, false);
 
                 // The base folder and up to ten numbered variants are cleared; each failure is
                 // logged and does not stop the rest.
@@ -715,9 +715,9 @@ namespace MireTra.Native.Tasks
                 {
                     try
                     {
-                        DirectoryInfo oFullPathExists = new DirectoryInfo(FAFileFunctions.getNextUniquePathIteration(sNewPath, i));
+                        DirectoryInfo oFullPathExists = new DirectoryInfo(MireTra.Agnostic.File.FAFileFunctions.getNextUniquePathIteration(sNewPath, i));
 
-                        FAFileFunctions.deleteSubFolders(oFullPathExists.FullName, false);
+                        MireTra.Agnostic.File.FAFileFunctions.deleteSubFolders(oFullPathExists.FullName, false);
                     }
                     catch (Exception y)
                     {
@@ -737,8 +737,8 @@ namespace MireTra.Native.Tasks
 
         private string renameTaskIfExists(string sName)
         {
-            String sNewPath = FAFileFunctions.appendSubPaths(getProcessingFolder(), sName);
-            sNewPath = FAFileFunctions.appendFolderSlashes(sNewPath);
+            String sNewPath = MireTra.Agnostic.File.FAFileFunctions.appendSubPaths(getProcessingFolder(), sName);
+            sNewPath = MireTra.Agnostic.File.FAFileFunctions.appendFolderSlashes(sNewPath);
 
             DirectoryInfo oFullPathExists = new DirectoryInfo(sNewPath);
 
@@ -749,7 +749,7 @@ namespace MireTra.Native.Tasks
             else
             {
                 // When the folder exists the task takes the name of the next unused folder path.
-                sNewPath = FAFileFunctions.getUniquePath(sNewPath);
+                sNewPath = MireTra.Agnostic.File.FAFileFunctions.getUniquePath(sNewPath);
                 DirectoryInfo oNew = new DirectoryInfo(sNewPath);
                 return oNew.Name;
             }
@@ -812,7 +812,7 @@ namespace MireTra.Native.Tasks
 
         public static string getProcessingFolder()
         {
-            DirectoryInfo oThisPath = new DirectoryInfo(FAFileFunctions.getSpecialFolder(MireTra_Flavour_Detail.getServiceName()));
+            DirectoryInfo oThisPath = new DirectoryInfo(MireTra.Agnostic.File.FAFileFunctions.getSpecialFolder(MireTra_Flavour_Detail.getServiceName()));
 
             if (!oThisPath.Exists)
             {

@@ -93,7 +93,7 @@ namespace MireTra.Native.Utility
             List<FAFileAccessRights> rights = new List<FAFileAccessRights>();
 
             DirectoryInfo d = new DirectoryInfo(sPath);
-            rights.Add(d.Exists ? FAFileAccessRights.EXISTS : FAFileAccessRights.MISSING);
+            rights.Add(d.Exists ? FAFileAccessRights.EXISTS : FAFileAccessRights.DOES_NOT_EXIST);
 
             //nach erstem gültigen Eltern-Verzeichnis suchen
             DirectoryInfo d2 = new DirectoryInfo(sPath);

@@ -4,7 +4,6 @@ using System.Linq;
 using MireTra.Agnostic.Variables;
 using MireTra.Native.Files;
 using MireTra.Agnostic;
-using MireTra.Agnostic.Timing;
 
 using System.Xml.Linq;
 using MireTra.Agnostic.Lang;

@@ -2,18 +2,13 @@ using MireTra.Agnostic.Error;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Variables;
 using MireTra.Native.Files;
-using MireTra.Native.Folder;
-using MireTra.Native.Proc;
 using MireTra.Native.Tasks;
-using MireTra.Native.Translation;
 using System.ComponentModel;
 using System;
 using System.Xml.Linq;
 using MireTra.Agnostic.Logging;
-using MireTra.Agnostic.QueryTypes;
 using MireTra.Agnostic.Proc;
 using MireTra.Native.Utility;
-using MireTra.Agnostic.Reflection;
 
 namespace MireTra.Native.IPOs.Inputs
 {

@@ -3,7 +3,6 @@ using MireTra.Agnostic.Error;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Logging;
 using MireTra.Agnostic.Proc;
-using MireTra.Agnostic.QueryTypes;
 using MireTra.Agnostic.Variables;
 using MireTra.Native.Files;
 using MireTra.Native.ImportExport;

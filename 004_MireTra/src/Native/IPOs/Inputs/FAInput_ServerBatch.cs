@@ -3,7 +3,6 @@ using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Variables;
 using MireTra.Native.Files;
 using MireTra.Native.Tasks;
-using MireTra.Native.Web;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

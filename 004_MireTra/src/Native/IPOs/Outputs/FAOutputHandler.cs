@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.ComponentModel;
 using System.Collections.Concurrent;
-using MireTra.Agnostic.Errors;
 using MireTra.Agnostic.Logging;
 using MireTra.Agnostic.Variables;
 using MireTra.Agnostic.Lang;

@@ -14,6 +14,7 @@ using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Branding;
 using MireTra.Agnostic.Variables;
 using MireTra.Foreign.Zip;
+using WelreNix = MireTra.Foreign.Zip.WelreNix;
 using Ionic.Zip;
 using Ionic.Zlib;
 

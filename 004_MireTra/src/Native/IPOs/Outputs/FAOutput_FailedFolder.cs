@@ -1,9 +1,7 @@
 using MireTra.Agnostic;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Variables;
-using MireTra.Agnostic.XML;
 using MireTra.Native.Files;
-using MireTra.Native.Json;
 using MireTra.Native.Tasks;
 using MireTra.Native.Variables;
 using System;

@@ -4,7 +4,6 @@ using MireTra.Native.IPOs.Inputs;
 using System.ComponentModel;
 using System.Xml.Linq;
 using MireTra.Native.Tasks;
-using MireTra.Native.Xml;
 using MireTra.Agnostic.Variables;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.File;

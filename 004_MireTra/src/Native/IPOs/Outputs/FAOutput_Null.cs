@@ -1,7 +1,7 @@
 using MireTra.Agnostic;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Variables;
-using MireTra.Native.Conversion;
+using MireTra.Native.Files;
 using MireTra.Native.Tasks;
 using MireTra.Native.Variables;
 using System;

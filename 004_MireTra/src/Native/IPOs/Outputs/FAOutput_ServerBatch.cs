@@ -1,7 +1,6 @@
 using MireTra.Agnostic.File;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Variables;
-using MireTra.Agnostic.XML;
 using MireTra.Native.Files;
 using MireTra.Native.Tasks;
 using MireTra.Native.Utility;
@@ -116,7 +115,7 @@ namespace MireTra.Native.IPOs.Outputs
         private bool deleteServerBatch(string sBatchPath)
         {
             // delete file
-            if (FAFileFunctions.deleteFile(sBatchPath))
+            if (MireTra.Agnostic.File.FAFileFunctions.deleteFile(sBatchPath))
             {
                 // remove var
                 removeServerBatchVariableByBatchPath(sBatchPath);
@@ -240,7 +239,7 @@ namespace MireTra.Native.IPOs.Outputs
             }
 
             // ensure directory exists
-            FAFileFunctions.createSubDirectoryInPath(sSPBPath);
+            MireTra.Agnostic.File.FAFileFunctions.createSubDirectoryInPath(sSPBPath);
 
 
             string sBatchName = "";
@@ -264,7 +263,7 @@ namespace MireTra.Native.IPOs.Outputs
                 if (((FABadFile)f).getWithCorresponsingFile())
                 {
                     // if it is a normal file, it has corrresponding data
-                    sData = FAFileFunctions.encodeFileToBase64(f.getPath());
+                    sData = MireTra.Agnostic.File.FAFileFunctions.encodeFileToBase64(f.getPath());
                     sFileName = f.getOriginalFileName();
                 }
                 else if((sFileName = ((FABadFile)f).tryToGetCurrentFileName()) == "")
@@ -288,13 +287,13 @@ namespace MireTra.Native.IPOs.Outputs
                 sFileName += "_" + Languages.getTextLower(LANG.func_noun_batch) + ".txt";
                 xFileElem = new XElement(Languages.getTextLower(LANG.func_noun_file),
                     new XAttribute(Languages.getTextLower(LANG.func_noun_name), sFileName),
-                        new XElement(Languages.getTextLower(LANG.func_noun_data), FAFileFunctions.encodeToBase64(sBatchName)));
+                        new XElement(Languages.getTextLower(LANG.func_noun_data), MireTra.Agnostic.File.FAFileFunctions.encodeToBase64(sBatchName)));
             }
             else
             {
                 xFileElem = new XElement(Languages.getTextLower(LANG.func_noun_file),
                     new XAttribute(Languages.getTextLower(LANG.func_noun_name), sFileName),
-                        new XElement(Languages.getTextLower(LANG.func_noun_data), FAFileFunctions.encodeFileToBase64(f.getPath())));
+                        new XElement(Languages.getTextLower(LANG.func_noun_data), MireTra.Agnostic.File.FAFileFunctions.encodeFileToBase64(f.getPath())));
             }
 
             // add file
@@ -400,7 +399,7 @@ namespace MireTra.Native.IPOs.Outputs
                 moveAllFromPrepareToProcess();
                 trivial(LANG.output_server_batch_files_ready_1p, getPrepareFileCount().ToString());
                 // One unique package per pass gathers all files that are not part of a batch.
-                string sCurrentBatchName = FAFileFunctions.getUniqueName(getServiceFolderOut() + getName() + ".spb");
+                string sCurrentBatchName = MireTra.Agnostic.File.FAFileFunctions.getUniqueName(getServiceFolderOut() + getName() + ".spb");
 
                 // loop while any files in process
                 while (getProcessFileCount() > 0 && !cancelPending(sender, e))

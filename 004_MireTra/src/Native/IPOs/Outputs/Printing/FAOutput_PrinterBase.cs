@@ -7,20 +7,13 @@ using MireTra.Native.Tasks;
 using MireTra.Agnostic;
 using MireTra.Agnostic.File;
 using MireTra.Native.Files;
-using MireTra.Agnostic.Log;
-using MireTra.Native.FAFrame;
 using MireTra.Agnostic.Error;
 using MireTra.Agnostic.Variables;
 using System.Windows.Forms;
 using System.Drawing.Printing;
 using System.Diagnostics;
 using MireTra.Agnostic.Lang;
-using MireTra.Agnostic.Globals;
 using MireTra.Agnostic.Printing;
-using MireTra.Native.Files.FileHandlers.Conversion;
-using MireTra.Native.Files.FileHandlers.Viewing;
-using MireTra.Native.IPOFiles;
-using MireTra.Native.Files.FileHandlers.Editing;
 
 namespace MireTra.Native.IPOs.Outputs.Printing {
   public class FAOutput_PrinterBase : FAOutput {

@@ -649,7 +649,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
         }
 
         //Advanced printing settings overridden for this type of print
-        protected PrintDocument setImagePrinterSettings(FAFile f, string sPrinterName)
+        protected PrintDocument setImagePrinterSettings(FAFileType f, string sPrinterName)
         {
             PrintDocument pd = new PrintDocument();
 
@@ -882,7 +882,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printHTML(FAFile f, PrinterSettings ps)
+        private void printHTML(FAFileType f, PrinterSettings ps)
         {
             MireTra.Foreign.HTML.FAPrintFunctions.print(f.getPath(), ps);
         }
@@ -966,7 +966,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printWord(FAFile f, PrinterSettings ps)
+        private void printWord(FAFileType f, PrinterSettings ps)
         {
             MireTra.Foreign.Word.FAPrintFunctions.print(f.getPath(), ps);
         }
@@ -992,7 +992,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printSlides(FAFile f, PrinterSettings ps)
+        private void printSlides(FAFileType f, PrinterSettings ps)
         {
             printingSpooling();
 
@@ -1020,7 +1020,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printCAD(FAFile f, PrinterSettings ps)
+        private void printCAD(FAFileType f, PrinterSettings ps)
         {
             printingSpooling();
 
@@ -1048,7 +1048,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printPSD(FAFile f, PrinterSettings ps)
+        private void printPSD(FAFileType f, PrinterSettings ps)
         {
             printingSpooling();
 
@@ -1097,14 +1097,14 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printCells(FAFile f, PrinterSettings ps)
+        private void printCells(FAFileType f, PrinterSettings ps)
         {
             printingSpooling();
 
             MireTra.Foreign.Cells.FAPrintFunctions.print(f.getPath(), ps);
         }
 
-        private void printCells(FAFile f, PrinterSettings ps, int[] iSheetsToPrint)
+        private void printCells(FAFileType f, PrinterSettings ps, int[] iSheetsToPrint)
         {
             printingSpooling();
 
@@ -1138,7 +1138,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printTiff(FAFile f, FAPrinterSettings ps, bool bFramePerPage)
+        private void printTiff(FAFileType f, FAPrinterSettings ps, bool bFramePerPage)
         {
             printingSpooling();
 
@@ -1167,7 +1167,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             }
         }
 
-        private void printWholeEmail(FAFile f, FAPrinterSettings ps)
+        private void printWholeEmail(FAFileType f, FAPrinterSettings ps)
         {
             printingSpooling();
 
@@ -1307,7 +1307,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             printPDF(getCurrentFile(), ps);
         }
 
-        private void printPDF(FAFile f, FAPrinterSettings ps)
+        private void printPDF(FAFileType f, FAPrinterSettings ps)
         {
             printingSpooling();
 

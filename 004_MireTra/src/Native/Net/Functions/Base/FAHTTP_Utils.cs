@@ -2,10 +2,8 @@ using System.Xml.Linq;
 using MireTra.Native.Net.Functions.Base;
 using MireTra.Native.Tasks;
 using MireTra.Agnostic.Proc;
-using MireTra.Agnostic.Time;
 using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Logging;
-using MireTra.Native.Logging;
 using MireTra.Native.Variables;
 using MireTra.Native.Branding;
 

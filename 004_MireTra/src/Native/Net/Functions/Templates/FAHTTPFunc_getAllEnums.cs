@@ -47,7 +47,7 @@ namespace MireTra.Native.Net.Functions.Templates
             parent.Add(getEnumAndValues(typeof(DayOfWeek)));
             parent.Add(getEnumAndValues(typeof(FAScaling)));
             parent.Add(getEnumAndValues(typeof(FAOrientation)));
-            parent.Add(getEnumAndValues(typeof(FAFileFunctions.FAFileTypeGroup)));
+            parent.Add(getEnumAndValues(typeof(MireTra.Agnostic.File.FAFileFunctions.FAFileTypeGroup)));
             parent.Add(getEnumAndValues(typeof(FAFileAccessRights)));
             parent.Add(getEnumAndValues(typeof(FAAction)));
             parent.Add(getEnumAndValues(typeof(MireTra.Agnostic.Logging.LogPriority)));
@@ -68,7 +68,7 @@ namespace MireTra.Native.Net.Functions.Templates
             // Type.Name carries no namespace, so two enums with the same short name would be
             // indistinguishable in the reply.
             parent.Add(new XAttribute(Languages.getTextLowerNoSpace(LANG.func_noun_name), e.Name));
-            string[] names = FATypeConversionFunctions.getAllEnumNames(e);
+            string[] names = MireTra.Agnostic.FATypeConversionFunctions.getAllEnumNames(e);
 
             foreach (string name in names)
             {

@@ -6,7 +6,6 @@ namespace MireTra.Native.Net.Functions.Templates
     using MireTra.Native.Branding;
     using MireTra.Native.Files;
     using MireTra.Native.IPOs;
-    using MireTra.Native.IPOs.Inputs.Prerequisites;
     using MireTra.Native.ImportExport;
     using MireTra.Native.Net.Functions.Base;
     using MireTra.Native.Tasks;

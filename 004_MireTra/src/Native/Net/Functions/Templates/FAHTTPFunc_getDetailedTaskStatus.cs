@@ -6,13 +6,11 @@ using MireTra.Native.Branding;
 using MireTra.Native.Net;
 using MireTra.Native.Net.Functions.Base;
 
-using MireTra.Agnostic.Interactions;
 
 using MireTra.Native.IPOs;
 
 using MireTra.Native.Tasks;
 
-using MireTra.Native.Logging;
 
 using MireTra.Agnostic.Lang;
 

@@ -43,7 +43,7 @@ namespace MireTra.Native.Net.Functions.Templates
 
             // The list follows the enum itself, so adding a member to eFileTypesSupported changes
             // this reply with no edit here.
-            string[] names = FATypeConversionFunctions.getAllEnumNames(typeof(eFileTypesSupported));
+            string[] names = MireTra.Agnostic.FATypeConversionFunctions.getAllEnumNames(typeof(eFileTypesSupported));
 
             foreach (string type in names)
             {

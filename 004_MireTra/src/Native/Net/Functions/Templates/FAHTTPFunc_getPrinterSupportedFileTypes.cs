@@ -42,7 +42,7 @@ namespace MireTra.Native.Net.Functions.Templates
 
             // Names come straight from the printing enum; a new member appears in the reply
             // automatically and renaming one changes what clients see.
-            string[] names = FATypeConversionFunctions.getAllEnumNames(typeof(MireTra.Native.IPOs.Outputs.Printing.eFileTypesSupportedPrinting));
+            string[] names = MireTra.Agnostic.FATypeConversionFunctions.getAllEnumNames(typeof(MireTra.Native.IPOs.Outputs.Printing.eFileTypesSupportedPrinting));
 
             foreach (string type in names)
             {

@@ -37,29 +37,19 @@ using MireTra.Native.Branding;
 using MireTra.Native.Net;
 using MireTra.Native.Net.Functions.Base;
 
-using MireTra.Native.Config;
 
 using MireTra.Agnostic;
-using MireTra.Agnostic.Interactions;
 
-using MireTra.Native.Logging;
 
 using MireTra.Native.Tasks;
 
-using MireTra.Native.TaskRunner;
 
 
-using MireTra.Native.SFT;
 
-using MireTra.Native.SFT.BatchRuleset;
 
-using MireTra.Native.SFT.BatchRule;
 
-using MireTra.Native.SFT.WinRule;
 
-using MireTra.Native.SFT.LocalState;
 
-using MireTra.Native.SFT.Convertable;
 
 
 using MireTra.Native.IPOs;
@@ -68,35 +58,21 @@ using MireTra.Native.IPOs;
 using MireTra.Agnostic.Lang;
 
 
-using MireTra.Native.TaskRunner.Templates;
-using MireTra.Native.TaskRunner.Base;
 
 
 
 
-using MireTra.Native.Storage;
 
-using MireTra.Native.Storage.Base;
 
-using MireTra.Native.Parameters;
 
-using MireTra.Agnostic.Common.Interfaces;
 
-using MireTra.Native.MS;
 
-using MireTra.Native.Print.Base;
-using MireTra.Native.Print;
 
 using MireTra.Agnostic.Security;
 
-using MireTra.Native.Security;
-using MireTra.Agnostic.Plotting.MPLInterfaces;
 
-using MireTra.Agnostic.ErrorHandling;
 
-using MireTra.Agnostic.ErrorHandling.Base;
 
-using MireTra.Native.Environment;
 
 namespace MireTra.Native.Net.Functions.Templates {
 	/// <summary>

@@ -1,4 +1,5 @@
 using MireTra.Agnostic.Lang;
+using MireTra.Native.Branding;
 using MireTra.Native.Net.Functions.Base;
 using System.Xml.Linq;
 
@@ -9,7 +10,7 @@ namespace MireTra.Native.Net.Functions.Templates
         public FAHTTPFunc_licMessage() : base(LANG.http_func_get_lic_message, 10)
         {
             setRequiresInArgs(false);
-            setRequiresTaskHandler(false);
+            setRequiresTaskHandler(true);
         }
 
         protected override XDocument customFunction(bool bHTML, ref FATaskHandler_Flavour_Interface t, params object[] args)

@@ -3,7 +3,6 @@ namespace MireTra.Native.Net.Functions.Templates
     using MireTra.Agnostic;
     using MireTra.Agnostic.File;
     using MireTra.Agnostic.Lang;
-    using MireTra.Agnostic.Profiles;
     using MireTra.Agnostic.Variables;
     using MireTra.Native.Branding;
     using MireTra.Native.Files;

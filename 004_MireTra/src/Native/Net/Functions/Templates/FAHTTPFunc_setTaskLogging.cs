@@ -7,7 +7,6 @@ using MireTra.Agnostic.Printing;
 using MireTra.Agnostic.Proc;
 using MireTra.Native;
 using MireTra.Native.Branding;
-using MireTra.Native.Printing;
 using MireTra.Native.Net;
 using MireTra.Native.Net.Functions;
 using MireTra.Native.Net.Functions.Base;

@@ -1,5 +1,4 @@
 using MireTra.Agnostic.Lang;
-using MireTra.Agnostic.Logging.Base;
 
 namespace MireTra.Native.Net.Functions.Templates
 {
