@@ -9,9 +9,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using Licence.Interfaces;
-using Preferences.Interfaces;
-using Configuration.Interfaces;
 using SilentPrintTracer;
 
 namespace SilentPrintWebClient

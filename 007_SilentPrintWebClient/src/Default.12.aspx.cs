@@ -4,7 +4,7 @@ using System.Xml;
 using System.Web.UI.WebControls;
 using System.Text.RegularExpressions;
 using System.Web.UI;
-using Exceptions;
+using static SilentPrintWebClient.Exceptions;
     
 namespace SilentPrintWebClient
 {

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using SilentPrintConfiguration;
-using SilentPrintWebClient.Exceptions;
+using static SilentPrintWebClient.Exceptions;
 using SilentPrintTracer;
 using System.Text.RegularExpressions;
 

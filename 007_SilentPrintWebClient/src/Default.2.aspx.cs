@@ -14,7 +14,7 @@ namespace SilentPrintWebClient
     using System.Web.Services;
     using System.Web.Configuration;
 
-    using SilentPrintWebClient.Exceptions;
+    using static SilentPrintWebClient.Exceptions;
 
     using SilentPrintTracer;
 
@@ -300,7 +300,7 @@ namespace SilentPrintWebClient
         /// </summary>
         /// <param name="strFunction">The function we are currently handling</param>
         /// <param name="strMessage">The error message to report</param>
-        private void ResetForError(string strFunction, string strMessage, string SuppMessageText)
+        private void ResetForError(string strFunction, string strMessage, string SuppMessageText = "")
         {
             SuppMessageText = "";
             lblTableHeaderText.Text = "";
@@ -335,7 +335,7 @@ namespace SilentPrintWebClient
         /// </summary>
         /// <param name="strFunction">The function we are currently handling</param>
         /// <param name="ex">The exception that was thrown</param>
-        private void ResetForError(string strFunction, Exception ex, string SuppMessageText)
+        private void ResetForError(string strFunction, Exception ex, string SuppMessageText = "")
         {
             SuppMessageText = "";
             lblTableHeaderText.Text = "";

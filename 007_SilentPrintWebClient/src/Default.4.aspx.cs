@@ -11,7 +11,7 @@ using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Threading;
 using System.Xml;
-using Exceptions;
+using static SilentPrintWebClient.Exceptions;
 using System.Web.Script.Serialization;
 using SilentPrintTracer;
 

@@ -5,11 +5,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml;
-using SilentPrintClientProxy;
 using SilentPrintConfiguration;
 using SilentPrintTracer;
 using System.Data;
-using Exceptions;
+using static SilentPrintWebClient.Exceptions;
 using System.Web.Script.Serialization;
 
 namespace SilentPrintWebClient

@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using SilentPrintLicence;
 using SilentPrintConfiguration;
 using System.Net.NetworkInformation;
-using Trace;
 
 namespace SilentPrintWebClient
 {

@@ -23,12 +23,15 @@ namespace SilentPrintWebClient
         public class ServerBusyException : Exception
         {
             /// <summary>
-            /// Every type here offers only this two-argument constructor, so a throw must always
-            /// pass a message and an inner exception. Passing null as the inner exception is
-            /// accepted by System.Exception when there is no underlying cause.
+            /// Passing null as the inner exception is accepted by System.Exception when there is
+            /// no underlying cause.
             /// </summary>
             public ServerBusyException(string message, Exception innerException)
                 : base(message, innerException)
+            {
+            }
+            public ServerBusyException(string message)
+                : base(message)
             {
             }
         }
@@ -105,6 +108,10 @@ namespace SilentPrintWebClient
                 : base(message, innerException)
             {
             }
+            public WebResponseException(string message)
+                : base(message)
+            {
+            }
         }
         /// <summary>
         /// Throw when unable to deserialize from display.js.
@@ -129,6 +136,10 @@ namespace SilentPrintWebClient
                 : base(message, innerException)
             {
             }
+            public MissingValuesException(string message)
+                : base(message)
+            {
+            }
         }
         /// <summary>
         /// Task was not able to get deleted during the deletion process.
@@ -138,6 +149,10 @@ namespace SilentPrintWebClient
 
             public TaskNotDeletedException(string message, Exception innerException)
                 : base(message, innerException)
+            {
+            }
+            public TaskNotDeletedException(string message)
+                : base(message)
             {
             }
         }
@@ -178,6 +193,10 @@ namespace SilentPrintWebClient
                 : base(message, innerException)
             {
             }
+            public UnsuccessfulTaskUpdateException(string message)
+                : base(message)
+            {
+            }
         }
 
         /// <summary>
@@ -187,6 +206,10 @@ namespace SilentPrintWebClient
         {
             public UnsuccessfulTaskCreationException(string message, Exception innerException)
                 : base(message, innerException)
+            {
+            }
+            public UnsuccessfulTaskCreationException(string message)
+                : base(message)
             {
             }
         }
@@ -230,6 +253,10 @@ namespace SilentPrintWebClient
                 : base(message, innerException)
             {
             }
+            public FileNotFoundException(string message)
+                : base(message)
+            {
+            }
         }
         /// <summary>
         /// An error occured when writing to file.
@@ -261,6 +288,10 @@ namespace SilentPrintWebClient
             /// </summary>
             public MissingConfigurationException(string message, Exception innerException)
                 : base(message, innerException)
+            {
+            }
+            public MissingConfigurationException(string message)
+                : base(message)
             {
             }
         }

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Web;
 using System.IO;
 using SilentPrintConfiguration;
-using SilentPrintWebClient.Exceptions;
+using static SilentPrintWebClient.Exceptions;
 using SilentPrintTracer;
 
 namespace SilentPrintWebClient
@@ -51,7 +51,7 @@ namespace SilentPrintWebClient
 
                 if (SPGlobalVariables.SPConfig == null)
                 {
-                    SPGlobalVariables.SPConfig = new SilentPrintConfigurationFile(ConfigurationFileType.Website);
+                    SPGlobalVariables.SPConfig = new SilentPrintConfigurationFile((int)SilentPrintApplicationTypes.Interface);
                 }
 
                 try

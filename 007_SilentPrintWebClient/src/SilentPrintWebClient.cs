@@ -4,7 +4,7 @@ namespace SilentPrintWebClient {
     using System.Text;
     using System.IO;
     using System.Diagnostics;
-    using Exceptions;
+    using static Exceptions;
     using System.Xml;
     using SilentPrintConfiguration;
     using System.Collections.Generic;
