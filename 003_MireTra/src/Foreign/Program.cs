@@ -1,28 +1,19 @@
 using MireTra;
 using MireTra.Agnostic.Properties;
 
-using MireTra.Agnostic.Language;
 using MireTra.Agnostic.Printing;
 using MireTra.Agnostic.Logging;
 using MireTra.Agnostic.Error;
 using MireTra.Agnostic.Extensions;
 using MireTra.Agnostic;
-using MireTra.Agnostic.OS;
-using MireTra.Agnostic.Mathematics;
-using MireTra.Agnostic.Collections.N;
-using MireTra.Agnostic.Collections;
 using MireTra.Agnostic.File;
-using MireTra.Agnostic.Information;
 
 using System.Runtime.ConstrainedExecution;
 
 using System.Management;
 using System.Windows;
-using MireTra.Agnostic.Threading;
-using MireTra.Agnostic.Mail;
 
 using MireTra.Agnostic.Security;
-using MireTra.Foreign.Server;
 
 
 namespace MireTra.Foreign
