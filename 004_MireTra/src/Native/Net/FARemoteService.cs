@@ -229,6 +229,7 @@ namespace MireTra.Native.Net
       x.Add(new XElement(Languages.getTextLower(LANG.func_adjective_walker), new XAttribute(Languages.getTextLower(LANG.func_noun_description), Languages.getTextLower(LANG.cfg_desc_port_walker)), bPortWalker));
       x.Add(new XElement(Languages.getTextLower(LANG.func_noun_memory), new XAttribute(Languages.getTextLower(LANG.func_noun_description), Languages.getTextLower(LANG.cfg_desc_memory)), faTasks.getMemoryAllocation().ToString()));
       x.Add(new XElement(Languages.getTextLower(LANG.func_noun_reserved), new XAttribute(Languages.getTextLower(LANG.func_noun_description), Languages.getTextLower(LANG.cfg_desc_reserved)), bEnableReservedTasks));
+      x.Add(new XElement(Languages.getTextLower(LANG.func_noun_address), sServer));
       x.Add(FAProxy.exportFromXML());
 
       XDocument doc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), x);
