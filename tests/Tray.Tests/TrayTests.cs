@@ -65,6 +65,7 @@ namespace Tray.Tests
                 Assert.Equal("batch1", (string)batch.Attribute("name"));
                 Assert.Equal("2", (string)batch.Attribute("number"));
                 Assert.Equal("2", (string)batch.Attribute("total"));
+                Assert.Equal("b.txt", (string)batch.Element("file").Attribute("name"));
                 Assert.Equal("xxx", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)batch.Element("file").Element("data"))));
             }
         }

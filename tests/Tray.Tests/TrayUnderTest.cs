@@ -56,7 +56,7 @@ namespace Tray.Tests
             {
                 body = r.ReadToEnd();
             }
-            string function = c.Request.Url.AbsolutePath.Trim('/');
+            string function = c.Request.Url.AbsolutePath.Substring(1);
             lock (Received)
             {
                 Received.Add(new KeyValuePair<string, string>(function, body));

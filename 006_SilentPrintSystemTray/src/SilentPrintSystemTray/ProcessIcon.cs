@@ -1987,7 +1987,7 @@ namespace SilentPrintSystemTray
             try
             {              
                 //Strip the path from the filename
-                int nFileNameStart = strFileName.LastIndexOf("\\");
+                int nFileNameStart = strFileName.LastIndexOf(Path.DirectorySeparatorChar);
                 string strJustTheFileName = strFileName.Substring(nFileNameStart + 1, strFileName.Length - (nFileNameStart + 1));
 
                 //If the batchname or file name have > or < symbols the XML template file will not be valid, replace those symbols with their escape character for use within XML
@@ -2228,7 +2228,7 @@ namespace SilentPrintSystemTray
                 {
                     Tracer.Trace("Making service call from system tray - http_func_in_manual_batch");
                 }
-                strReturn    = client.UploadString(strSPServiceIPAddress + "/http_func_in_manual_batch", xmlContent);
+                strReturn    = client.UploadString(strSPServiceIPAddress + "http_func_in_manual_batch", xmlContent);
 
                 client.Dispose();
 
