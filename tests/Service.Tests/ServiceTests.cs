@@ -1,0 +1,204 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using MireTra.Native.Tasks;
+using Xunit;
+
+namespace Service.Tests
+{
+    /// <summary>
+    /// Each function family tried over HTTP against the running service, as the web client and
+    /// tray call it: http://host:port/function/arg/...
+    /// </summary>
+    public class ServiceTests : IClassFixture<ServiceFixture>
+    {
+        private readonly ServiceFixture f;
+
+        public ServiceTests(ServiceFixture fixture)
+        {
+            f = fixture;
+        }
+
+        private XElement blankTask(string sName)
+        {
+            XElement r = f.Get("http_func_get_blank_task_template");
+            Assert.True(r.Element("tasks") != null, r.ToString());
+            XElement x = r.Element("tasks").Element("task");
+            x.Element("name").Value = sName;
+            return x;
+        }
+
+        private static bool waitFor(Func<bool> test)
+        {
+            for (int i = 0; i < 150 && !test(); i++)
+            {
+                Thread.Sleep(100);
+            }
+            return test();
+        }
+
+        [Fact]
+        public void Handshake_AnswersWithTheServiceClass()
+        {
+            XElement r = f.Get("http_func_handshake/anything");
+
+            Assert.Equal("http_func_handshake", r.Attribute("name").Value);
+            Assert.Equal("FARemoteService_SilentPrint_Business", r.Element("name").Value);
+        }
+
+        [Fact]
+        public void List_NamesTheRegisteredFunctions_AndManDescribesOne()
+        {
+            string[] listed = f.Get("http_func_list").Elements("func").Select(e => e.Value).ToArray();
+
+            Assert.Contains("http_func_tasks_get", listed);
+            Assert.Contains("http_func_licence_check", listed);
+            Assert.Contains("http_func_get_paper_sizes_by_printer", listed);
+            Assert.Equal(50, listed.Length);
+
+            XElement man = f.Get("http_func_man/http_func_tasks_get");
+            Assert.Equal("http_func_tasks_get", man.Element("func").Element("funcname").Value);
+        }
+
+        [Fact]
+        public void UnknownFunction_GetsTheAboutPage()
+        {
+            XElement r = f.Get("http_func_no_such_function");
+
+            Assert.Equal("body", r.Name.LocalName);
+            Assert.Equal("SilentPrint3 Service", r.Element("h2").Value);
+        }
+
+        [Fact]
+        public void BusyParser_AnswersBusy()
+        {
+            f.Service.makeParserBusy();
+            try
+            {
+                Assert.Equal("busy", f.Get("http_func_status").Name.LocalName);
+            }
+            finally
+            {
+                f.Service.freeUpParser();
+            }
+        }
+
+        [Fact]
+        public void ConfigAdd_Get_Delete_OfABlankTask()
+        {
+            XElement added = f.Post("http_func_config_add/svc_test_cfg", blankTask("svc_test_cfg").ToString());
+            Assert.Equal("added", added.Element("task").Value);
+
+            XElement tasks = f.Get("http_func_tasks_get/svc_test_cfg");
+            Assert.Equal("False", tasks.Element("task").Element("reserved").Value);
+
+            XElement config = f.Get("http_func_config_get/svc_test_cfg");
+            Assert.Equal("svc_test_cfg", config.Element("task").Element("name").Value);
+            Assert.Equal(5, config.Element("task").Element("outputs").Elements().Count());
+
+            XElement deleted = f.Get("http_func_config_delete/svc_test_cfg/svc_test_none");
+            Assert.Equal(new[] { "deleted", "deletednot" }, deleted.Elements("task").Select(e => e.Value).ToArray());
+        }
+
+        [Fact]
+        public void ConfigAdd_OfAHeldName_AddsItRenamed()
+        {
+            f.Post("http_func_config_add/svc_test_twice", blankTask("svc_test_twice").ToString());
+            XElement again = f.Post("http_func_config_add/svc_test_twice", blankTask("svc_test_twice").ToString());
+
+            Assert.Equal("renamed", again.Element("task").Value);
+            string sNewName = again.Element("task").Attribute("taskname").Value;
+            Assert.NotEqual("svc_test_twice", sNewName);
+            Assert.Equal(sNewName, f.Get("http_func_config_get/" + sNewName).Element("task").Element("name").Value);
+
+            f.Get("http_func_config_delete/svc_test_twice/" + sNewName);
+        }
+
+        [Theory]
+        [InlineData("http_func_config_add", "http_message_no_parameter_supplied")]
+        [InlineData("http_func_config_get/svc_test_no_such_task", "Http message unhandled http exception")]
+        public void BadCall_GetsTheErrorMessage(string sPath, string sMessageStart)
+        {
+            XElement r = f.Post(sPath, "");
+
+            Assert.StartsWith(sMessageStart, r.Element("message").Value, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Unlicensed (nothing passes a licence here), a started task gets the prepper as its first
+        /// output.
+        /// </summary>
+        [Fact]
+        public void TaskStart_RunsTheTaskWithThePrepperFirst_AndTaskStopStopsIt()
+        {
+            f.Post("http_func_config_add/svc_test_run", blankTask("svc_test_run").ToString());
+            try
+            {
+                f.Get("http_func_task_start/svc_test_run");
+                Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
+
+                Assert.True(FATaskHandler.prepper());
+                XElement status = f.Get("http_func_tasks_status").Element("tasks").Elements("task").First(t => t.Attribute("taskname").Value == "svc_test_run");
+                Assert.Equal("File Prepper", status.Element("outputs").Element("output").Attribute("name").Value);
+
+                f.Get("http_func_task_stop/svc_test_run");
+                Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "False"));
+            }
+            finally
+            {
+                f.Get("http_func_config_delete/svc_test_run");
+            }
+        }
+
+        [Fact]
+        public void Status_And_ServiceStatus_Answer()
+        {
+            Assert.NotNull(f.Get("http_func_status").Element("status"));
+            Assert.Contains(f.Get("http_func_service_status").Element("service").Value, new[] { "UNSTARTED", "STARTED", "ERRORED" });
+        }
+
+        [Fact]
+        public void Licence_IsNotLicensed_AndActivationIsRefused()
+        {
+            Assert.NotEqual("LICENCED", f.Get("http_func_get_lic_status").Element("licence").Value);
+            Assert.NotEqual("LICENCED", f.Get("http_func_licence_check").Element("status").Value);
+            Assert.NotNull(f.Get("http_func_licence_activate").Element("error"));
+        }
+
+        [Fact]
+        public void SetMem_SetsTheHandlersAllocation()
+        {
+            XElement r = f.Get("http_func_set_mem/64000000");
+
+            Assert.Contains("64000000", r.Element("report").Value);
+        }
+
+        [Fact]
+        public void Catalogues_ListTheIPOTypesAndPrinterSources()
+        {
+            string[] ipos = f.Get("http_func_get_IPONames").Elements("func").Select(e => e.Value).ToArray();
+            Assert.Contains("FAInput_Folder", ipos);
+            Assert.Contains("FAOutput_PrinterCombi", ipos);
+
+            XElement sources = f.Get("http_func_get_all_printer_sources/PDF").Element("sources");
+            Assert.Equal("default", sources.Elements("name").First().Value);
+        }
+
+        [Fact]
+        public void KillService_SetsTheKillTime()
+        {
+            try
+            {
+                XElement r = f.Get("http_func_kill_service/3600");
+
+                Assert.NotNull(r.Element("killtime"));
+                Assert.InRange(f.Service.getKillTime() - DateTime.Now, TimeSpan.FromMinutes(59), TimeSpan.FromMinutes(61));
+            }
+            finally
+            {
+                f.Service.setKillTime(new DateTime(9999, 12, 30));
+            }
+        }
+    }
+}
