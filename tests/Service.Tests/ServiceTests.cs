@@ -130,7 +130,7 @@ namespace Service.Tests
         /// output.
         /// </summary>
         [Fact]
-        public void TaskStart_RunsTheTaskWithThePrepperFirst_AndTaskStopStopsIt()
+        public void TaskStart_RunsTheTaskWithThePrepperFirst_TaskStopStopsIt_AndItStartsAgain()
         {
             f.Post("http_func_config_add/svc_test_run", blankTask("svc_test_run").ToString());
             try
@@ -144,6 +144,11 @@ namespace Service.Tests
 
                 f.Get("http_func_task_stop/svc_test_run");
                 Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "False"));
+
+                // Started again with its prepper, the task is still within the Business limits.
+                f.Get("http_func_task_start/svc_test_run");
+                Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
+                f.Get("http_func_task_stop/svc_test_run");
             }
             finally
             {

@@ -252,7 +252,8 @@ namespace SilentPrint{
         }
 
         /// <summary>
-        /// Licence rules for a Business task: at most 1 process, 2 inputs and 5 outputs. Every IPO
+        /// Licence rules for a Business task: at most 1 process, 2 inputs and 5 outputs besides the
+        /// prepper the unlicensed state adds. Every IPO
         /// must be one of the listed types. The output order is also checked against
         /// FAOutput_Prepper. Any breach throws FAError_Licence_Type_Missmatch naming the task.
         /// </summary>
@@ -270,7 +271,7 @@ namespace SilentPrint{
             }
 
             //output count
-            if(getOutputHandler().getOutputCount() > 5){
+            if(getOutputHandler().getOutputCount() - (getOutputHandler().hasPrepper() ? 1 : 0) > 5){
                 throw new FAError_Licence_Type_Missmatch(getName());
             }
 
