@@ -157,6 +157,25 @@ namespace Service.Tests
         }
 
         [Fact]
+        public void InManualBatch_LandsInTheTasksServerFolder_AndANameLeavingItIsRefused()
+        {
+            f.Post("http_func_config_add/svc_test_batch", blankTask("svc_test_batch").ToString());
+            try
+            {
+                XElement r = f.Post("http_func_in_manual_batch", "<batches><task name=\"svc_test_batch\"><batch name=\"b1\" /></task></batches>");
+                Assert.Equal("files added", r.Element("task").Value);
+                Assert.True(System.IO.File.Exists("/usr/share/SilentPrint3/tasks/svc_test_batch/srv/in/_svc_test_batchb1.spb"));
+
+                XElement bad = f.Post("http_func_in_manual_batch", "<batches><task name=\"svc_test_batch\"><batch name=\"/../../b2\" /></task></batches>");
+                Assert.StartsWith("Http message unhandled http exception: batch", bad.Element("message").Value);
+            }
+            finally
+            {
+                f.Get("http_func_config_delete/svc_test_batch");
+            }
+        }
+
+        [Fact]
         public void Status_And_ServiceStatus_Answer()
         {
             Assert.NotNull(f.Get("http_func_status").Element("status"));

@@ -1336,10 +1336,10 @@ namespace MireTra.Native.Net
     {
       String sFullPath = Path.GetFullPath(sPath);
       String sFullFolder = Path.GetFullPath(sFolder);
-      if (!sFullFolder.EndsWith("\\"))
-        sFullFolder += "\\";
+      if (!sFullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
+        sFullFolder += Path.DirectorySeparatorChar;
       return sFullPath.StartsWith(sFullFolder, StringComparison.OrdinalIgnoreCase)
-        && sFullPath.IndexOf('\\', sFullFolder.Length) < 0;
+        && sFullPath.IndexOf(Path.DirectorySeparatorChar, sFullFolder.Length) < 0;
     }
 
     public XDocument addConfig(HttpListenerRequest hLR, params String[] args)
