@@ -5,13 +5,13 @@
 #  - starts the tray (with Debian's trayer as the tray host when installed) under MONO_IOMAP=all,
 #    since the program joins paths under the web root with backslashes.
 # The service should be running (004: mono SilentPrint.exe /r, on 127.0.0.1:7183) and the web client
-# site (007) served from WEBROOT. Arguments go to the program ("settings" opens Service Settings).
+# site served from WEBROOT (007's run-site.sh puts it in SITE_DIR, default /var/tmp/silentprint-site).
+# Arguments go to the program ("settings" opens Service Settings).
 # Environment: WEBROOT (web client site folder), SERVICE (service address),
 #              TRAY_DISPLAY (first X display number xvfb-run tries, default 99).
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
-REPO=$(dirname "$HERE")
-WEBROOT=${WEBROOT:-$REPO/007_SilentPrintWebClient}
+WEBROOT=${WEBROOT:-${SITE_DIR:-/var/tmp/silentprint-site}}
 SERVICE=${SERVICE:-http://127.0.0.1:7183/}
 CONF="/usr/share/SilentPrint3 Client"
 
