@@ -325,7 +325,9 @@ namespace MireTra.Agnostic.Licensing
             {
                 // For Regsitry both properties take the registry branches, so this class is never
                 // queried for them.
-                ManagementClass mClass = new ManagementClass(fPats[i].getName());
+                // Where WMI is not implemented (Mono), the class's properties stay "".
+                ManagementClass mClass = null;
+                try { mClass = new ManagementClass(fPats[i].getName()); } catch (NotImplementedException) { }
                 //Really dirty when the data source is not straightforwards
                 foreach (string sKey in fPats[i].getProperties())
                 {
@@ -342,6 +344,7 @@ namespace MireTra.Agnostic.Licensing
                             break;
 
                         default:
+                            if (mClass == null) break;
                             // Stops at the first instance that gives a non-empty value. On
                             // machines with several disks or memory modules, each property may
                             // therefore come from a different instance.

@@ -109,9 +109,10 @@ namespace MireTra.Agnostic.Printing
 		{
 			PrintingPermission printPermission = new PrintingPermission(PrintingPermissionLevel.AllPrinting);
 			// This copies the installed printer names as they are at the moment of the call.
-			String[] s = new String[PrinterSettings.InstalledPrinters.Count];
-			PrinterSettings.InstalledPrinters.CopyTo(s, 0);
-			return s;
+			// (InstalledPrinters.CopyTo is not implemented on Mono.)
+			List<String> s = new List<String>();
+			foreach (String sPrinter in PrinterSettings.InstalledPrinters) s.Add(sPrinter);
+			return s.ToArray();
 		}
 
 		public static String[] getAllPrinterSources(String sPrinterName)

@@ -90,6 +90,8 @@ namespace MireTra.Agnostic.Printing
             {
                 PrinterName = getDefaultPrinterName();
             }
+            // Mono leaves Duplex at 0, which is no Duplex value and cannot be serialised.
+            if (!Enum.IsDefined(typeof(Duplex), Duplex)) Duplex = Duplex.Default;
         }
         /// <summary>
         /// Returns true when the settings cannot give a paper size. An InvalidPrinterException
