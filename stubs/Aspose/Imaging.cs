@@ -111,7 +111,7 @@ namespace Aspose.Imaging
             for (int i = 0; i < n; i++)
             {
                 bitmap.SelectActiveFrame(dim, i);
-                double w = bitmap.Width * 72.0 / bitmap.HorizontalResolution, h = bitmap.Height * 72.0 / bitmap.VerticalResolution;
+                double w = Words.ConvertUtil.PixelToPoint(bitmap.Width, bitmap.HorizontalResolution), h = Words.ConvertUtil.PixelToPoint(bitmap.Height, bitmap.VerticalResolution);
                 var page = new Page(w, h);
                 using (var frame = new System.Drawing.Bitmap(bitmap))
                 using (var ms = new MemoryStream())

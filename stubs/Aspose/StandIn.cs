@@ -1,7 +1,7 @@
 // A stand-in for the Aspose document libraries: the shared engine behind the stand-in's Words, Pdf,
 // Cells, Slides, Imaging and Email classes. A document is held as pages of placed text and images;
 // PDFsharp writes them as PDF, PdfPig reads existing PDFs back into pages, and System.Drawing.Printing
-// prints them to the printer that the settings name.
+// prints them to the printer that the settings name; LibTiff.NET writes multi-page TIFFs.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -12,6 +12,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using BitMiracle.LibTiff.Classic;
 using PdfSharp.Drawing;
 using PdfSharp.Fonts;
 using PdfSharp.Pdf;
@@ -235,7 +236,9 @@ namespace Aspose.StandIn
                         var first = word.Letters.FirstOrDefault();
                         double size = first != null && first.PointSize > 0 ? first.PointSize : Layout.FontSize;
                         bool bold = first != null && first.FontName != null && first.FontName.IndexOf("Bold", StringComparison.OrdinalIgnoreCase) >= 0;
-                        page.Texts.Add(new TextItem { X = word.BoundingBox.Left, Y = pg.Height - word.BoundingBox.Top - size * 0.2, Size = size, Bold = bold, Text = word.Text });
+                        // Placed by its baseline, the text's top lying one ascent (0.93 em in DejaVu Sans) above it.
+                        double baseline = first != null ? first.StartBaseLine.Y : word.BoundingBox.Bottom;
+                        page.Texts.Add(new TextItem { X = word.BoundingBox.Left, Y = pg.Height - baseline - size * 0.93, Size = size, Bold = bold, Text = word.Text });
                     }
                     pages.Add(page);
                 }
@@ -300,30 +303,59 @@ namespace Aspose.StandIn
             return bmp;
         }
 
-        /// <summary>Writes the pages as one multi-frame TIFF.</summary>
+        /// <summary>Writes the pages as one multi-page RGB TIFF (LZW) through LibTiff.NET.</summary>
         public static void Tiff(IList<Page> pages, string sPath, int dpi, bool skipBlank, double w = 0, double h = 0)
         {
             var use = pages.Where(p => !(skipBlank && p.IsBlank)).ToList();
             if (use.Count == 0) use = pages.Take(1).ToList();
-            ImageCodecInfo codec = ImageCodecInfo.GetImageEncoders().First(c => c.MimeType == "image/tiff");
-            var bitmaps = use.Select(p => ToBitmap(p, dpi, w, h)).ToList();
+            using (BitMiracle.LibTiff.Classic.Tiff tif = BitMiracle.LibTiff.Classic.Tiff.Open(sPath, "w"))
+            {
+                for (int i = 0; i < use.Count; i++)
+                {
+                    using (Bitmap bmp = ToBitmap(use[i], dpi, w, h))
+                    {
+                        tiffPage(tif, bmp, dpi, i, use.Count);
+                    }
+                }
+            }
+        }
+
+        private static void tiffPage(BitMiracle.LibTiff.Classic.Tiff tif, Bitmap bmp, int dpi, int page, int pages)
+        {
+            tif.SetField(TiffTag.IMAGEWIDTH, bmp.Width);
+            tif.SetField(TiffTag.IMAGELENGTH, bmp.Height);
+            tif.SetField(TiffTag.SAMPLESPERPIXEL, 3);
+            tif.SetField(TiffTag.BITSPERSAMPLE, 8);
+            tif.SetField(TiffTag.ORIENTATION, BitMiracle.LibTiff.Classic.Orientation.TOPLEFT);
+            tif.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+            tif.SetField(TiffTag.PHOTOMETRIC, Photometric.RGB);
+            tif.SetField(TiffTag.COMPRESSION, Compression.LZW);
+            tif.SetField(TiffTag.ROWSPERSTRIP, bmp.Height);
+            tif.SetField(TiffTag.XRESOLUTION, (double)dpi);
+            tif.SetField(TiffTag.YRESOLUTION, (double)dpi);
+            tif.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+            tif.SetField(TiffTag.SUBFILETYPE, FileType.PAGE);
+            tif.SetField(TiffTag.PAGENUMBER, page, pages);
+            BitmapData data = bmp.LockBits(new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             try
             {
-                var ep = new EncoderParameters(1);
-                ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-                bitmaps[0].Save(sPath, codec, ep);
-                for (int i = 1; i < bitmaps.Count; i++)
+                byte[] row = new byte[data.Stride];
+                for (int y = 0; y < bmp.Height; y++)
                 {
-                    ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-                    bitmaps[0].SaveAdd(bitmaps[i], ep);
+                    System.Runtime.InteropServices.Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, data.Stride);
+                    // GDI+ rows are blue, green, red.
+                    for (int x = 0; x < bmp.Width * 3; x += 3)
+                    {
+                        byte b = row[x]; row[x] = row[x + 2]; row[x + 2] = b;
+                    }
+                    tif.WriteScanline(row, y);
                 }
-                ep.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
-                if (bitmaps.Count > 1) bitmaps[0].SaveAdd(ep);
             }
             finally
             {
-                foreach (Bitmap b in bitmaps) b.Dispose();
+                bmp.UnlockBits(data);
             }
+            tif.WriteDirectory();
         }
 
         /// <summary>
@@ -352,9 +384,11 @@ namespace Aspose.StandIn
                     if (current <= to)
                     {
                         Page p = pages[current];
-                        // Page bounds are in hundredths of an inch.
-                        bool needFit = fit || p.Width * 100 / 72 > e.PageBounds.Width || p.Height * 100 / 72 > e.PageBounds.Height;
-                        Draw(e.Graphics, p, e.PageBounds, 100f / 72f, needFit, centreX, centreY);
+                        // Page bounds are in hundredths of an inch; Mono gives them unturned for a landscape page.
+                        RectangleF bounds = e.PageBounds;
+                        if (e.PageSettings.Landscape && bounds.Height > bounds.Width) bounds = new RectangleF(bounds.X, bounds.Y, bounds.Height, bounds.Width);
+                        bool needFit = fit || p.Width * 100 / 72 > bounds.Width || p.Height * 100 / 72 > bounds.Height;
+                        Draw(e.Graphics, p, bounds, 100f / 72f, needFit, centreX, centreY);
                     }
                     current++;
                     e.HasMorePages = current <= to;

@@ -32,7 +32,8 @@ namespace Aspose.Words
 
     public static class ConvertUtil
     {
-        public static double PixelToPoint(double pixels, double resolution) { return pixels * 72.0 / resolution; }
+        /// <summary>A resolution of 0 (none stated in the image file) counts as 96 dpi.</summary>
+        public static double PixelToPoint(double pixels, double resolution) { return pixels * 72.0 / (resolution > 0 ? resolution : 96); }
     }
 
     public class LoadOptions
