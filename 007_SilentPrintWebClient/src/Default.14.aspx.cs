@@ -349,21 +349,27 @@ namespace SilentPrintWebClient
         }
 
         /// <summary>
-        /// A service enum value as the drop-down shows it: SCALE_PRESERVE_RATIO becomes
-        /// Scale Preserve Ratio
+        /// A service enum value as the drop-downs hold it: the scale values lose their SCALE_
+        /// prefix (SCALE_PRESERVE_RATIO becomes Preserve Ratio); duplex and orientation values are
+        /// held as the service writes them
         /// </summary>
         public static string CreateUserDisplayVersion(string strEnumValue)
         {
-            string[] words = strEnumValue.Trim().Split(new char[] { '_', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (!strEnumValue.StartsWith("SCALE_"))
+            {
+                return strEnumValue;
+            }
+            string[] words = strEnumValue.Substring("SCALE_".Length).Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
             return string.Join(" ", words.Select(w => w.Substring(0, 1).ToUpper() + w.Substring(1).ToLower()));
         }
 
         /// <summary>
-        /// The inverse of CreateUserDisplayVersion: Scale Preserve Ratio becomes SCALE_PRESERVE_RATIO
+        /// The inverse of CreateUserDisplayVersion for the scale: Preserve Ratio becomes
+        /// SCALE_PRESERVE_RATIO
         /// </summary>
         public static string GetConfigurationVersion(string strDisplayValue)
         {
-            return strDisplayValue.Trim().Replace(' ', '_').ToUpper();
+            return "SCALE_" + strDisplayValue.Trim().Replace(' ', '_').ToUpper();
         }
 
         /// <summary>

@@ -45,9 +45,9 @@ namespace WebClient.Tests
             Replies["http_func_licence_check"] = a => "<return name=\"http_func_licence_check\"><status>unlicenced</status><message>No licence</message><email /><expiry /></return>";
             Replies["http_func_config_get"] = a => "<return>" + Task(a) + "</return>";
             Replies["http_func_get_blank_task_template"] = a => "<return><tasks>" + Task(a) + "</tasks></return>";
-            Replies["http_func_get_all_local_printers"] = a => "<return><printer><name>PDF</name></printer></return>";
-            Replies["http_func_get_paper_sizes_by_printer"] = a => "<return><papersize>A4</papersize><papersize>Letter</papersize></return>";
-            Replies["http_func_get_all_printer_sources"] = a => "<return><sources><source>Default</source></sources></return>";
+            Replies["http_func_get_all_local_printers"] = a => "<return name=\"http_func_get_all_local_printers\"><printers><name>PDF</name></printers></return>";
+            Replies["http_func_get_paper_sizes_by_printer"] = a => "<return><printer name=\"PDF\"><size>A4</size><size>Letter</size></printer></return>";
+            Replies["http_func_get_all_printer_sources"] = a => "<return><sources><name>Default</name><name>Tray 1</name></sources></return>";
             Replies["http_func_get_input_supported_file_types"] = a => "<return><type>pdf</type><type>txt</type></return>";
             Replies["http_func_local_directory_check"] = a => "<return><rights><right>EXISTS</right><right>READABLE</right><right>WRITABLE</right></rights></return>";
             Replies["http_func_config_add"] = a => "<return><Task taskname=\"" + a + "\">Added</Task></return>";
@@ -62,8 +62,10 @@ namespace WebClient.Tests
             Replies["http_func_set_credentials"] = a => "<return><report>ok</report></return>";
             Replies["http_func_licence_activate"] = a => "<return><error>The licence server refused the request</error></return>";
             Replies["http_func_licence_deactivate"] = a => "<return><error>The licence server refused the request</error></return>";
-            Replies["http_func_get_IPONames"] = a => "<return><input name=\"FAInput_Folder\" /><output name=\"FAOutput_PrinterCombi\" /><output name=\"FAOutput_FailedFolder\" /></return>";
+            Replies["http_func_get_IPONames"] = a => "<return><func type=\"input\">FAInput_Folder</func><func type=\"process\">FAProcess_BatchFileSort</func><func type=\"output\">FAOutput_PrinterCombi</func><func type=\"output\">FAOutput_FailedFolder</func></return>";
             Replies["http_func_get_blank_IPO"] = a => "<return>" + Output(a.Split('/')[0], "Blank", "", "/tmp/Blank Task") + "</return>";
+            Replies["http_func_get_example_file_vars"] = a => "<return><file><variables><variable><name>func_var_file_name</name><value>ExampleFile.pdf</value><type>STRING</type></variable>" +
+                "<variable><name>func_var_file_extension</name><value>pdf</value><type>STRING</type></variable></variables></file></return>";
             Replies["http_func_possible_enums"] = a => "<return><enum name=\"FAMatchLogic\"><value>EQUALS</value><value>CONTAINS</value></enum><enum name=\"FAGroupLogic\"><value>AND</value><value>OR</value></enum></return>";
         }
 
@@ -91,7 +93,8 @@ namespace WebClient.Tests
         {
             string f = "/var/spool/sp/" + name;
             return "<task><name>" + name + "</name><processfolder>" + f + "</processfolder><reserved>False</reserved>" +
-                   "<inputs>" + Output("FAInput_Folder", "Watch Folder", "/tmp/in", f + "/in").Replace("<variables>", "<variables><variable><name>func_var_bool_recursive</name><value>False</value><type>BOOL</type></variable>") + "</inputs>" +
+                   "<inputs>" + Output("FAInput_Folder", "Watch Folder", "/tmp/in", f + "/in").Replace("<variables>", "<variables><variable><name>func_var_bool_recursive</name><value>False</value><type>BOOL</type></variable>")
+                       .Replace("<filematch />", "<filematch><variable><name>func_var_file_extension</name><value>pdf</value><type>STRING</type><logic>EQUALS_CASE_INSENSITIVE</logic><grouplogic>OR</grouplogic></variable></filematch>") + "</inputs>" +
                    "<processes>" + Output("FAProcess_BatchFileSort", "Batch Sorter", "", f + "/sort") + "</processes>" +
                    "<outputs>" + Output("FAOutput_PrinterCombi", "Printer", "PDF", f + "/print") + Output("FAOutput_ConvertToPDF", "ToPDF", "/tmp/pdf", f + "/pdf") +
                    Output("FAOutput_FailedFolder", "Failed Files", "/tmp/fail", f + "/fail") + Output("FAOutput_Folder", "Archive", "/tmp/out", f + "/out") +

@@ -13,11 +13,13 @@ namespace WebClient.Tests
     public class PageTests
     {
         private readonly Site site;
+        private readonly FakeService service;
 
         public PageTests(Site site)
         {
             this.site = site;
-            site.Service.Reset();
+            service = site.Service;
+            service.Reset();
             site.NewSession();
         }
 
@@ -27,7 +29,156 @@ namespace WebClient.Tests
             string html = site.Get("Default.aspx");
             Assert.Contains("Alpha", html);
             Assert.Contains("Images/TaskRunning.png' id='BetaImage'", html);
-            Assert.NotEmpty(site.Service.CallsTo("http_func_handshake"));
+            Assert.NotEmpty(service.CallsTo("http_func_handshake"));
+        }
+
+        [Fact]
+        public void StartAllAndStopAllCallTheService()
+        {
+            site.Get("Default.aspx");
+            site.ClickImage("btnStartProcessing");
+            site.ClickImage("btnStopProcessing");
+            Assert.NotEmpty(service.CallsTo("http_func_start"));
+            Assert.NotEmpty(service.CallsTo("http_func_stop"));
+        }
+
+        [Fact]
+        public void AboutShowsTheServiceVersionAndEdition()
+        {
+            site.Get("Default.aspx");
+            string html = site.ClickImage("btnReturnVersion");
+            Assert.Contains("3.0.1", html);
+            Assert.Contains("(Enterprise)", html);
+        }
+
+        [Fact]
+        public void StartOneTask()
+        {
+            site.Get("Default.aspx");
+            site.Click("btnHiddenStartStopTask", "hidTaskName", "StartStopTasks,Alpha,False");
+            Assert.Single(service.CallsTo("http_func_task_start/Alpha"));
+        }
+
+        [Fact]
+        public void DeleteOneTask()
+        {
+            site.Get("Default.aspx");
+            site.Click("btnHiddenStartStopTask", "hidTaskName", "DeleteTask,Alpha,");
+            Assert.Single(service.CallsTo("http_func_config_delete/Alpha"));
+        }
+
+        [Fact]
+        public void TaskStatusAsksForTheTaskDetails()
+        {
+            site.Get("Default.aspx");
+            site.ClickImage("btnTaskStatus", "hidTaskStatusClicked", "Alpha");
+            Assert.NotEmpty(service.CallsTo("http_func_config_get/Alpha"));
+            site.Click("btnHiddenStartStopTask", "hidTaskName", "showDetail,Alpha,false");
+            Assert.NotEmpty(service.CallsTo("http_func_tasks_status/Alpha"));
+        }
+
+        [Fact]
+        public void ClearErrorsOfAnIPO()
+        {
+            site.Get("Default.aspx");
+            site.Click("btnHiddenStartStopTask", "hidTaskName", "clearErrors,Alpha,Watch Folder,False");
+            Assert.Single(service.CallsTo("http_func_clear_IPO_errors/Alpha/Watch Folder"));
+        }
+
+        [Fact]
+        public void CreateASimpleTask()
+        {
+            site.Get("Default.aspx");
+            string html = site.ClickImage("btnCreateTask");
+            Assert.Contains("<option value=\"PDF\"", html);
+            site.Click("btnSaveNewTask", "txtTaskName", "Gamma", "txtInputName", "/tmp/in", "ddPrinterList", "PDF",
+                       "txtPrintToFileExtension", "pdf", "txtCopies", "1", "txtFailedFolder", "/tmp/fail", "ddPostProcessAction", "Delete");
+            string posted = service.Bodies["http_func_config_add/Gamma"];
+            Assert.Contains("<name>Gamma</name>", posted);
+            Assert.Contains("<source>/tmp/in</source>", posted);
+            Assert.DoesNotContain("<name>Archive</name>", posted);
+        }
+
+        [Fact]
+        public void CreateTaskWithoutANameIsRefused()
+        {
+            site.Get("Default.aspx");
+            site.ClickImage("btnCreateTask");
+            string html = site.Click("btnSaveNewTask", "txtTaskName", "");
+            Assert.Contains("Please enter a name for the task", html);
+            Assert.Empty(service.CallsTo("http_func_config_add"));
+        }
+
+        [Fact]
+        public void EditATaskAndSaveIt()
+        {
+            site.Get("Default.aspx");
+            site.ClickImage("btnEditTask");
+            string html = site.PostBack("__EVENTTARGET", "ddEditTaskList", "ddEditTaskList", "Alpha");
+            Assert.Contains("value=\"/tmp/in\"", html);
+            site.Click("btnSaveNewTask", "txtPrintToFileExtension", "pdf", "txtCopies", "1");
+            Assert.Contains("<source>/tmp/in</source>", service.Bodies["http_func_config_set/Alpha"]);
+        }
+
+        [Fact]
+        public void SearchTheLogsOfATask()
+        {
+            site.Get("Default.aspx");
+            TrayIsRunning();
+            site.ClickImage("btnViewLogs");
+            site.PostBack("__EVENTTARGET", "ddLogTasks", "ddLogTasks", "Alpha");
+            site.Click("btnRunSearch", "txtLogAmountLines", "10");
+            Assert.Contains("<lines>10</lines>", service.Bodies[service.CallsTo("http_func_get_log").Single()]);
+        }
+
+        /// <summary>The tray marks itself present with ~/Results/open_&lt;computer name&gt;</summary>
+        private void TrayIsRunning()
+        {
+            Directory.CreateDirectory(Path.Combine(site.Root, "Results"));
+            File.WriteAllText(Path.Combine(site.Root, "Results", "open_" + Environment.MachineName.ToLower()), "");
+        }
+
+        [Fact]
+        public void PreferencesSetTheServiceTaskLogLevel()
+        {
+            site.Get("Default.aspx");
+            site.ClickImage("btnPreferences");
+            site.PostBack("__EVENTTARGET", "ddServiceTaskLogTracing", "ddServiceTaskLogTracing", "Warning");
+            Assert.NotEmpty(service.CallsTo("http_func_logging_task"));
+        }
+
+        [Fact]
+        public void AdvancedEditorShowsTheTaskTree()
+        {
+            site.Get("Default.aspx");
+            site.ClickImage("btnAdvancedEditing");
+            string html = site.PostBack("__EVENTTARGET", "ddAdvEditorTaskList", "ddAdvEditorTaskList", "Alpha");
+            Assert.Contains("Watch Folder", html);
+            Assert.Contains("Failed Files", html);
+        }
+
+        [Fact]
+        public void BatchJobsScreenOpens()
+        {
+            site.Get("Default.aspx");
+            string html = site.ClickImage("btnBatchJobs");
+            Assert.Contains("id=\"ddSavedBatchJobs\"", html);
+        }
+
+        [Fact]
+        public void LicenceActivationGivesTheServicesRefusal()
+        {
+            site.Get("Default.aspx");
+            site.ClickImage("btnLicence");
+            string html = site.Click("btnActivateDeactivate", "txtUserName", "user@example.com", "txtUserPassword", "secret");
+            Assert.NotEmpty(service.CallsTo("http_func_licence_activate"));
+            Assert.Contains("The licence server refused the request", html);
+        }
+
+        [Fact]
+        public void HandlerAnswersTheHandshake()
+        {
+            Assert.Equal("Contacting website successfully", site.Get("SPHandler.axd", "handshake=yes"));
         }
     }
 }

@@ -109,12 +109,14 @@ namespace WebClient.Tests
         public void Dispose()
         {
             Service.Dispose();
+            try { Directory.Delete(Root, true); } catch { }
             if (savedConfig != null) File.WriteAllText(ConfigFile, savedConfig);
         }
 
         // ---- browser session ----
         private string cookie = "";
         public string Html = "";
+        private static int dump = 0;
 
         public void NewSession() { cookie = ""; Html = ""; }
 
@@ -129,6 +131,7 @@ namespace WebClient.Tests
             if (!string.IsNullOrEmpty(r[2])) cookie = r[2].Split(';')[0];
             if (r[0] != "200" && r[0] != "302") throw new Exception("HTTP " + r[0] + "\n" + r[1]);
             Html = r[1];
+            if (Environment.GetEnvironmentVariable("SPWEB_DUMP") != null) File.WriteAllText("/tmp/spweb-" + (++dump).ToString("000") + ".html", page + "?" + query + "\n" + body + "\n" + Html);
             return Html;
         }
 
@@ -154,6 +157,11 @@ namespace WebClient.Tests
             {
                 string name = Attr(m.Value, "name");
                 if (name != null) form[name] = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
+            }
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"checkbox\"[^>]*>"))
+            {
+                string name = Attr(m.Value, "name");
+                if (name != null && m.Value.Contains("checked=\"checked\"")) form[name] = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "on");
             }
             form.Remove("__EVENTTARGET");
             for (int i = 0; i + 1 < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
