@@ -62,13 +62,11 @@ namespace Aspose.StandIn
             }
         }
 
+        /// <summary>fonts-dejavu-core holds upright faces only: italic is simulated.</summary>
         public FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic)
         {
             string face = familyName != null && familyName.ToLower().Contains("mono") ? "DejaVuSansMono" : "DejaVuSans";
-            if (isBold && isItalic) return new FontResolverInfo(face + (face == "DejaVuSans" ? "-BoldOblique" : "-BoldOblique"));
-            if (isBold) return new FontResolverInfo(face + "-Bold");
-            if (isItalic) return new FontResolverInfo(face + "-Oblique");
-            return new FontResolverInfo(face);
+            return new FontResolverInfo(face + (isBold ? "-Bold" : ""), false, isItalic);
         }
 
         public byte[] GetFont(string faceName)
@@ -421,7 +419,7 @@ namespace Aspose.StandIn
             return Lines(sb.ToString()).Select(l => System.Text.RegularExpressions.Regex.Replace(l, "[ \u00a0]+", " ").Trim()).ToList().TrimBlankRuns();
         }
 
-        private static readonly HashSet<string> blocks = new HashSet<string> { "p", "div", "br", "tr", "li", "h1", "h2", "h3", "h4", "h5", "h6", "table", "title", "pre", "blockquote", "hr", "ul", "ol", "section", "article", "header", "footer" };
+        private static readonly HashSet<string> blocks = new HashSet<string> { "p", "div", "br", "tr", "li", "h1", "h2", "h3", "h4", "h5", "h6", "table", "pre", "blockquote", "hr", "ul", "ol", "section", "article", "header", "footer" };
 
         private static void htmlNode(HtmlAgilityPack.HtmlNode n, StringBuilder sb)
         {
@@ -432,7 +430,7 @@ namespace Aspose.StandIn
                 return;
             }
             string name = n.Name.ToLower();
-            if (name == "script" || name == "style" || name == "head" && n.SelectSingleNode("title") == null) return;
+            if (name == "script" || name == "style" || name == "head" || name == "title") return;
             if (name == "td" || name == "th") sb.Append('\t');
             foreach (var c in n.ChildNodes) htmlNode(c, sb);
             if (blocks.Contains(name)) sb.Append('\n');
@@ -473,7 +471,8 @@ namespace Aspose.StandIn
             string text = Decode(b);
             if (text.TrimStart().StartsWith("{\\rtf")) return Html(RtfPipe.Rtf.ToHtml(text));
             if (ext == ".mht" || ext == ".mhtml" || ext == ".eml") return Mime(MimeKit.MimeMessage.Load(new MemoryStream(b)));
-            if (ext == ".htm" || ext == ".html" || ext == ".xhtml" || System.Text.RegularExpressions.Regex.IsMatch(text, "<(html|body|p|div)[\\s>]", System.Text.RegularExpressions.RegexOptions.IgnoreCase)) return Html(text);
+            // An HTML file under another extension is read as HTML too.
+            if (ext == ".htm" || ext == ".html" || ext == ".xhtml" || ext != ".txt" && System.Text.RegularExpressions.Regex.IsMatch(text, "^\\s*<(!doctype html|html|body)", System.Text.RegularExpressions.RegexOptions.IgnoreCase)) return Html(text);
             return Lines(text);
         }
 
