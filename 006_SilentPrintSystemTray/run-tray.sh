@@ -8,11 +8,14 @@
 # site served from WEBROOT (007's run-site.sh puts it in SITE_DIR, default /var/tmp/silentprint-site).
 # Arguments go to the program ("settings" opens Service Settings).
 # Environment: WEBROOT (web client site folder), SERVICE (service address),
+#              HOSTIP (address of the site's host; by default this machine's first IPv4 address, so the tray
+#              names its dialogue files by the machine's name as the web client does for local requests),
 #              TRAY_DISPLAY (first X display number xvfb-run tries, default 99).
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
 WEBROOT=${WEBROOT:-${SITE_DIR:-/var/tmp/silentprint-site}}
 SERVICE=${SERVICE:-http://127.0.0.1:7183/}
+HOSTIP=${HOSTIP:-$(hostname -I | tr ' ' '\n' | grep -m1 -E '^[0-9]+\.[0-9]+\.[0-9]+\.[0-9]+$' || true)}
 CONF="/usr/share/SilentPrint3 Client"
 
 dotnet build -v q -nologo "$HERE/SilentPrintSystemTray.csproj" >/dev/null
@@ -23,7 +26,7 @@ for d in Results Help Templates Job_Files Logs; do mkdir -p "$WEBROOT/$d"; done
 
 export MONO_IOMAP=all
 cd "$BIN"
-mono SilentPrintSystemTray.exe 127.0.0.1 "$SERVICE" "${WEBROOT%/}" false
+mono SilentPrintSystemTray.exe "${HOSTIP:-127.0.0.1}" "$SERVICE" "${WEBROOT%/}" false
 exec xvfb-run -a -n "${TRAY_DISPLAY:-99}" -s "-screen 0 1280x800x24" sh -c '
   if command -v trayer >/dev/null; then trayer --edge top --align right --widthtype request --height 24 & fi
   exec mono SilentPrintSystemTray.exe "$@"' tray "$@"
