@@ -157,7 +157,6 @@ namespace Foreign.Tests
             string sToken = "launchertest" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string sPdf = pdfOfPages(1, sToken);
             FAPrinterSettings ps = pdfQueue(sToken);
-            ps.Duplex = System.Drawing.Printing.Duplex.Default;
             if (ps.PrintFileName == "" || ps.PrintFileName == null) ps.PrintFileName = "empty";
             string sSettings = sPdf + ".fps";
             FAFileFunctions.serialiseObjectOfTypeToPath(ps, ps.GetType(), sSettings);
