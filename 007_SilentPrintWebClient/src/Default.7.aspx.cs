@@ -638,10 +638,10 @@ namespace SilentPrintWebClient
                 try
                 {
                     bgUpdateStatusDiv.DoWork += new System.ComponentModel.DoWorkEventHandler(UpdateStatusDiv);
-                    // RunWorkerAsync queues UpdateStatusDiv on a thread-pool thread and returns at
-                    // once, so this handler may finish before the worker does. Dispose in the
-                    // finally block does not stop the queued work.
+                    // RunWorkerAsync queues UpdateStatusDiv on a thread-pool thread; the handler
+                    // waits for it so that its updates are rendered with this response.
                     bgUpdateStatusDiv.RunWorkerAsync();
+                    while (bgUpdateStatusDiv.IsBusy) System.Threading.Thread.Sleep(20);
                 }
                 catch (Exception ex)
                 {

@@ -434,7 +434,7 @@ namespace SilentPrintWebClient {
                 bServiceCallInProgress = true;
                 // The stop file only has to exist, so an empty file is written. StartTrayTimer
                 // removes it to let the tray timer run again.
-                using (var writer = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + @"\Results\stopTimer")) {
+                using (var writer = new StreamWriter(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Results", "stopTimer"))) {
                     writer.Write(@"");
                     SilentPrintTracer.Tracer.Trace("stopTimer file created in " + AppDomain.CurrentDomain.BaseDirectory + @"\Results");
                 }
@@ -469,7 +469,7 @@ namespace SilentPrintWebClient {
             try {
                 // The flag is cleared even if the stop file cannot be deleted.
                 bServiceCallInProgress = false;
-                FileInfo stopTimer = new FileInfo(AppDomain.CurrentDomain.BaseDirectory + @"\Results\stopTimer");
+                FileInfo stopTimer = new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Results", "stopTimer"));
                 // A missing stop file is not an error, so calling this twice is harmless.
                 if (stopTimer.Exists) {
                     stopTimer.Delete();

@@ -33,6 +33,15 @@ namespace WebClient.Tests
         }
 
         [Fact]
+        public void TimerTickRefreshesTheTaskList()
+        {
+            site.Get("Default.aspx");
+            service.Replies["http_func_tasks_get"] = a => FakeService.TaskList(new[] { "Delta", "True" });
+            string html = site.PostBack("__EVENTTARGET", "taskStatusTimer");
+            Assert.Contains("Images/TaskRunning.png' id='DeltaImage'", html);
+        }
+
+        [Fact]
         public void StartAllAndStopAllCallTheService()
         {
             site.Get("Default.aspx");
