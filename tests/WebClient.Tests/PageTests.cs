@@ -140,6 +140,21 @@ namespace WebClient.Tests
             Assert.Contains("<lines>10</lines>", service.Bodies[service.CallsTo("http_func_get_log").Single()]);
         }
 
+        [Fact]
+        public void BrowseAsksTheTrayAndTakesItsAnswer()
+        {
+            TrayIsRunning();
+            string computer = Environment.MachineName.ToLower();
+            string results = Path.Combine(site.Root, "Results");
+            site.Get("Default.aspx");
+            site.ClickImage("btnCreateTask");
+            site.Click("btnBrowseInputFolder");
+            Assert.Equal("input," + computer, File.ReadAllText(Path.Combine(results, "Dialogue_" + computer + ".txt")));
+            File.WriteAllText(Path.Combine(results, "Results_" + computer + ".txt"), "input,/data/watched\n");
+            string html = site.PostBack("__EVENTTARGET", "resultsTimer");
+            Assert.Contains("value=\"/data/watched\"", html);
+        }
+
         /// <summary>The tray marks itself present with ~/Results/open_&lt;computer name&gt;</summary>
         private void TrayIsRunning()
         {

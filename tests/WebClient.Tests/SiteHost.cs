@@ -116,7 +116,6 @@ namespace WebClient.Tests
         // ---- browser session ----
         private string cookie = "";
         public string Html = "";
-        private static int dump = 0;
 
         public void NewSession() { cookie = ""; Html = ""; }
 
@@ -131,7 +130,6 @@ namespace WebClient.Tests
             if (!string.IsNullOrEmpty(r[2])) cookie = r[2].Split(';')[0];
             if (r[0] != "200" && r[0] != "302") throw new Exception("HTTP " + r[0] + "\n" + r[1]);
             Html = r[1];
-            if (Environment.GetEnvironmentVariable("SPWEB_DUMP") != null) File.WriteAllText("/tmp/spweb-" + (++dump).ToString("000") + ".html", page + "?" + query + "\n" + body + "\n" + Html);
             return Html;
         }
 
