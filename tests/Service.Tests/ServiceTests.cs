@@ -29,6 +29,20 @@ namespace Service.Tests
             return x;
         }
 
+        /// <summary>
+        /// The task's worker removes its folder after the delete; a folder it leaves is removed
+        /// here so later runs do not load the task.
+        /// </summary>
+        private void deleteTask(string sName)
+        {
+            f.Get("http_func_config_delete/" + sName);
+            string sFolder = "/usr/share/SilentPrint3/tasks/" + sName;
+            if (!waitFor(() => !System.IO.Directory.Exists(sFolder)))
+            {
+                System.IO.Directory.Delete(sFolder, true);
+            }
+        }
+
         private static bool waitFor(Func<bool> test)
         {
             for (int i = 0; i < 150 && !test(); i++)
@@ -99,6 +113,7 @@ namespace Service.Tests
 
             XElement deleted = f.Get("http_func_config_delete/svc_test_cfg/svc_test_none");
             Assert.Equal(new[] { "deleted", "deletednot" }, deleted.Elements("task").Select(e => e.Value).ToArray());
+            Assert.True(waitFor(() => !System.IO.Directory.Exists("/usr/share/SilentPrint3/tasks/svc_test_cfg")));
         }
 
         [Fact]
@@ -112,7 +127,8 @@ namespace Service.Tests
             Assert.NotEqual("svc_test_twice", sNewName);
             Assert.Equal(sNewName, f.Get("http_func_config_get/" + sNewName).Element("task").Element("name").Value);
 
-            f.Get("http_func_config_delete/svc_test_twice/" + sNewName);
+            deleteTask("svc_test_twice");
+            deleteTask(sNewName);
         }
 
         [Theory]
@@ -152,7 +168,7 @@ namespace Service.Tests
             }
             finally
             {
-                f.Get("http_func_config_delete/svc_test_run");
+                deleteTask("svc_test_run");
             }
         }
 
@@ -171,7 +187,7 @@ namespace Service.Tests
             }
             finally
             {
-                f.Get("http_func_config_delete/svc_test_batch");
+                deleteTask("svc_test_batch");
             }
         }
 
