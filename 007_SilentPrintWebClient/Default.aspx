@@ -10,22 +10,22 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:UpdatePanel ID="HeaderUpdatePanel" runat="server" UpdateMode="Conditional"><ContentTemplate>
-          <asp:ImageButton ID="btnHome" runat="server" OnClick="btnHome_Click" ImageUrl="~/Images/blank.png" AlternateText="Home" />
-          <asp:ImageButton ID="btnUserAccount" runat="server" OnClick="btnUserAccount_Click" ImageUrl="~/Images/blank.png" AlternateText="Account" />
-          <asp:ImageButton ID="btnDownloads" runat="server" OnClick="btnDownloads_Click" ImageUrl="~/Images/blank.png" AlternateText="Downloads" />
-          <asp:ImageButton ID="btnSupport" runat="server" OnClick="btnSupport_Click" ImageUrl="~/Images/blank.png" AlternateText="Support" />
-          <asp:ImageButton ID="btnKnowledge" runat="server" OnClick="btnKnowledge_Click" ImageUrl="~/Images/blank.png" AlternateText="Knowledge" />
-          <asp:ImageButton ID="btnHelp" runat="server" OnClick="btnHelp_Click" ImageUrl="~/Images/blank.png" AlternateText="Help" />
+          <asp:ImageButton ID="btnHome" runat="server" OnClick="btnHome_Click" ImageUrl="~/Images/blank.png" AlternateText="Home" /><label for="btnHome">Home</label>
+          <asp:ImageButton ID="btnUserAccount" runat="server" OnClick="btnUserAccount_Click" ImageUrl="~/Images/blank.png" AlternateText="Account" /><label for="btnUserAccount">Account</label>
+          <asp:ImageButton ID="btnDownloads" runat="server" OnClick="btnDownloads_Click" ImageUrl="~/Images/blank.png" AlternateText="Downloads" /><label for="btnDownloads">Downloads</label>
+          <asp:ImageButton ID="btnSupport" runat="server" OnClick="btnSupport_Click" ImageUrl="~/Images/blank.png" AlternateText="Support" /><label for="btnSupport">Support</label>
+          <asp:ImageButton ID="btnKnowledge" runat="server" OnClick="btnKnowledge_Click" ImageUrl="~/Images/blank.png" AlternateText="Knowledge" /><label for="btnKnowledge">Knowledge</label>
+          <asp:ImageButton ID="btnHelp" runat="server" OnClick="btnHelp_Click" ImageUrl="~/Images/blank.png" AlternateText="Help" /><label for="btnHelp">Help</label>
         </ContentTemplate></asp:UpdatePanel>
         <div id="sidebar_left" runat="server">
-          <asp:ImageButton ID="btnStartProcessing" runat="server" OnClick="btnStartProcessing_Click" ImageUrl="~/Images/blank.png" AlternateText="Start all" />
-          <asp:ImageButton ID="btnStopProcessing" runat="server" OnClick="btnStopProcessing_Click" ImageUrl="~/Images/blank.png" AlternateText="Stop all" />
-          <asp:ImageButton ID="btnCreateTask" runat="server" OnClick="btnCreateTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Create task" />
-          <asp:ImageButton ID="btnBatchJobs" runat="server" OnClick="btnBatchJobs_Click" ImageUrl="~/Images/blank.png" AlternateText="Batch jobs" />
-          <asp:ImageButton ID="btnViewLogs" runat="server" OnClick="btnViewLogs_Click" ImageUrl="~/Images/blank.png" AlternateText="Logs" />
-          <asp:ImageButton ID="btnPreferences" runat="server" OnClick="btnPreferences_Click" ImageUrl="~/Images/blank.png" AlternateText="Preferences" />
-          <asp:ImageButton ID="btnLicence" runat="server" OnClick="btnLicence_Click" ImageUrl="~/Images/blank.png" AlternateText="Licence" />
-          <asp:ImageButton ID="btnReturnVersion" runat="server" OnClick="btnReturnVersion_Click" ImageUrl="~/Images/blank.png" AlternateText="About" />
+          <asp:ImageButton ID="btnStartProcessing" runat="server" OnClick="btnStartProcessing_Click" ImageUrl="~/Images/blank.png" AlternateText="Start all" /><label for="btnStartProcessing">Start all</label>
+          <asp:ImageButton ID="btnStopProcessing" runat="server" OnClick="btnStopProcessing_Click" ImageUrl="~/Images/blank.png" AlternateText="Stop all" /><label for="btnStopProcessing">Stop all</label>
+          <asp:ImageButton ID="btnCreateTask" runat="server" OnClick="btnCreateTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Create task" /><label for="btnCreateTask">Create task</label>
+          <asp:ImageButton ID="btnBatchJobs" runat="server" OnClick="btnBatchJobs_Click" ImageUrl="~/Images/blank.png" AlternateText="Batch jobs" /><label for="btnBatchJobs">Batch jobs</label>
+          <asp:ImageButton ID="btnViewLogs" runat="server" OnClick="btnViewLogs_Click" ImageUrl="~/Images/blank.png" AlternateText="Logs" /><label for="btnViewLogs">Logs</label>
+          <asp:ImageButton ID="btnPreferences" runat="server" OnClick="btnPreferences_Click" ImageUrl="~/Images/blank.png" AlternateText="Preferences" /><label for="btnPreferences">Preferences</label>
+          <asp:ImageButton ID="btnLicence" runat="server" OnClick="btnLicence_Click" ImageUrl="~/Images/blank.png" AlternateText="Licence" /><label for="btnLicence">Licence</label>
+          <asp:ImageButton ID="btnReturnVersion" runat="server" OnClick="btnReturnVersion_Click" ImageUrl="~/Images/blank.png" AlternateText="About" /><label for="btnReturnVersion">About</label>
         </div>
         <asp:UpdatePanel ID="contentPanel" runat="server" UpdateMode="Conditional"><ContentTemplate>
           <asp:Timer ID="resultsTimer" runat="server" OnTick="resultsTimer_Tick" Interval="1000" Enabled="false" />
@@ -374,13 +374,13 @@
           <asp:Label ID="lblServiceStatus" runat="server" />
           <div id="task_box" runat="server">
             <asp:Table ID="taskTable" runat="server" />
-            <asp:ImageButton ID="btnStartStopTask" runat="server" OnClick="btnStartStopTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Start / stop tasks" />
-            <asp:ImageButton ID="btnTaskStatus" runat="server" OnClick="btnTaskStatus_Click" ImageUrl="~/Images/blank.png" AlternateText="Task status" />
+            <asp:ImageButton ID="btnStartStopTask" runat="server" OnClick="btnStartStopTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Start / stop tasks" /><label for="btnStartStopTask">Start / stop tasks</label>
+            <asp:ImageButton ID="btnTaskStatus" runat="server" OnClick="btnTaskStatus_Click" ImageUrl="~/Images/blank.png" AlternateText="Task status" /><label for="btnTaskStatus">Task status</label>
             <asp:ImageButton ID="hidbtnTaskStatus" runat="server" OnClick="hidbtnTaskStatus_Click" ImageUrl="~/Images/blank.png" AlternateText="" style="display:none" />
-            <asp:ImageButton ID="btnEditTask" runat="server" OnClick="btnEditTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Edit task" />
-            <asp:ImageButton ID="btnAdvancedEditing" runat="server" OnClick="btnAdvancedEditing_Click" ImageUrl="~/Images/blank.png" AlternateText="Advanced editor" />
-            <asp:ImageButton ID="btnDeleteTask" runat="server" OnClick="btnDeleteTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Delete task" />
-            <asp:ImageButton ID="btnAddTask" runat="server" ImageUrl="~/Images/blank.png" AlternateText="Add task" />
+            <asp:ImageButton ID="btnEditTask" runat="server" OnClick="btnEditTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Edit task" /><label for="btnEditTask">Edit task</label>
+            <asp:ImageButton ID="btnAdvancedEditing" runat="server" OnClick="btnAdvancedEditing_Click" ImageUrl="~/Images/blank.png" AlternateText="Advanced editor" /><label for="btnAdvancedEditing">Advanced editor</label>
+            <asp:ImageButton ID="btnDeleteTask" runat="server" OnClick="btnDeleteTask_Click" ImageUrl="~/Images/blank.png" AlternateText="Delete task" /><label for="btnDeleteTask">Delete task</label>
+            <asp:ImageButton ID="btnAddTask" runat="server" ImageUrl="~/Images/blank.png" AlternateText="Add task" /><label for="btnAddTask">Add task</label>
           </div>
           <asp:HiddenField ID="hidTaskStatusClicked" runat="server" />
           <asp:HiddenField ID="hidTimerTicker" runat="server" />
@@ -389,7 +389,7 @@
         <asp:UpdatePanel ID="serviceStatusPanel" runat="server" UpdateMode="Conditional"><ContentTemplate>
           <asp:Panel ID="pnlServiceStatus" runat="server" Visible="false">
             <asp:Label ID="lblToolTip" runat="server" />
-            <asp:ImageButton ID="btnRefresh" runat="server" OnClick="btnRefresh_Click" ImageUrl="~/Images/blank.png" AlternateText="Refresh" />
+            <asp:ImageButton ID="btnRefresh" runat="server" OnClick="btnRefresh_Click" ImageUrl="~/Images/blank.png" AlternateText="Refresh" /><label for="btnRefresh">Refresh</label>
           </asp:Panel>
         </ContentTemplate></asp:UpdatePanel>
         <asp:Label ID="lblAlertMessage" runat="server" />
