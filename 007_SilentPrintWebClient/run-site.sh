@@ -49,6 +49,8 @@ http {
         root $SITE_DIR;
         index Default.aspx;
         location ~ ^/(Images|Scripts)/ { }
+        # The tray opens the site through the web server's application redirect
+        location ~ ^/GoToApplication\.aspx/[^/]*/?(.*)\$ { return 302 /\$1\$is_args\$args; }
         location / {
             fastcgi_pass 127.0.0.1:$FASTCGI_PORT;
             include /etc/nginx/fastcgi_params;
@@ -63,5 +65,9 @@ NGINX
 MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$SITE_DIR"/ /socket=tcp:127.0.0.1:$FASTCGI_PORT \
     > "$RUN_DIR/logs/fastcgi.log" 2>&1 &
 echo $! > "$RUN_DIR/fastcgi.pid"
+for i in $(seq 60); do
+    bash -c "echo > /dev/tcp/127.0.0.1/$FASTCGI_PORT" 2>/dev/null && break
+    sleep 0.5
+done
 nginx -c "$RUN_DIR/nginx.conf" -p "$RUN_DIR"
 echo "Web client: http://127.0.0.1:$SITE_PORT/Default.aspx"
