@@ -42,7 +42,7 @@ namespace WebClient.Tests
             Replies["http_func_handshake"] = a => "<return name=\"Client Service Handshake\"><name>FARemoteService_SilentPrint_Business</name></return>";
             Replies["http_func_tasks_get"] = a => TaskList(new[] { "Alpha", "False" }, new[] { "Beta", "True" });
             Replies["http_func_status"] = a => "<return name=\"SilentPrint3 Service\"><status>Started</status></return>";
-            Replies["http_func_licence_check"] = a => "<return name=\"http_func_licence_check\"><status>unlicenced</status><message>No licence</message><email /><expiry /></return>";
+            Replies["http_func_licence_check"] = a => "<return name=\"http_func_licence_check\"><status>unlicenced</status><email /><expiry /></return>";
             Replies["http_func_config_get"] = a => "<return>" + Task(a) + "</return>";
             Replies["http_func_get_blank_task_template"] = a => "<return><tasks>" + Task(a) + "</tasks></return>";
             Replies["http_func_get_all_local_printers"] = a => "<return name=\"http_func_get_all_local_printers\"><printers><name>PDF</name></printers></return>";

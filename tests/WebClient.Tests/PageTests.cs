@@ -189,13 +189,17 @@ namespace WebClient.Tests
             Assert.Contains("id=\"ddSavedBatchJobs\"", html);
         }
 
-        [Fact]
-        public void LicenceActivationGivesTheServicesRefusal()
+        [Theory]
+        [InlineData("unlicenced", "http_func_licence_activate")]
+        [InlineData("licenced", "http_func_licence_deactivate")]
+        public void LicenceScreenShowsTheStatusAndPassesOnTheServicesRefusal(string status, string function)
         {
+            service.Replies["http_func_licence_check"] = a => "<return name=\"http_func_licence_check\"><status>" + status + "</status><email /><expiry /></return>";
             site.Get("Default.aspx");
-            site.ClickImage("btnLicence");
-            string html = site.Click("btnActivateDeactivate", "txtUserName", "user@example.com", "txtUserPassword", "secret");
-            Assert.NotEmpty(service.CallsTo("http_func_licence_activate"));
+            string html = site.ClickImage("btnLicence");
+            Assert.Contains(status.ToUpper(), site.Text("lblLicenceStatusDescription"));
+            html = site.Click("btnActivateDeactivate", "txtUserName", "user@example.com", "txtUserPassword", "secret");
+            Assert.NotEmpty(service.CallsTo(function));
             Assert.Contains("The licence server refused the request", html);
         }
 
