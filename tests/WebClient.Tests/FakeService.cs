@@ -96,7 +96,8 @@ namespace WebClient.Tests
                    "<inputs>" + Output("FAInput_Folder", "Watch Folder", "/tmp/in", f + "/in").Replace("<variables>", "<variables><variable><name>func_var_bool_recursive</name><value>False</value><type>BOOL</type></variable>")
                        .Replace("<filematch />", "<filematch><variable><name>func_var_file_extension</name><value>pdf</value><type>STRING</type><logic>EQUALS_CASE_INSENSITIVE</logic><grouplogic>OR</grouplogic></variable></filematch>") + "</inputs>" +
                    "<processes>" + Output("FAProcess_BatchFileSort", "Batch Sorter", "", f + "/sort") + "</processes>" +
-                   "<outputs>" + Output("FAOutput_PrinterCombi", "Printer", "PDF", f + "/print") + Output("FAOutput_ConvertToPDF", "ToPDF", "/tmp/pdf", f + "/pdf") +
+                   "<outputs>" + Output("FAOutput_PrinterCombi", "Printer", "PDF", f + "/print").Replace("<variables>",
+                       "<variables><variable><name>func_var_int_txt_margin_top_mm</name><value>0</value><type>INT</type></variable>") + Output("FAOutput_ConvertToPDF", "ToPDF", "/tmp/pdf", f + "/pdf") +
                    Output("FAOutput_FailedFolder", "Failed Files", "/tmp/fail", f + "/fail") + Output("FAOutput_Folder", "Archive", "/tmp/out", f + "/out") +
                    Output("FAOutput_DeleteFromPending", "Clean Up", "", f + "/clean") + "</outputs></task>";
         }

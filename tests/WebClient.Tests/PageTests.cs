@@ -172,6 +172,16 @@ namespace WebClient.Tests
         }
 
         [Fact]
+        public void TextFileMarginsAreSavedIntoEachTask()
+        {
+            service.Replies["http_func_tasks_get"] = a => FakeService.TaskList(new[] { "Alpha", "False" });
+            site.Get("Default.aspx");
+            site.ClickImage("btnPreferences");
+            site.Click("btnSaveTxtFilePreferences", "txtTopTxtFileMargin", "12", "txtBottomTxtFileMargin", "0", "txtLeftTxtFileMargin", "0", "txtRightTxtFileMargin", "0");
+            Assert.Contains("<name>func_var_int_txt_margin_top_mm</name><value>12</value>", service.Bodies["http_func_config_set/Alpha"]);
+        }
+
+        [Fact]
         public void AdvancedEditorShowsTheTaskTree()
         {
             site.Get("Default.aspx");
@@ -179,6 +189,8 @@ namespace WebClient.Tests
             string html = site.PostBack("__EVENTTARGET", "ddAdvEditorTaskList", "ddAdvEditorTaskList", "Alpha");
             Assert.Contains("Watch Folder", html);
             Assert.Contains("Failed Files", html);
+            site.PostBack("__EVENTTARGET", "txtAdvEditorIPOSource", "txtAdvEditorIPOSource", "/data/new");
+            Assert.Contains("<name>Watch Folder</name><processfolder>/var/spool/sp/Alpha/in</processfolder><source>/data/new</source>", service.Bodies["http_func_config_set/Alpha"]);
         }
 
         [Fact]
