@@ -194,11 +194,14 @@ namespace WebClient.Tests
         }
 
         [Fact]
-        public void BatchJobsScreenOpens()
+        public void SaveABatchJob()
         {
             site.Get("Default.aspx");
-            string html = site.ClickImage("btnBatchJobs");
-            Assert.Contains("id=\"ddSavedBatchJobs\"", html);
+            site.ClickImage("btnBatchJobs");
+            site.Click("btnNewBatchJob");
+            string html = site.Click("btnSaveBatchJob", "txtNewBatchJobName", "Job one", "hidBatchFileList", "/data/a.pdf,/data/b.pdf", "ddBatchTaskList", "Alpha");
+            Assert.Contains("Batch job saved successfully", html);
+            Assert.Equal("/data/a.pdf,/data/b.pdf,task=Alpha", File.ReadAllText(Path.Combine(site.Root, "Job_Files", "Job one.txt")));
         }
 
         [Theory]
