@@ -238,7 +238,7 @@ namespace MireTra.Native.IPOs.Inputs
                 sExtractPath = sExtractPath + f.getOriginalFileNameWithoutExtension() + "\\";
                 sExtractPath = FAFileFunctions.getUniquePath(sExtractPath);
                 String sBase = Path.GetFullPath(sExtractPath);
-                if (!sBase.EndsWith("\\")) { sBase += "\\"; }
+                if (!sBase.EndsWith("\\") && !sBase.EndsWith(Path.DirectorySeparatorChar.ToString())) { sBase += "\\"; }
                 foreach (ZipEntry entry in zip)
                 {
                     String sEntryName = entry.FileName.Replace('/', '\\').TrimStart('\\');
@@ -247,7 +247,7 @@ namespace MireTra.Native.IPOs.Inputs
                     // entry is checked before anything is written, so a rejected archive leaves no
                     // partial output. The trailing slash on the target lets an entry that resolves
                     // exactly to the base folder pass.
-                    if (!(sTarget + "\\").StartsWith(sBase, StringComparison.OrdinalIgnoreCase))
+                    if (!(sTarget + Path.DirectorySeparatorChar).StartsWith(sBase, StringComparison.OrdinalIgnoreCase))
                     {
                         throw new IOException("Archive entry leads outside the extraction folder: " + entry.FileName);
                     }
@@ -945,8 +945,8 @@ namespace MireTra.Native.IPOs.Inputs
                                                                         if (diCurrentDir != null && diCurrentDir.Exists)
                                                                         {
                                                                             DirectoryInfo diRootIn = new DirectoryInfo(getFolderPath());
-                                                                            String sRootPath = diRootIn.FullName;
-                                                                            String sCurrentDirPath = diCurrentDir.FullName;
+                                                                            String sRootPath = diRootIn.FullName.Replace('/', '\\');
+                                                                            String sCurrentDirPath = diCurrentDir.FullName.Replace('/', '\\');
                                                                             if (sRootPath.EndsWith("\\") && !sCurrentDirPath.EndsWith("\\"))
                                                                             {
                                                                                 sCurrentDirPath += "\\";

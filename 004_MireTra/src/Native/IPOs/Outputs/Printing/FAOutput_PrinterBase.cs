@@ -214,8 +214,8 @@ namespace MireTra.Native.IPOs.Outputs.Printing {
           pSet.PrintToFile = b;
           // The folder gets a trailing backslash so the file name can be joined to it, for example
           // "C:\out" becomes "C:\out\".
-          if (!s.EndsWith("\\"))
-            s += "\\";
+          if (!s.EndsWith("\\") && !s.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+            s += System.IO.Path.DirectorySeparatorChar;
 
           FAFileFunctions.createSubDirectoryInPath(s);
 

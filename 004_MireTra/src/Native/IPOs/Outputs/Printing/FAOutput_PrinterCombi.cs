@@ -1325,7 +1325,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
                     //Create a serialised file from the printer settings
                     FAFileFunctions.serialiseObjectOfTypeToPath(ps, ps.GetType(), sSerialisedSettingFile);
 
-                    FAProcessFunctions.launchExecutableWithArgs(FAProcessFunctions.getCurrentExecutableDirectory() + "\\Foreign.Launcher", false, new string[] { "\"" + f.getPath() + "\"", "\"" + sSerialisedSettingFile + "\"" });
+                    FAProcessFunctions.launchExecutableWithArgs(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Foreign.Launcher.exe"), false, new string[] { "\"" + f.getPath() + "\"", "\"" + sSerialisedSettingFile + "\"" });
                 }
                 catch (Exception ex)
                 {
