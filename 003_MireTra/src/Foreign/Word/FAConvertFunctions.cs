@@ -64,7 +64,7 @@ namespace MireTra.Foreign.Word
             return pdf;
         }
 
-        public static string toPDF(string sPath, string sOutPath)
+        public static string toPDF(string sPath, string sOutPath, Aspose.Words.Saving.PdfSaveOptions options = null)
         {
             FAAsposeLicence.setLicence();
 
@@ -78,7 +78,7 @@ namespace MireTra.Foreign.Word
 
             Aspose.Words.Document doc = new Aspose.Words.Document(sPath);
             doc.Unprotect();
-            Aspose.Words.Saving.PdfSaveOptions options = new Aspose.Words.Saving.PdfSaveOptions();
+            options = options ?? new Aspose.Words.Saving.PdfSaveOptions();
 
             doc.Save(sNewPath, options);
 

@@ -544,7 +544,7 @@ namespace MireTra.Native.IPOs.Outputs
                     sPDFSubPath = FAFileFunctions.getUniqueName(sPDFSubPath, "");
                 }
 
-                sPDFSubPath = MireTra.Foreign.Word.FAConvertFunctions.toPDF(f.getPath(), sPDFSubPath);
+                sPDFSubPath = MireTra.Foreign.Word.FAConvertFunctions.toPDF(f.getPath(), sPDFSubPath, getWordPDFSavingOptions(f));
             }
 
             return sPDFSubPath;
