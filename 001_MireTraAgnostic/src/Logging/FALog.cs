@@ -563,8 +563,8 @@ namespace MireTra.Agnostic.Logging
         {
             bCopyingReadingLog = true;
             copyLogForReading();
-            // DTD parsing must be on, or the entity holding the lines is not expanded.
-            XmlReader reader = XmlReader.Create(sReadingBasePath, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Parse });
+            // DTD parsing and a resolver must be on, or the entity holding the lines is not expanded.
+            XmlReader reader = XmlReader.Create(sReadingBasePath, new XmlReaderSettings() { DtdProcessing = DtdProcessing.Parse, XmlResolver = new XmlUrlResolver() });
             XDocument d = null;
             try
             {
