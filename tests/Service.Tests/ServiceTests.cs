@@ -57,7 +57,7 @@ namespace Service.Tests
         {
             XElement r = f.Get("http_func_handshake/anything");
 
-            Assert.Equal("http_func_handshake", r.Attribute("name").Value);
+            Assert.Equal("Client Service Handshake", r.Attribute("name").Value);
             Assert.Equal("FARemoteService_SilentPrint_Business", r.Element("name").Value);
         }
 
@@ -72,7 +72,7 @@ namespace Service.Tests
             Assert.Equal(50, listed.Length);
 
             XElement man = f.Get("http_func_man/http_func_tasks_get");
-            Assert.Equal("http_func_tasks_get", man.Element("func").Element("funcname").Value);
+            Assert.Equal("http_func_tasks_get", man.Element("func").Element("funcName").Value);
         }
 
         [Fact]
@@ -102,7 +102,7 @@ namespace Service.Tests
         public void ConfigAdd_Get_Delete_OfABlankTask()
         {
             XElement added = f.Post("http_func_config_add/svc_test_cfg", blankTask("svc_test_cfg").ToString());
-            Assert.Equal("added", added.Element("task").Value);
+            Assert.Equal("Added", added.Element("Task").Value);
 
             XElement tasks = f.Get("http_func_tasks_get/svc_test_cfg");
             Assert.Equal("False", tasks.Element("task").Element("reserved").Value);
@@ -112,7 +112,7 @@ namespace Service.Tests
             Assert.Equal(5, config.Element("task").Element("outputs").Elements().Count());
 
             XElement deleted = f.Get("http_func_config_delete/svc_test_cfg/svc_test_none");
-            Assert.Equal(new[] { "deleted", "deletednot" }, deleted.Elements("task").Select(e => e.Value).ToArray());
+            Assert.Equal(new[] { "deleted", "deletednot" }, deleted.Elements("Task").Select(e => e.Value).ToArray());
             Assert.True(waitFor(() => !System.IO.Directory.Exists("/usr/share/SilentPrint3/tasks/svc_test_cfg")));
         }
 
@@ -122,8 +122,8 @@ namespace Service.Tests
             f.Post("http_func_config_add/svc_test_twice", blankTask("svc_test_twice").ToString());
             XElement again = f.Post("http_func_config_add/svc_test_twice", blankTask("svc_test_twice").ToString());
 
-            Assert.Equal("renamed", again.Element("task").Value);
-            string sNewName = again.Element("task").Attribute("taskname").Value;
+            Assert.Equal("renamed", again.Element("Task").Value);
+            string sNewName = again.Element("Task").Attribute("taskname").Value;
             Assert.NotEqual("svc_test_twice", sNewName);
             Assert.Equal(sNewName, f.Get("http_func_config_get/" + sNewName).Element("task").Element("name").Value);
 
@@ -155,7 +155,7 @@ namespace Service.Tests
                 Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
 
                 Assert.True(FATaskHandler.prepper());
-                XElement status = f.Get("http_func_tasks_status").Element("tasks").Elements("task").First(t => t.Attribute("taskname").Value == "svc_test_run");
+                XElement status = f.Get("http_func_tasks_status").Element("tasks").Elements("Task").First(t => t.Attribute("taskname").Value == "svc_test_run");
                 Assert.Equal("File Prepper", status.Element("outputs").Element("output").Attribute("name").Value);
 
                 f.Get("http_func_task_stop/svc_test_run");
@@ -179,7 +179,7 @@ namespace Service.Tests
             try
             {
                 XElement r = f.Post("http_func_in_manual_batch", "<batches><task name=\"svc_test_batch\"><batch name=\"b1\" /></task></batches>");
-                Assert.Equal("files added", r.Element("task").Value);
+                Assert.Equal("files Added", r.Element("Task").Value);
                 Assert.True(System.IO.File.Exists("/usr/share/SilentPrint3/tasks/svc_test_batch/srv/in/_svc_test_batchb1.spb"));
 
                 XElement bad = f.Post("http_func_in_manual_batch", "<batches><task name=\"svc_test_batch\"><batch name=\"/../../b2\" /></task></batches>");
@@ -194,7 +194,7 @@ namespace Service.Tests
         [Fact]
         public void Status_And_ServiceStatus_Answer()
         {
-            Assert.NotNull(f.Get("http_func_status").Element("status"));
+            Assert.NotNull(f.Get("http_func_status").Element("Status"));
             Assert.Contains(f.Get("http_func_service_status").Element("service").Value, new[] { "UNSTARTED", "STARTED", "ERRORED" });
         }
 
@@ -202,7 +202,7 @@ namespace Service.Tests
         public void Licence_IsNotLicensed_AndActivationIsRefused()
         {
             Assert.NotEqual("LICENCED", f.Get("http_func_get_lic_status").Element("licence").Value);
-            Assert.NotEqual("LICENCED", f.Get("http_func_licence_check").Element("status").Value);
+            Assert.NotEqual("LICENCED", f.Get("http_func_licence_check").Element("Status").Value);
             Assert.NotNull(f.Get("http_func_licence_activate").Element("error"));
         }
 

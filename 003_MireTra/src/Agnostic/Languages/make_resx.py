@@ -15,6 +15,18 @@ from xml.sax.saxutils import escape
 HERE = os.path.dirname(os.path.abspath(__file__))
 ENG_TEXT = {
     "func_noun_proc_folder": "processfolder",
+    "func_noun_task": "Task",
+    "func_verb_added": "Added",
+    "func_verb_updated": "Updated",
+    "http_func_handshake": "Client Service Handshake",
+    "http_noun_result": "Return",
+    "http_noun_name": "Name",
+    "http_noun_version": "Version",
+    "http_noun_copyright": "Copyright",
+    "http_noun_framework": "Framework",
+    "http_noun_status": "Status",
+    "http_noun_status_started": "Started",
+    "http_noun_status_stopped": "Stopped",
     "service_msg_local_access_only": "Non-local access to service prohibited.",
     "err_credentials_invalid": "The credential file could not be read or was invalid",
     "err_task_licence_mismatch_1p": "The task {0} is not compatible with the licence on this machine",
