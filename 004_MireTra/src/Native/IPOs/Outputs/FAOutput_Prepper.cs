@@ -179,7 +179,8 @@ namespace MireTra.Native.IPOs.Outputs
 
             // Any extension that is not listed, including one that does not parse to a known type,
             // falls to the text branch.
-            switch ((eFileTypesSupportedPrinting)FATypeConversionFunctions.stringValueToEnum(fileExtension, typeof(eFileTypesSupportedPrinting)))
+            eFileTypesSupportedPrinting eFileType;
+            switch (Enum.TryParse(fileExtension, true, out eFileType) ? eFileType : eFileTypesSupportedPrinting.txt)
             {
                 case eFileTypesSupportedPrinting.pdf:
                     // PDFs are marked in place, so the converted path stays empty and the file
