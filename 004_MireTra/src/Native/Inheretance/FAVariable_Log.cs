@@ -33,8 +33,9 @@ namespace MireTra.Native.Inheretance
         {
             if (bEnableFileLogging)
                 fLog = new FALog(sLogBase, sType);
-            // An empty id is not stored, so any log id variable is left as it was.
-            storeDetails("", sLogBase, bEnableFileLogging);
+            // Without a log no id is made there, so one is stored here; with a log, an empty id is
+            // not stored, so any log id variable is left as it was.
+            storeDetails(bEnableFileLogging ? "" : sType + "_" + new MireTra.Agnostic.ID.FAID().ToString(), sLogBase, bEnableFileLogging);
         }
 
         /// <summary>
@@ -101,7 +102,7 @@ namespace MireTra.Native.Inheretance
         { if (fLog != null) fLog.deleteCache(false); }
 
         public string getID()                                                 
-        { if (fLog != null) return fLog.getID(); return ""; }
+        { if (fLog != null) return fLog.getID(); return hasVariable(LANG.func_var_log_id) ? getVariableByName(LANG.func_var_log_id).getValue() : ""; }
 
         public string getType()                                               
         { if (fLog != null) return fLog.getType(); return ""; }
