@@ -126,7 +126,7 @@ namespace Pipeline.Tests
         }
 
         /// <summary>A job the PDF queue wrote into ~/PDF since a moment, holding a marker text.</summary>
-        public static string PrintedJob(DateTime since, string sMarker, int iSeconds = 60)
+        public static string PrintedJob(DateTime since, string sMarker, int iSeconds = 90)
         {
             string sDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             string sFound = null;

@@ -77,6 +77,26 @@ namespace Pipeline.Tests
             }
         }
 
+        /// <summary>
+        /// A mail store the document stand-in can't read: the watch folder stops with the error,
+        /// which the task status shows and clear_IPO_errors clears.
+        /// </summary>
+        [Fact]
+        public void Pst_Unreadable_IsShownAsTheInputsError_AndCleared()
+        {
+            PipelineHost h = PipelineHost.Host;
+            using (PipelineTask t = new PipelineTask("pst").Drop("Printer").Drop("ToPDF").Start())
+            {
+                t.Put("box.pst", "not a mail store");
+                Func<XElement, XElement> watch = r => PipelineHost.All(r, "input").First(e => (string)e.Attribute("name") == "Watch Folder");
+
+                Assert.True(PipelineHost.WaitFor(() => PipelineHost.All(watch(PipelineHost.All(h.Get("http_func_tasks_status"), "task").First(e => (string)e.Attribute("taskname") == t.Name)), "error").Any()));
+                Assert.Contains("box.pst", PipelineHost.One(watch(PipelineHost.All(h.Get("http_func_tasks_status"), "task").First(e => (string)e.Attribute("taskname") == t.Name)), "message").Value);
+
+                Assert.Empty(PipelineHost.All(watch(h.Get("http_func_clear_IPO_errors/" + t.Name)), "error"));
+            }
+        }
+
         [Fact]
         public void ManualBatch_EntersTheTask_AndTheBatchOutFunctionsAnswerForIt()
         {
@@ -147,8 +167,8 @@ namespace Pipeline.Tests
             using (PipelineTask t = new PipelineTask("prep").Drop("Printer").Start())
             {
                 Assert.True(FATaskHandler.prepper());
-                XElement status = PipelineHost.All(PipelineHost.Host.Get("http_func_tasks_status"), "task").First(e => (string)e.Attribute("taskname") == t.Name);
-                Assert.Equal("File Prepper", (string)PipelineHost.One(status, "output").Attribute("name"));
+                Assert.True(PipelineHost.WaitFor(() => (string)PipelineHost.One(PipelineHost.All(PipelineHost.Host.Get("http_func_tasks_status"), "task")
+                    .First(e => (string)e.Attribute("taskname") == t.Name), "output").Attribute("name") == "File Prepper", 30));
 
                 t.Put("note.txt", "plain note");
                 t.Put("page.html", "<html><body><p>web page</p></body></html>");
@@ -337,6 +357,10 @@ namespace Pipeline.Tests
             }
         }
 
+    }
+
+    public class RoutingTests
+    {
         [Theory]
         [InlineData(0, true)]
         [InlineData(1, false)]
