@@ -158,8 +158,9 @@ namespace Pipeline.Tests
     public class PrepperTests
     {
         /// <summary>
-        /// Unlicensed, the started task has the prepper as its first output: a text file goes on
-        /// watermarked in place, an HTML page is converted to a watermarked PDF.
+        /// Unlicensed, the started task has the prepper as its first output: a text file, and a file
+        /// of a type it has no converter for, go on watermarked in place; an HTML page is converted
+        /// to a watermarked PDF.
         /// </summary>
         [Fact]
         public void Unlicensed_PrepperIsFirst_AndWatermarksEachFile()
@@ -171,10 +172,13 @@ namespace Pipeline.Tests
                     .First(e => (string)e.Attribute("taskname") == t.Name), "output").Attribute("name") == "File Prepper", 30));
 
                 t.Put("note.txt", "plain note");
+                t.Put("trace.log", "a type outside the printable ones");
                 t.Put("page.html", "<html><body><p>web page</p></body></html>");
 
                 Assert.True(t.WaitOut("note.txt"));
                 Assert.StartsWith("UNLICENSED COPY", File.ReadAllText(Path.Combine(t.Out, "note.txt")));
+                Assert.True(t.WaitOut("trace.log"));
+                Assert.StartsWith("UNLICENSED COPY", File.ReadAllText(Path.Combine(t.Out, "trace.log")));
                 Assert.True(PipelineHost.WaitFor(() => PipelineHost.PdfText(t.Pdf("page.pdf")) != null));
                 string sPage = PipelineHost.PdfText(t.Pdf("page.pdf"));
                 Assert.Contains("UNLICENSED", sPage);
