@@ -14,8 +14,9 @@ namespace Pipeline.Tests
 {
     /// <summary>
     /// One service for the whole run, started as Program's /r mode starts it (FAFlavours, OnStart
-    /// with a free port), with reserved tasks enabled and the licence server address at 127.0.0.1
-    /// where nothing listens. Shared by every test class so the classes run in parallel; stopped
+    /// with a free port), with the licence server address at 127.0.0.1 where nothing listens.
+    /// Reserved tasks stay off: the log archivist would take the logs the tests read. Shared by
+    /// every test class so the classes run in parallel; stopped
     /// and its settings file put back when the test process ends.
     /// </summary>
     public sealed class PipelineHost
@@ -34,7 +35,7 @@ namespace Pipeline.Tests
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
             sSavedSettings = File.Exists(SettingsPath) ? File.ReadAllText(SettingsPath) : null;
-            File.WriteAllText(SettingsPath, "<settings><reserved>true</reserved><address>http://127.0.0.1:1/lic/</address></settings>");
+            File.WriteAllText(SettingsPath, "<settings><address>http://127.0.0.1:1/lic/</address></settings>");
 
             int iPort = 17283;
             while (!isFree(iPort))
