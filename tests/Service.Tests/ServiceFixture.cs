@@ -77,6 +77,10 @@ namespace Service.Tests
             {
                 File.WriteAllText(SettingsPath, sSavedSettings);
             }
+            else
+            {
+                File.Delete(SettingsPath);
+            }
         }
     }
 }
