@@ -76,24 +76,35 @@ namespace Pipeline.Tests
 
         public XElement Get(string sPath)
         {
-            return call(w => w.DownloadString(BaseUrl + sPath));
+            return call(w => w.DownloadString(BaseUrl + sPath), true);
         }
 
         public XElement Post(string sPath, string sBody)
         {
-            return call(w => w.UploadString(BaseUrl + sPath, sBody));
+            return call(w => w.UploadString(BaseUrl + sPath, sBody), false);
         }
 
-        /// <summary>The service answers "busy" while it parses another request: asked again, as its clients do.</summary>
-        private static XElement call(Func<WebClient, string> f)
+        /// <summary>
+        /// The service answers "busy" while it parses another request, and its listener may drop a
+        /// connection when many come at once: asked again, as its clients do (a dropped post is not
+        /// sent twice).
+        /// </summary>
+        private static XElement call(Func<WebClient, string> f, bool bAgainWhenDropped)
         {
             XElement r = null;
             for (int i = 0; i < 200 && (r == null || r.Name.LocalName == "busy"); i++)
             {
-                if (r != null) Thread.Sleep(50);
-                using (WebClient w = new WebClient())
+                if (i > 0) Thread.Sleep(50);
+                try
                 {
-                    r = XDocument.Parse(f(w)).Root;
+                    using (WebClient w = new WebClient())
+                    {
+                        r = XDocument.Parse(f(w)).Root;
+                    }
+                }
+                catch (WebException) when (bAgainWhenDropped && i < 20)
+                {
+                    r = null;
                 }
             }
             return r;
@@ -277,6 +288,7 @@ namespace Pipeline.Tests
         {
             try { h.Get("http_func_config_delete/" + Name); } catch (WebException) { }
             try { Directory.Delete(Root, true); } catch (IOException) { }
+            try { Directory.Delete(Path.Combine(MireTra.Native.Tasks.FATask.getProcessingFolder(), Name), true); } catch (IOException) { }
         }
     }
 }

@@ -56,6 +56,7 @@ namespace Pipeline.Tests
                 Assert.True(t.WaitOut("pack/z2.txt"));
                 Assert.True(t.WaitOut("sub/s.txt"));
                 Assert.True(t.WaitOut("m.msg"));
+                Assert.True(PipelineHost.WaitFor(() => PipelineHost.PdfText(t.Pdf("m.pdf")) != null));
                 Assert.Contains("body of the mail", PipelineHost.PdfText(t.Pdf("m.pdf")));
                 Assert.False(File.Exists(Path.Combine(t.In, "pack.zip")));
             }
