@@ -43,6 +43,9 @@ namespace Pipeline.Tests
                 iPort++;
             }
 
+            // Mono fills its printer list on first use without a lock: filled once here, so the
+            // first files of tasks started together don't race to fill it.
+            new System.Drawing.Printing.PrinterSettings();
             Family.setFlavourDetails();
             Service = FAFlavours.getNewRemoteService();
             Service.OnStart(new[] { iPort.ToString() });

@@ -120,6 +120,15 @@ namespace Pipeline.Tests
         }
     }
 
+    /// <summary>
+    /// The printing tests run by themselves after the others: Mono's printer list
+    /// (PrintingServicesUnix) is emptied and refilled on every InstalledPrinters call without a
+    /// lock, so printing while other tasks make printer settings can fail their files.
+    /// </summary>
+    [CollectionDefinition("Printing", DisableParallelization = true)]
+    public class PrintingCollection { }
+
+    [Collection("Printing")]
     public class BatchTests
     {
         /// <summary>
@@ -188,6 +197,7 @@ namespace Pipeline.Tests
         }
     }
 
+    [Collection("Printing")]
     public class PrinterTests
     {
         /// <summary>Copies, orientation and paper size reach the PDF queue's job.</summary>
