@@ -67,6 +67,10 @@ namespace Pipeline.Tests
             {
                 File.WriteAllText(SettingsPath, sSavedSettings);
             }
+            else
+            {
+                File.Delete(SettingsPath);
+            }
         }
 
         private static bool isFree(int iPort)
