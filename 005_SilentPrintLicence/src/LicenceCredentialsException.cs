@@ -5,7 +5,7 @@ namespace SilentPrintLicence
     /// <summary>
     /// An exception that occurs when the credentials file content is invalid.
     /// </summary>
-    public class LicenceCredentialsException : Exception
+    public partial class LicenceCredentialsException : Exception
     {
 		/// <summary>
 		/// Creates a new instance of the <see cref="LicenceCredentialsException"/> class with the specified error
@@ -21,8 +21,5 @@ namespace SilentPrintLicence
         public LicenceCredentialsException(string message, Exception innerException) : base(message, innerException)
         {
         }
-
-        public LicenceCredentialsException() : base() { }
-        public LicenceCredentialsException(string argMessage) : base(argMessage) { }
     }
 }

@@ -5,7 +5,7 @@ namespace SilentPrintLicence
     /// <summary>
     /// An exception that occurs when the licence details are invalid.
     /// </summary>
-    public class LicenceException : Exception
+    public partial class LicenceException : Exception
     {
         /// <summary>
         /// Creates a new instance of the <see cref="LicenceException"/> class with the specified error
@@ -21,11 +21,5 @@ namespace SilentPrintLicence
         public LicenceException(string message, Exception innerException) : base(message, innerException)
         {
         }
-
-        /// <summary>
-        /// Raised when the service rejects an activation or deactivation request.
-        /// </summary>
-        public LicenceException() : base() {}
-        public LicenceException(string argMessage) : base(argMessage) {}
     }
 }

@@ -5,7 +5,7 @@ namespace SilentPrintLicence
     /// <summary>
     /// An exception that occurs when a web response returns a non-OK status code.
     /// </summary>
-    public class WebResponseException : Exception
+    public partial class WebResponseException : Exception
     {
         /// <summary>
         /// Creates a new instance of the <see cref="WebResponseException"/> class with the specified error message
@@ -21,11 +21,5 @@ namespace SilentPrintLicence
         public WebResponseException(string message, Exception innerException) : base(message, innerException)
         {
         }
-
-        /// <summary>
-        /// Raised when the service gives an empty reply or reports an error or message.
-        /// </summary>
-        public WebResponseException() : base() {}
-        public WebResponseException(string argMessage) : base(argMessage) {}
     }
 }

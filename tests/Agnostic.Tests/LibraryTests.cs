@@ -79,7 +79,7 @@ namespace Agnostic.Tests
         [Fact]
         public void PasswordEncryptionRoundTripsAndRefusesTamperedText()
         {
-            string sPass = "LICENCE_SALT_PLACEHOLDER";
+            string sPass = "test password";
             string sEnc = FASecurityFunctions.encryptStringWithPassword("secret text", sPass);
             Assert.NotEqual(sEnc, FASecurityFunctions.encryptStringWithPassword("secret text", sPass));
             Assert.Equal("secret text", FASecurityFunctions.decryptStringWithPassword(sEnc, secure(sPass)));
@@ -93,12 +93,13 @@ namespace Agnostic.Tests
         public void CredentialsSavedToFileLoadBack()
         {
             string sPath = tempFile(".cred");
-            FACredentials c = new FACredentials(secure("FA_SP3_2"));
+            FACredentials c = new FACredentials(secure("TEST_PRODUCT_ID"));
             c.setEmail("user@example.com");
             c.setPass(secure("a password"));
             c.saveCredentialsToFile(sPath);
-            FACredentials d = new FACredentials(secure("FA_SP3_2"));
+            FACredentials d = new FACredentials(secure("TEST_PRODUCT_ID"));
             d.loadCredentialsFromFile(sPath);
+            File.Delete(sPath);
             Assert.Equal("user@example.com", d.getEmail());
             Assert.Equal(c.getPass(), d.getPass());
         }

@@ -253,9 +253,9 @@ namespace SilentPrint{
 
         /// <summary>
         /// Licence rules for a Business task: at most 1 process, 2 inputs and 5 outputs besides the
-        /// prepper the unlicensed state adds. Every IPO
-        /// must be one of the listed types. The output order is also checked against
-        /// FAOutput_Prepper. Any breach throws FAError_Licence_Type_Missmatch naming the task.
+        /// prepper the unlicensed state adds. Every IPO must be one of the listed types. The output
+        /// order is also checked against FAOutput_Prepper. Any breach throws
+        /// FAError_Licence_Type_Missmatch naming the task.
         /// </summary>
         protected override void validateTaskType(){
             base.validateTaskType();

@@ -212,8 +212,8 @@ namespace MireTra.Native.IPOs.Outputs.Printing {
         }
         else if (b && s != "") {
           pSet.PrintToFile = b;
-          // The folder gets a trailing backslash so the file name can be joined to it, for example
-          // "C:\out" becomes "C:\out\".
+          // The folder gets a trailing separator (the platform's, unless it already ends in a
+          // backslash) so the file name can be joined to it, for example "/out" becomes "/out/".
           if (!s.EndsWith("\\") && !s.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
             s += System.IO.Path.DirectorySeparatorChar;
 
