@@ -382,11 +382,11 @@ namespace SilentPrintLicence
                         // an error or message element.
                         if (xn.InnerText.IndexOf("is not compatible with the licence on this machine") <= -1)
                         {
-                            if (xn.Name.ToLower() == "error")
+                            if (xn.Name.ToLower() == "error" && !string.IsNullOrEmpty(xn.InnerText))
                             {
                                 throw new WebResponseException(xmlDoc.DocumentElement["error"].InnerText);
                             }
-                            if (xn.Name.ToLower() == "message")
+                            if (xn.Name.ToLower() == "message" && !string.IsNullOrEmpty(xn.InnerText))
                             {
                                 throw new WebResponseException(xmlDoc.DocumentElement["message"].InnerText);
                             }

@@ -115,6 +115,60 @@ namespace Tray.Tests
             }
         }
 
+        [Fact]
+        public void Status_poll_shows_the_licence_status_the_service_gives()
+        {
+            using (Listener service = new Listener(Listener.FreePort()))
+            using (TrayUnderTest tray = new TrayUnderTest(service.Url))
+            {
+                service.Replies["http_func_status"] = "<Return><Status>Started</Status></Return>";
+                // as the service answers unlicensed: an empty message
+                service.Replies["http_func_licence_check"] = "<Return Name=\"Licence Check\"><Status>UNLICENCED</Status><message></message><email>unlicenceduser</email><expiry></expiry></Return>";
+
+                tray.Call("tmr_Tick", null, EventArgs.Empty);
+                tray.Call("tmr_Tick", null, EventArgs.Empty);
+
+                Assert.Equal("Current licence status is UNLICENCED\n\nThis installation is running in trial mode and so will include a watermark on all output.", Program.strLastMessageShown);
+                Assert.Equal("red", Program.SPLicence.sStatusColor);
+
+                service.Replies["http_func_licence_check"] = "<Return><Status>LICENCED</Status><message>Non-local access to service prohibited.</message></Return>";
+                Program.SPLicence.GetLicenceStatus();
+                Assert.Equal("Undetermined", Program.SPLicence.sLicenceStatusDescription);
+            }
+        }
+
+        [Theory]
+        [InlineData("openwebpage,http://127.0.0.1:8080/Default.aspx?button=btnLicence", "http://127.0.0.1:8080/Default.aspx?button=btnLicence", "")]
+        [InlineData("openwebpage,ftp://127.0.0.1/guide.pdf", null, "Unable to open ftp://127.0.0.1/guide.pdf as it is not a valid web page address")]
+        public void Openwebpage_request_hands_a_web_address_to_the_desktops_opener(string request, string opened, string shown)
+        {
+            using (TrayUnderTest tray = new TrayUnderTest(NoService))
+            {
+                // xdg-open as the environment finds it: a stand-in that records the address
+                string opener = Path.Combine(tray.Root, "xdg-open");
+                string record = Path.Combine(tray.Root, "opened.txt");
+                File.WriteAllText(opener, "#!/bin/sh\necho \"$1\" > " + record + ".part && mv " + record + ".part " + record + "\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + opener).WaitForExit();
+                string path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", tray.Root + ":" + path);
+                try
+                {
+                    tray.Request(request);
+
+                    Assert.Equal(shown, Program.strLastMessageShown);
+                    if (opened != null)
+                    {
+                        Assert.True(TrayUnderTest.WaitFor(() => File.Exists(record)));
+                    }
+                    Assert.Equal(opened, File.Exists(record) ? File.ReadAllText(record).Trim() : null);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
+            }
+        }
+
         [Theory]
         [InlineData("StartService", "http_func_start", "<result><Status>Started</Status></result>", "")]
         [InlineData("StopService", "http_func_stop", "<result><Status>Stopped</Status></result>", "")]

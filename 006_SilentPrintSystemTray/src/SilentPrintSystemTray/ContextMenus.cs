@@ -189,7 +189,7 @@ namespace SilentPrintSystemTray
 				{
 					// Under virtual hosting the web client path is handed to the shell instead of
 					// the built-in browser form.
-					System.Diagnostics.Process.Start(Program.Configuration.WebClientPath);
+					Program.OpenWebPage(Program.Configuration.WebClientPath);
 				}
 				else if (Program.bBrowserLoaded == false)
 				{

@@ -1449,7 +1449,7 @@ namespace SilentPrintSystemTray
                 }
                 else if (Program.Configuration.bOnline)
                 {
-                    System.Diagnostics.Process.Start(uriPage.AbsoluteUri);
+                    Program.OpenWebPage(uriPage.AbsoluteUri);
                 }
                 else
                 {

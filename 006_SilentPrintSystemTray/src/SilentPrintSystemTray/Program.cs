@@ -696,6 +696,18 @@ namespace SilentPrintSystemTray
         }
 
         /// <summary>
+        /// Opens a web page in the desktop's browser: the Windows shell opens the address itself;
+        /// under Mono on Linux the desktop's opener (xdg-open) is handed it
+        /// </summary>
+        public static void OpenWebPage(string strUrl)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", strUrl);
+            else
+                Process.Start(strUrl);
+        }
+
+        /// <summary>
         /// Resets the dtLastUsed value for system restarts
         /// </summary>
         public static void ResetLastUsed()

@@ -203,7 +203,7 @@ namespace SilentPrintSystemTray {
 
         private void btnCreateNewAccount_Click(object sender, EventArgs e) {
             try {
-                Process.Start("https://www.vendor.example/user_access/sign-up.asp");
+                Program.OpenWebPage("https://www.vendor.example/user_access/sign-up.asp");
             } catch (Exception exc) {
                 Tracer.Error(exc);
                 this.alert.Error(exc.Message, this);
@@ -235,7 +235,7 @@ namespace SilentPrintSystemTray {
 
         private void btnViewTickets_Click(object sender, EventArgs e) {
             try {
-                Process.Start("https://www.vendor.example/user_account/support_tickets.asp");
+                Program.OpenWebPage("https://www.vendor.example/user_account/support_tickets.asp");
             } catch (Exception exc) {
                 Tracer.Error(exc);
                 this.alert.Error(exc.Message, this);
@@ -338,7 +338,7 @@ namespace SilentPrintSystemTray {
 
         private void btnHelp_Click(object sender, EventArgs e) {
             try {
-                Process.Start("http://www.vendor.example/downloads/guides/SilentPrint_User_Guide.pdf");
+                Program.OpenWebPage("http://www.vendor.example/downloads/guides/SilentPrint_User_Guide.pdf");
             } catch (Exception exc) {
                 Tracer.Error(exc);
                 alert.Error(exc.Message, this);
