@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the service in-process (SilentPrint.exe /r) from its build folder; it answers at
 # http://127.0.0.1:7183/ unless its settings file names another port, and runs until
-# http_func_kill_service. Build first: dotnet build 004_MireTra/SilentPrint.csproj
+# http_func_kill_service. It builds 004_MireTra/SilentPrint.csproj first.
 # The settings file lives in the service folder (CommonApplicationData, /usr/share under Mono).
 # Its licence server address is set to 127.0.0.1, where no licence server listens.
 set -euo pipefail
@@ -17,5 +17,6 @@ elif grep -q '<address>' "$settings"; then
 else
     sed -i "s|</settings>|  <address>$licence_server</address>\n</settings>|" "$settings"
 fi
+dotnet build -v q -nologo "$here/SilentPrint.csproj" >/dev/null
 cd "$here/bin/SilentPrint/Debug/net48"
 MONO_IOMAP=all exec mono SilentPrint.exe /r

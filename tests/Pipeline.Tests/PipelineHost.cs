@@ -16,8 +16,8 @@ namespace Pipeline.Tests
     /// One service for the whole run, started as Program's /r mode starts it (FAFlavours, OnStart
     /// with a free port), with the licence server address at 127.0.0.1 where nothing listens.
     /// Reserved tasks stay off: the log archivist would take the logs the tests read. Shared by
-    /// every test class so the classes run in parallel; stopped
-    /// and its settings file put back when the test process ends.
+    /// every test class so the classes run in parallel; its settings file is put back once it has
+    /// started, and again when the service stops as the test process ends.
     /// </summary>
     public sealed class PipelineHost
     {
@@ -49,6 +49,9 @@ namespace Pipeline.Tests
             Family.setFlavourDetails();
             Service = FAFlavours.getNewRemoteService();
             Service.OnStart(new[] { iPort.ToString() });
+            // The service has read its settings and written them back with this run's port: put
+            // back now, in case the test host ends before ProcessExit runs.
+            putBackSettings();
             BaseUrl = "http://127.0.0.1:" + iPort + "/";
             AppDomain.CurrentDomain.ProcessExit += (s, e) => stop();
 
@@ -63,6 +66,11 @@ namespace Pipeline.Tests
         {
             Service.setKillTime(DateTime.Now);
             Service.OnStop();
+            putBackSettings();
+        }
+
+        private void putBackSettings()
+        {
             if (sSavedSettings != null)
             {
                 File.WriteAllText(SettingsPath, sSavedSettings);

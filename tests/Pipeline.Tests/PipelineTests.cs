@@ -118,6 +118,31 @@ namespace Pipeline.Tests
                 Assert.Empty(h.Get("http_func_delete_manual_batch/" + t.Name + "/m1").Elements());
             }
         }
+
+        /// <summary>
+        /// Batches sent a file a request, as the tray sends them: the parts wait in the stopped task's
+        /// server folder, and the started task takes each batch whole. The folder lists its files in
+        /// no set order, so the last part is read before the others in all but 1 in 64 runs unless
+        /// the parts are taken in their numbered order.
+        /// </summary>
+        [Fact]
+        public void ManualBatch_SentInParts_ArrivesWhole()
+        {
+            PipelineHost h = PipelineHost.Host;
+            using (PipelineTask t = new PipelineTask("parts").Drop("Printer").Drop("ToPDF"))
+            {
+                t.AddToService();
+                string[] parts = (from b in new[] { "p1", "p2", "p3" } from i in new[] { 4, 3, 2, 1 } select b + "_" + i).ToArray();
+                foreach (string part in parts)
+                {
+                    h.Post("http_func_in_manual_batch", "<batches><task name=\"" + t.Name + "\"><batch name=\"" + part.Split('_')[0] + "\" number=\"" + part.Split('_')[1] + "\" total=\"4\">"
+                        + "<file name=\"" + part + ".txt\"><data>" + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(part)) + "</data></file></batch></task></batches>");
+                }
+                h.Get("http_func_task_start/" + t.Name);
+
+                Assert.All(parts, part => Assert.True(t.WaitOut(part + ".txt", 30), part));
+            }
+        }
     }
 
     /// <summary>
@@ -145,22 +170,22 @@ namespace Pipeline.Tests
                 t.Var("Batch Sorter", "func_var_batch_order_by_variable", "func_var_int_file_order_received");
                 t.Var("Batch Sorter", "func_var_batch_order_ascending", "false");
                 t.Start();
-                string sFiles = string.Concat(new[] { "first", "second", "third" }.Select(n =>
+                string sFiles = string.Concat(new[] { "alpha", "bravo", "charlie" }.Select(n =>
                     "<file name=\"" + n + t.Name + ".txt\"><data>" + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(n)) + "</data></file>"));
                 PipelineHost.Host.Post("http_func_in_manual_batch", "<batches><task name=\"" + t.Name + "\"><batch name=\"s1\" total=\"3\">" + sFiles + "</batch></task></batches>");
 
-                Assert.True(t.WaitOut("first" + t.Name + ".txt"));
+                Assert.True(t.WaitOut("alpha" + t.Name + ".txt"));
                 string[] copied = null;
                 Assert.True(PipelineHost.WaitFor(() => (copied = PipelineHost.All(t.Log("Archive"), "IMPORTANT").Select(e => e.Value).ToArray()).Length == 3, 20));
-                Assert.Contains("third", copied[0]);
-                Assert.Contains("second", copied[1]);
-                Assert.Contains("first", copied[2]);
+                Assert.Contains("charlie", copied[0]);
+                Assert.Contains("bravo", copied[1]);
+                Assert.Contains("alpha", copied[2]);
 
-                string sSheet = PipelineHost.PdfText(PipelineHost.PrintedJob(since, "first" + t.Name));
-                Assert.True(sSheet.IndexOf("third" + t.Name) < sSheet.IndexOf("second" + t.Name) && sSheet.IndexOf("second" + t.Name) < sSheet.IndexOf("first" + t.Name), sSheet);
+                string sSheet = PipelineHost.PdfText(PipelineHost.PrintedJob(since, "alpha" + t.Name));
+                Assert.True(sSheet.IndexOf("charlie" + t.Name) < sSheet.IndexOf("bravo" + t.Name) && sSheet.IndexOf("bravo" + t.Name) < sSheet.IndexOf("alpha" + t.Name), sSheet);
 
                 XElement log = t.Log();
-                Assert.Contains(PipelineHost.All(log, "IMPORTANT"), e => e.Value.Contains("third" + t.Name));
+                Assert.Contains(PipelineHost.All(log, "IMPORTANT"), e => e.Value.Contains("charlie" + t.Name));
             }
         }
     }

@@ -11,7 +11,8 @@ namespace Service.Tests
     /// <summary>
     /// Starts the remote service in this process as Program's /r mode does (FAFlavours, OnStart with
     /// the filtered arguments), on a free port, with the licence server address at 127.0.0.1 where
-    /// nothing listens. The settings file it rewrites is put back afterwards.
+    /// nothing listens. The settings file it rewrites is put back once it has started and again
+    /// when it stops.
     /// </summary>
     public sealed class ServiceFixture : IDisposable
     {
@@ -36,6 +37,8 @@ namespace Service.Tests
             Family.setFlavourDetails();
             Service = FAFlavours.getNewRemoteService();
             Service.OnStart(new[] { iPort.ToString() });
+            // The service has read its settings and written them back with this run's port
+            putBackSettings();
             BaseUrl = "http://127.0.0.1:" + iPort + "/";
 
             for (int i = 0; i < 100; i++)
@@ -73,6 +76,11 @@ namespace Service.Tests
         {
             Service.setKillTime(DateTime.Now);
             Service.OnStop();
+            putBackSettings();
+        }
+
+        private void putBackSettings()
+        {
             if (sSavedSettings != null)
             {
                 File.WriteAllText(SettingsPath, sSavedSettings);

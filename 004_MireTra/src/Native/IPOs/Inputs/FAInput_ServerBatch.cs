@@ -474,7 +474,8 @@ namespace MireTra.Native.IPOs.Inputs
                     //if we manage to find anything otherwise it will be delayed
                     bool bDelay = false;
 
-                    FileInfo[] fileInput = input.GetFiles("*.spb", SearchOption.TopDirectoryOnly);
+                    // In name order, so the parts of a split batch are decoded in their numbered order
+                    FileInfo[] fileInput = input.GetFiles("*.spb", SearchOption.TopDirectoryOnly).OrderBy(f => f.Name, StringComparer.Ordinal).ToArray();
 
                     foreach (FileInfo f in fileInput)
                     {
