@@ -1,5 +1,5 @@
 #!/bin/sh
-# Starts the web client: puts the site (Default.aspx, Web.config, bin/, Images, Scripts) in place,
+# Starts the web client: puts the site (Default.aspx, Web.config, bin/, Images, Scripts, Settings) in place,
 # puts a plain SilentPrint3_Interface.config where Mono's CommonApplicationData is, and serves the
 # site with fastcgi-mono-server4 behind nginx, both on 127.0.0.1.
 #   run-site.sh          build, put in place and start (page: http://127.0.0.1:${SITE_PORT}/Default.aspx)
@@ -31,6 +31,7 @@ cp "$HERE"/Images/* "$SITE_DIR/Images/"
 cp "$HERE"/Scripts/* "$SITE_DIR/Scripts/"
 cp /usr/share/javascript/jquery/jquery.min.js "$SITE_DIR/Scripts/"
 for d in Results Logs Job_Files Templates Settings; do mkdir -p "$SITE_DIR/$d"; done
+[ -f "$SITE_DIR/Settings/TextFileSettings" ] || cp "$HERE/Settings/TextFileSettings" "$SITE_DIR/Settings/"
 
 mkdir -p "$CONFIG_DIR" "/usr/share/SilentPrint3 Client/Logs"
 [ -f "$CONFIG_DIR/SilentPrint3_Interface.config" ] || cp "$HERE/Configuration/SilentPrint3_Interface.config" "$CONFIG_DIR/"

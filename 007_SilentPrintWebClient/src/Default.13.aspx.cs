@@ -210,7 +210,7 @@ namespace SilentPrintWebClient {
         }
 
         protected void hidbtnTaskStatus_Click(object sender, ImageClickEventArgs e) {
-            btnTaskStatus_Click(null, null);
+            btnTaskStatus_Click(sender, e);
         }
 
 

@@ -22,8 +22,8 @@ namespace SilentPrintWebClient
     {
         /// <summary>
         /// Page start: reads the ?button= / ?tray= query, starts tracing from the configured
-        /// logLevel, finds the service, sets the session values the page reads and shows the first
-        /// screen.
+        /// logLevel, finds the service, sets the session values the page reads (the client's own
+        /// version among them) and shows the first screen.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -54,6 +54,7 @@ namespace SilentPrintWebClient
                     Session["LogAllServiceCalls"] = "true";
                 }
 
+                Session["GUIVersion"] = typeof(Default).Assembly.GetName().Version.ToString();
                 GetUsersComputerName();
                 hidResultsFileID.Value = Session["computername"].ToString();
                 hidTraceLevel.Value = SPGlobalVariables.SPConfig["logLevel"];
@@ -236,8 +237,7 @@ namespace SilentPrintWebClient
 
         /// <summary>
         /// Sets Session["SPVersion"] from the edition the service names itself by in its handshake
-        /// (its remote service type, e.g. FARemoteService_SilentPrint_Business). Home and Office
-        /// keep their names; Business and Enterprise both get every screen (Enterprise).
+        /// (its remote service type, e.g. FARemoteService_SilentPrint_Business gives Business).
         /// </summary>
         private void CheckSPVersion()
         {
@@ -256,20 +256,12 @@ namespace SilentPrintWebClient
         }
 
         /// <summary>
-        /// Maps the service's type name to the edition the page's branches test for
+        /// The edition the service's type name ends in (Home, Office, Business, Enterprise): the
+        /// page's own branches decide what each edition shows
         /// </summary>
         public static string ReturnSPVersion(string strServiceType)
         {
-            string strEdition = strServiceType.Substring(strServiceType.LastIndexOf('_') + 1).Trim().ToLower();
-            switch (strEdition)
-            {
-                case "home":
-                    return "Home";
-                case "office":
-                    return "Office";
-                default:
-                    return "Enterprise";
-            }
+            return strServiceType.Substring(strServiceType.LastIndexOf('_') + 1).Trim();
         }
 
         /// <summary>

@@ -925,7 +925,7 @@ namespace SilentPrintWebClient
                         //Hidden fields send TaskName + index to ID to start calling the print job from, and whether or not to force an overwrite of any currently stored values
                         if (sHidden[2].Length > 0)
                         {
-                            GetWebResponse("http_func_fail_bad_files//" + sTaskName + "//" + sHidden[2], lstTaskList, false, true);
+                            GetWebResponse("http_func_fail_bad_files/" + sTaskName + "/" + sHidden[2], lstTaskList, false, true);
                             GetWebResponse("http_func_config_get/" + sTaskName, lstTaskList, true, true);
                             GetWebResponse("http_func_tasks_status/" + sTaskName, btn, true, true);
                         }
@@ -935,7 +935,7 @@ namespace SilentPrintWebClient
                         //Hidden fields send TaskName + index to ID to start calling the print job from, and whether or not to force an overwrite of any currently stored values
                         if (sHidden[2].Length > 0)
                         {
-                            GetWebResponse("http_func_clear_IPO_errors//" + sTaskName + "//" + sHidden[2], lstTaskList, false, true);
+                            GetWebResponse("http_func_clear_IPO_errors/" + sTaskName + "/" + sHidden[2], lstTaskList, false, true);
                             GetWebResponse("http_func_config_get/" + sTaskName, lstTaskList, true, true);
                             GetWebResponse("http_func_tasks_status/" + sTaskName, btn, true, true);
                         }

@@ -38,8 +38,8 @@ namespace SilentPrintWebClient
                     if (Session["LogAllServiceCalls"] != null) {
                         SilentPrintTracer.Tracer.Trace("Making service call from website - /http_func_config_set/" + strTaskName);
                     }
-                    strResponse = myWebClient.UploadString(strUrl + "/http_func_config_set/" + strTaskName, xmlConfig);
-                    bool bBusy = CheckForServerBusyResponse(ref strResponse, ref myWebClient, strUrl + "/http_func_config_set/" + strTaskName, xmlConfig);
+                    strResponse = myWebClient.UploadString(strUrl + "http_func_config_set/" + strTaskName, xmlConfig);
+                    bool bBusy = CheckForServerBusyResponse(ref strResponse, ref myWebClient, strUrl + "http_func_config_set/" + strTaskName, xmlConfig);
                     if (bBusy) { 
                         throw new Exceptions.ServerBusyException("The SilentPrint service is currently too busy to process the request. Please try again.");
                     }
@@ -184,8 +184,8 @@ namespace SilentPrintWebClient
                     {
                         SilentPrintTracer.Tracer.Trace("Making service call from website - /http_func_config_add/" + strTaskName);
                     }
-                    strResponse = myWebClient.UploadString(strUrl + "/http_func_config_add/" + strTaskName, xmlConfig);
-                    bool bBusy = CheckForServerBusyResponse(ref strResponse, ref myWebClient, strUrl + "/http_func_config_add/" + strTaskName, xmlConfig);
+                    strResponse = myWebClient.UploadString(strUrl + "http_func_config_add/" + strTaskName, xmlConfig);
+                    bool bBusy = CheckForServerBusyResponse(ref strResponse, ref myWebClient, strUrl + "http_func_config_add/" + strTaskName, xmlConfig);
                     if (bBusy)
                     {
                         throw new Exceptions.ServerBusyException("The SilentPrint service is currently too busy to process the request. Please try again.");

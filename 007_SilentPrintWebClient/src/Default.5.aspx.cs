@@ -1005,7 +1005,7 @@ namespace SilentPrintWebClient
                 }
 
 
-                GetWebResponse("http_func_config_get/" + strTasks, lstTaskList, true, true);
+                GetWebResponse("http_func_config_get" + strTasks, lstTaskList, true, true);
                 ScriptManager.RegisterStartupScript(this, typeof(string), "default", "$('#lstTaskList').css('cursor', 'default');", true);
                 ScriptManager.RegisterStartupScript(this, typeof(string), "showTable", "$('#DetailTaskStatusPanel').hide();$('#DetailTaskStatusPanel').fadeIn(600);", true);
 
@@ -1080,8 +1080,8 @@ namespace SilentPrintWebClient
                 btnStatusButton.ID = "btnHealthCheck";
                 // The config request must run before the status request because the status display
                 // needs the previous health values from the config.
-                GetWebResponse("http_func_config_get/" + strTasks, lstTaskList, true, false); //get config here first because we need the previous health values
-                GetWebResponse("http_func_tasks_status/" + strTasks, btnStatusButton, true, false);
+                GetWebResponse("http_func_config_get" + strTasks, lstTaskList, true, false); //get config here first because we need the previous health values
+                GetWebResponse("http_func_tasks_status" + strTasks, btnStatusButton, true, false);
 
                 if (hideTaskTable)
                 {

@@ -91,8 +91,8 @@ namespace Pipeline.Tests
                 t.Put("box.pst", "not a mail store");
                 Func<XElement, XElement> watch = r => PipelineHost.All(r, "input").First(e => (string)e.Attribute("name") == "Watch Folder");
 
-                Assert.True(PipelineHost.WaitFor(() => PipelineHost.All(watch(PipelineHost.All(h.Get("http_func_tasks_status"), "task").First(e => (string)e.Attribute("taskname") == t.Name)), "error").Any()));
-                Assert.Contains("box.pst", PipelineHost.One(watch(PipelineHost.All(h.Get("http_func_tasks_status"), "task").First(e => (string)e.Attribute("taskname") == t.Name)), "message").Value);
+                Assert.True(PipelineHost.WaitFor(() => PipelineHost.All(watch(PipelineHost.All(h.Get("http_func_tasks_status"), "task").First(e => (string)e.Attribute("taskName") == t.Name)), "error").Any()));
+                Assert.Contains("box.pst", PipelineHost.One(watch(PipelineHost.All(h.Get("http_func_tasks_status"), "task").First(e => (string)e.Attribute("taskName") == t.Name)), "message").Value);
 
                 Assert.Empty(PipelineHost.All(watch(h.Get("http_func_clear_IPO_errors/" + t.Name)), "error"));
             }
@@ -204,7 +204,7 @@ namespace Pipeline.Tests
             {
                 Assert.True(FATaskHandler.prepper());
                 Assert.True(PipelineHost.WaitFor(() => (string)PipelineHost.One(PipelineHost.All(PipelineHost.Host.Get("http_func_tasks_status"), "task")
-                    .First(e => (string)e.Attribute("taskname") == t.Name), "output").Attribute("name") == "File Prepper", 30));
+                    .First(e => (string)e.Attribute("taskName") == t.Name), "output").Attribute("Name") == "File Prepper", 30));
 
                 t.Put("note.txt", "plain note");
                 t.Put("trace.log", "a type outside the printable ones");

@@ -58,7 +58,7 @@ namespace Service.Tests
 
         public XElement Get(string sPath)
         {
-            using (WebClient w = new WebClient())
+            using (System.Net.WebClient w = new System.Net.WebClient())
             {
                 return XDocument.Parse(w.DownloadString(BaseUrl + sPath)).Root;
             }
@@ -66,7 +66,7 @@ namespace Service.Tests
 
         public XElement Post(string sPath, string sBody)
         {
-            using (WebClient w = new WebClient())
+            using (System.Net.WebClient w = new System.Net.WebClient())
             {
                 return XDocument.Parse(w.UploadString(BaseUrl + sPath, sBody)).Root;
             }

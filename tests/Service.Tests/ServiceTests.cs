@@ -112,7 +112,7 @@ namespace Service.Tests
             Assert.Equal(5, config.Element("task").Element("outputs").Elements().Count());
 
             XElement deleted = f.Get("http_func_config_delete/svc_test_cfg/svc_test_none");
-            Assert.Equal(new[] { "deleted", "deletednot" }, deleted.Elements("Task").Select(e => e.Value).ToArray());
+            Assert.Equal(new[] { "Deleted", "deletednot" }, deleted.Elements("Task").Select(e => e.Value).ToArray());
             Assert.True(waitFor(() => !System.IO.Directory.Exists("/usr/share/SilentPrint3/tasks/svc_test_cfg")));
         }
 
@@ -123,7 +123,7 @@ namespace Service.Tests
             XElement again = f.Post("http_func_config_add/svc_test_twice", blankTask("svc_test_twice").ToString());
 
             Assert.Equal("renamed", again.Element("Task").Value);
-            string sNewName = again.Element("Task").Attribute("taskname").Value;
+            string sNewName = again.Element("Task").Attribute("taskName").Value;
             Assert.NotEqual("svc_test_twice", sNewName);
             Assert.Equal(sNewName, f.Get("http_func_config_get/" + sNewName).Element("task").Element("name").Value);
 
@@ -155,8 +155,8 @@ namespace Service.Tests
                 Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
 
                 Assert.True(FATaskHandler.prepper());
-                XElement status = f.Get("http_func_tasks_status").Element("tasks").Elements("Task").First(t => t.Attribute("taskname").Value == "svc_test_run");
-                Assert.Equal("File Prepper", status.Element("outputs").Element("output").Attribute("name").Value);
+                XElement status = f.Get("http_func_tasks_status").Element("tasks").Elements("Task").First(t => t.Attribute("taskName").Value == "svc_test_run");
+                Assert.Equal("File Prepper", status.Element("outputs").Element("output").Attribute("Name").Value);
 
                 f.Get("http_func_task_stop/svc_test_run");
                 Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "False"));
@@ -222,7 +222,7 @@ namespace Service.Tests
             Assert.Contains("FAOutput_PrinterCombi", ipos);
 
             XElement sources = f.Get("http_func_get_all_printer_sources/PDF").Element("sources");
-            Assert.Equal("default", sources.Elements("name").First().Value);
+            Assert.Equal("Default", sources.Elements("name").First().Value);
         }
 
         [Fact]

@@ -50,8 +50,8 @@ namespace WebClient.Tests
             Replies["http_func_get_all_printer_sources"] = a => "<return><sources><name>Default</name><name>Tray 1</name></sources></return>";
             Replies["http_func_get_input_supported_file_types"] = a => "<return><type>pdf</type><type>txt</type></return>";
             Replies["http_func_local_directory_check"] = a => "<return><rights><right>EXISTS</right><right>READABLE</right><right>WRITABLE</right></rights></return>";
-            Replies["http_func_config_add"] = a => "<return><Task taskname=\"" + a + "\">Added</Task></return>";
-            Replies["http_func_config_set"] = a => "<return><Task taskname=\"" + a + "\">Updated</Task></return>";
+            Replies["http_func_config_add"] = a => "<return><Task taskName=\"" + a + "\">Added</Task></return>";
+            Replies["http_func_config_set"] = a => "<return><Task taskName=\"" + a + "\">Updated</Task></return>";
             Replies["http_func_config_delete"] = a => "<return><Task>Deleted</Task></return>";
             Replies["http_func_about"] = a => "<return name=\"SilentPrint3 Service\"><Name>SilentPrint3 Service</Name><Version>3.0.1</Version><Copyright>Copyright 2026</Copyright><Framework>MireTra<Version>1.0.0</Version></Framework></return>";
             foreach (string f in new[] { "http_func_start", "http_func_stop" })

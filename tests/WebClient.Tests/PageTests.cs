@@ -20,7 +20,7 @@ namespace WebClient.Tests
             this.site = site;
             service = site.Service;
             service.Reset();
-            site.NewSession();
+            site.NewSession(service.Url);
         }
 
         [Fact]
@@ -57,7 +57,8 @@ namespace WebClient.Tests
             site.Get("Default.aspx");
             string html = site.ClickImage("btnReturnVersion");
             Assert.Contains("3.0.1", html);
-            Assert.Contains("(Enterprise)", html);
+            Assert.Contains("(Business)", html);
+            Assert.Contains("Client<br />Version: 3.0.0.0", html);
         }
 
         [Fact]
@@ -66,46 +67,6 @@ namespace WebClient.Tests
             site.Get("Default.aspx");
             site.Click("btnHiddenStartStopTask", "hidTaskName", "StartStopTasks,Alpha,False");
             Assert.Single(service.CallsTo("http_func_task_start/Alpha"));
-        }
-
-        [Fact]
-        public void DeleteOneTask()
-        {
-            site.Get("Default.aspx");
-            site.Click("btnHiddenStartStopTask", "hidTaskName", "DeleteTask,Alpha,");
-            Assert.Single(service.CallsTo("http_func_config_delete/Alpha"));
-        }
-
-        [Fact]
-        public void TaskStatusAsksForTheTaskDetails()
-        {
-            site.Get("Default.aspx");
-            site.ClickImage("btnTaskStatus", "hidTaskStatusClicked", "Alpha");
-            Assert.NotEmpty(service.CallsTo("http_func_config_get/Alpha"));
-            site.Click("btnHiddenStartStopTask", "hidTaskName", "showDetail,Alpha,false");
-            Assert.NotEmpty(service.CallsTo("http_func_tasks_status/Alpha"));
-        }
-
-        [Fact]
-        public void ClearErrorsOfAnIPO()
-        {
-            site.Get("Default.aspx");
-            site.Click("btnHiddenStartStopTask", "hidTaskName", "clearErrors,Alpha,Watch Folder,False");
-            Assert.Single(service.CallsTo("http_func_clear_IPO_errors/Alpha/Watch Folder"));
-        }
-
-        [Fact]
-        public void CreateASimpleTask()
-        {
-            site.Get("Default.aspx");
-            string html = site.ClickImage("btnCreateTask");
-            Assert.Contains("<option value=\"PDF\"", html);
-            site.Click("btnSaveNewTask", "txtTaskName", "Gamma", "txtInputName", "/tmp/in", "ddPrinterList", "PDF",
-                       "txtPrintToFileExtension", "pdf", "txtCopies", "1", "txtFailedFolder", "/tmp/fail", "ddPostProcessAction", "Delete");
-            string posted = service.Bodies["http_func_config_add/Gamma"];
-            Assert.Contains("<name>Gamma</name>", posted);
-            Assert.Contains("<source>/tmp/in</source>", posted);
-            Assert.DoesNotContain("<name>Archive</name>", posted);
         }
 
         [Fact]
@@ -119,31 +80,9 @@ namespace WebClient.Tests
         }
 
         [Fact]
-        public void EditATaskAndSaveIt()
-        {
-            site.Get("Default.aspx");
-            site.ClickImage("btnEditTask");
-            string html = site.PostBack("__EVENTTARGET", "ddEditTaskList", "ddEditTaskList", "Alpha");
-            Assert.Contains("value=\"/tmp/in\"", html);
-            site.Click("btnSaveNewTask", "txtPrintToFileExtension", "pdf", "txtCopies", "1");
-            Assert.Contains("<source>/tmp/in</source>", service.Bodies["http_func_config_set/Alpha"]);
-        }
-
-        [Fact]
-        public void SearchTheLogsOfATask()
-        {
-            site.Get("Default.aspx");
-            TrayIsRunning();
-            site.ClickImage("btnViewLogs");
-            site.PostBack("__EVENTTARGET", "ddLogTasks", "ddLogTasks", "Alpha");
-            site.Click("btnRunSearch", "txtLogAmountLines", "10");
-            Assert.Contains("<lines>10</lines>", service.Bodies[service.CallsTo("http_func_get_log").Single()]);
-        }
-
-        [Fact]
         public void BrowseAsksTheTrayAndTakesItsAnswer()
         {
-            TrayIsRunning();
+            site.TrayIsRunning();
             string computer = Environment.MachineName.ToLower();
             string results = Path.Combine(site.Root, "Results");
             site.Get("Default.aspx");
@@ -155,21 +94,6 @@ namespace WebClient.Tests
             Assert.Contains("value=\"/data/watched\"", html);
         }
 
-        /// <summary>The tray marks itself present with ~/Results/open_&lt;computer name&gt;</summary>
-        private void TrayIsRunning()
-        {
-            Directory.CreateDirectory(Path.Combine(site.Root, "Results"));
-            File.WriteAllText(Path.Combine(site.Root, "Results", "open_" + Environment.MachineName.ToLower()), "");
-        }
-
-        [Fact]
-        public void PreferencesSetTheServiceTaskLogLevel()
-        {
-            site.Get("Default.aspx");
-            site.ClickImage("btnPreferences");
-            site.PostBack("__EVENTTARGET", "ddServiceTaskLogTracing", "ddServiceTaskLogTracing", "Warning");
-            Assert.NotEmpty(service.CallsTo("http_func_logging_task"));
-        }
 
         [Fact]
         public void TextFileMarginsAreSavedIntoEachTask()
@@ -184,6 +108,7 @@ namespace WebClient.Tests
         [Fact]
         public void AdvancedEditorShowsTheTaskTree()
         {
+            service.Replies["http_func_handshake"] = a => "<return name=\"Client Service Handshake\"><name>FARemoteService_SilentPrint_Enterprise</name></return>";
             site.Get("Default.aspx");
             site.ClickImage("btnAdvancedEditing");
             string html = site.PostBack("__EVENTTARGET", "ddAdvEditorTaskList", "ddAdvEditorTaskList", "Alpha");

@@ -18,7 +18,7 @@ namespace WebClient.Tests
             this.site = site;
             service = site.Service;
             service.Reset();
-            site.NewSession();
+            site.NewSession(service.Url);
         }
 
         [Fact]

@@ -69,14 +69,16 @@ namespace WebClient.Tests
     }
 
     /// <summary>
-    /// The site as the start script lays it out (Default.aspx, Web.config, bin/) in a temporary
-    /// folder, a stand-in service on 127.0.0.1 the site is pointed at through its SPHandler, and a
-    /// browser session with its form state.
+    /// The site as the start script lays it out (Default.aspx, Web.config, bin/, Settings) in a
+    /// temporary folder; the service started in this process as the service's tests start it, and a
+    /// stand-in of its replies on 127.0.0.1, either of which the site is pointed at through its
+    /// SPHandler; and a browser session with its form state.
     /// </summary>
     public class Site : IDisposable
     {
         public static readonly string ConfigFile = "/usr/share/SilentPrint3 Client/Configuration/SilentPrint3_Interface.config";
         public readonly FakeService Service = new FakeService();
+        public readonly global::Service.Tests.ServiceFixture RealService = new global::Service.Tests.ServiceFixture();
         public readonly string Root;
         private readonly PageHost host;
         private readonly string savedConfig;
@@ -95,6 +97,8 @@ namespace WebClient.Tests
                 File.Copy(dll, Path.Combine(Root, "bin", Path.GetFileName(dll)));
             }
             File.Copy(typeof(PageHost).Assembly.Location, Path.Combine(Root, "bin", Path.GetFileName(typeof(PageHost).Assembly.Location)));
+            Directory.CreateDirectory(Path.Combine(Root, "Settings"));
+            File.Copy(Path.Combine(web, "Settings", "TextFileSettings"), Path.Combine(Root, "Settings", "TextFileSettings"));
 
             Directory.CreateDirectory(Path.GetDirectoryName(ConfigFile));
             Directory.CreateDirectory("/usr/share/SilentPrint3 Client/Logs");
@@ -102,13 +106,12 @@ namespace WebClient.Tests
             File.Copy(Path.Combine(web, "Configuration", "SilentPrint3_Interface.config"), ConfigFile, true);
 
             host = (PageHost)ApplicationHost.CreateApplicationHost(typeof(PageHost), "/", Root);
-            string answer = Get("SPHandler.axd", "SPServiceIP=" + Service.Url.Replace('.', '-'));
-            if (!answer.Contains("SPServiceIP successfully updated")) throw new Exception(answer);
         }
 
         public void Dispose()
         {
             Service.Dispose();
+            RealService.Dispose();
             try { Directory.Delete(Root, true); } catch { }
             if (savedConfig != null) File.WriteAllText(ConfigFile, savedConfig);
         }
@@ -117,7 +120,14 @@ namespace WebClient.Tests
         private string cookie = "";
         public string Html = "";
 
-        public void NewSession() { cookie = ""; Html = ""; }
+        /// <summary>Points the site at a service and starts a new browser session</summary>
+        public void NewSession(string serviceUrl)
+        {
+            string answer = Get("SPHandler.axd", "SPServiceIP=" + serviceUrl.Replace('.', '-'));
+            if (!answer.Contains("SPServiceIP successfully updated")) throw new Exception(answer);
+            cookie = "";
+            Html = "";
+        }
 
         public string Get(string page, string query = "")
         {
@@ -183,6 +193,13 @@ namespace WebClient.Tests
         {
             List<string> all = new List<string>(fields) { id, "x" };
             return PostBack(all.ToArray());
+        }
+
+        /// <summary>The tray marks itself present with ~/Results/open_&lt;computer name&gt;</summary>
+        public void TrayIsRunning()
+        {
+            Directory.CreateDirectory(Path.Combine(Root, "Results"));
+            File.WriteAllText(Path.Combine(Root, "Results", "open_" + Environment.MachineName.ToLower()), "");
         }
 
         public string Text(string id)

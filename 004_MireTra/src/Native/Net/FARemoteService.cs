@@ -1063,7 +1063,7 @@ namespace MireTra.Native.Net
               {
                 xLog = new XElement(Languages.getTextLower(LANG.func_noun_log), Languages.getTextFormatted(LANG.err_log_empty_or_not_found_1p, sFIPONames[i]));
               }
-              xResult.Add(new XElement(Languages.getTextLower(LANG.func_noun_log), new XAttribute(Languages.getText(LANG.func_noun_name), sFIPONames[i]), xLog));
+              xResult.Add(new XElement(Languages.getTextLower(LANG.func_noun_log), new XAttribute(Languages.getTextNoSpace(LANG.func_noun_name), sFIPONames[i]), xLog));
             }
           }
           else
@@ -1076,7 +1076,7 @@ namespace MireTra.Native.Net
             {
               xLog = cTask.getLog(iLines);
             }
-            xLog.Add(new XAttribute(Languages.getText(LANG.func_noun_name), sFIPONames[0]));
+            xLog.Add(new XAttribute(Languages.getTextNoSpace(LANG.func_noun_name), sFIPONames[0]));
             xResult.Add(xLog);
           }
         }

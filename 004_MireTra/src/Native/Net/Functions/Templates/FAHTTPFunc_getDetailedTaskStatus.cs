@@ -277,7 +277,7 @@ namespace MireTra.Native.Net.Functions.Templates
 					}
 					
 					inputGroup.Add(new XElement(Languages.getText(LANG.func_noun_output), 
-						new XAttribute(Languages.getText(LANG.func_noun_name), input.getName()), 
+						new XAttribute(Languages.getTextNoSpace(LANG.func_noun_name), input.getName()), 
 						new XElement(Languages.getText(LANG.http_noun_status), input.isRunning() ? Languages.getText(LANG.func_verb_started) : Languages.getText(LANG.func_verb_stopped) ), 
 						new XElement(Languages.getTextLowerNoSpace(LANG.func_verb_sleep_in), input.sleepingIn()), 
 						errorsGroup, 
