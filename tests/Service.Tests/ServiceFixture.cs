@@ -48,6 +48,16 @@ namespace Service.Tests
             }
         }
 
+        /// <summary>Asks again for up to 15 seconds</summary>
+        public static bool WaitFor(Func<bool> test)
+        {
+            for (int i = 0; i < 150 && !test(); i++)
+            {
+                Thread.Sleep(100);
+            }
+            return test();
+        }
+
         private static bool isFree(int iPort)
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, iPort);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Xml.Linq;
 using MireTra.Native.Tasks;
 using Xunit;
@@ -37,19 +36,10 @@ namespace Service.Tests
         {
             f.Get("http_func_config_delete/" + sName);
             string sFolder = "/usr/share/SilentPrint3/tasks/" + sName;
-            if (!waitFor(() => !System.IO.Directory.Exists(sFolder)))
+            if (!ServiceFixture.WaitFor(() => !System.IO.Directory.Exists(sFolder)))
             {
                 System.IO.Directory.Delete(sFolder, true);
             }
-        }
-
-        private static bool waitFor(Func<bool> test)
-        {
-            for (int i = 0; i < 150 && !test(); i++)
-            {
-                Thread.Sleep(100);
-            }
-            return test();
         }
 
         [Fact]
@@ -113,7 +103,7 @@ namespace Service.Tests
 
             XElement deleted = f.Get("http_func_config_delete/svc_test_cfg/svc_test_none");
             Assert.Equal(new[] { "Deleted", "deletednot" }, deleted.Elements("Task").Select(e => e.Value).ToArray());
-            Assert.True(waitFor(() => !System.IO.Directory.Exists("/usr/share/SilentPrint3/tasks/svc_test_cfg")));
+            Assert.True(ServiceFixture.WaitFor(() => !System.IO.Directory.Exists("/usr/share/SilentPrint3/tasks/svc_test_cfg")));
         }
 
         [Fact]
@@ -152,18 +142,18 @@ namespace Service.Tests
             try
             {
                 f.Get("http_func_task_start/svc_test_run");
-                Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
+                Assert.True(ServiceFixture.WaitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
 
                 Assert.True(FATaskHandler.prepper());
                 XElement status = f.Get("http_func_tasks_status").Element("tasks").Elements("Task").First(t => t.Attribute("taskName").Value == "svc_test_run");
                 Assert.Equal("File Prepper", status.Element("outputs").Element("output").Attribute("Name").Value);
 
                 f.Get("http_func_task_stop/svc_test_run");
-                Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "False"));
+                Assert.True(ServiceFixture.WaitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "False"));
 
                 // Started again with its prepper, the task is still within the Business limits.
                 f.Get("http_func_task_start/svc_test_run");
-                Assert.True(waitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
+                Assert.True(ServiceFixture.WaitFor(() => f.Get("http_func_tasks_get/svc_test_run").Element("task").Element("running").Value == "True"));
                 f.Get("http_func_task_stop/svc_test_run");
             }
             finally

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Xml.Linq;
 using Xunit;
 
@@ -71,15 +70,6 @@ namespace WebClient.Tests
                 .Where(e => (string)e.Attribute("name") == "Watch Folder").Descendants("error").ToArray();
         }
 
-        private static bool WaitFor(Func<bool> test)
-        {
-            for (int i = 0; i < 120 && !test(); i++)
-            {
-                Thread.Sleep(250);
-            }
-            return test();
-        }
-
         [Fact]
         public void CreateASimpleTask()
         {
@@ -135,7 +125,7 @@ namespace WebClient.Tests
             AddTask();
             service.Get("http_func_task_start/" + name);
             File.WriteAllText(Path.Combine(folder, "in", "box.pst"), "not a mail store");
-            Assert.True(WaitFor(() => WatchFolderErrors().Any()));
+            Assert.True(global::Service.Tests.ServiceFixture.WaitFor(() => WatchFolderErrors().Any()));
             site.Get("Default.aspx");
             site.Click("btnHiddenStartStopTask", "hidTaskName", "clearErrors," + name + ",Watch Folder,False");
             Assert.Empty(WatchFolderErrors());
