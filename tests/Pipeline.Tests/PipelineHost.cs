@@ -3,90 +3,36 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Xml.Linq;
-using SilentPrint;
 using UglyToad.PdfPig;
 using Xunit;
 
 namespace Pipeline.Tests
 {
     /// <summary>
-    /// One service for the whole run, started as Program's /r mode starts it (FAFlavours, OnStart
-    /// with a free port), with the licence server address at 127.0.0.1 where nothing listens.
-    /// Reserved tasks stay off: the log archivist would take the logs the tests read. Shared by
-    /// every test class so the classes run in parallel; its settings file is put back once it has
-    /// started, and again when the service stops as the test process ends.
+    /// One service for the whole run, started by the service tests' fixture as Program's /r mode
+    /// starts it, with the licence server address at 127.0.0.1 where nothing listens. Reserved
+    /// tasks stay off: the log archivist would take the logs the tests read. Shared by every test
+    /// class so the classes run in parallel; stopped when the test process ends.
     /// </summary>
     public sealed class PipelineHost
     {
-        public const string SettingsPath = "/usr/share/SilentPrint3/config.spc";
         private static readonly Lazy<PipelineHost> host = new Lazy<PipelineHost>(() => new PipelineHost());
         public static PipelineHost Host { get { return host.Value; } }
 
-        private readonly string sSavedSettings;
-        public FARemoteService_SilentPrint_Business Service { get; }
-        public string BaseUrl { get; }
+        private readonly global::Service.Tests.ServiceFixture service;
+        public string BaseUrl { get { return service.BaseUrl; } }
         /// <summary>Keeps this run's task names apart from any other run's.</summary>
         public string RunId { get; } = DateTime.Now.ToString("HHmmss");
 
         private PipelineHost()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
-            sSavedSettings = File.Exists(SettingsPath) ? File.ReadAllText(SettingsPath) : null;
-            File.WriteAllText(SettingsPath, "<settings><address>http://127.0.0.1:1/lic/</address></settings>");
-
-            int iPort = 17283;
-            while (!isFree(iPort))
-            {
-                iPort++;
-            }
-
             // Mono fills its printer list on first use without a lock: filled once here, so the
             // first files of tasks started together don't race to fill it.
             new System.Drawing.Printing.PrinterSettings();
-            Family.setFlavourDetails();
-            Service = FAFlavours.getNewRemoteService();
-            Service.OnStart(new[] { iPort.ToString() });
-            // The service has read its settings and written them back with this run's port: put
-            // back now, in case the test host ends before ProcessExit runs.
-            putBackSettings();
-            BaseUrl = "http://127.0.0.1:" + iPort + "/";
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => stop();
-
-            for (int i = 0; i < 100; i++)
-            {
-                try { Get("http_func_handshake/up"); break; }
-                catch (WebException) { Thread.Sleep(100); }
-            }
-        }
-
-        private void stop()
-        {
-            Service.setKillTime(DateTime.Now);
-            Service.OnStop();
-            putBackSettings();
-        }
-
-        private void putBackSettings()
-        {
-            if (sSavedSettings != null)
-            {
-                File.WriteAllText(SettingsPath, sSavedSettings);
-            }
-            else
-            {
-                File.Delete(SettingsPath);
-            }
-        }
-
-        private static bool isFree(int iPort)
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, iPort);
-            try { l.Start(); return true; }
-            catch (SocketException) { return false; }
-            finally { l.Stop(); }
+            service = new global::Service.Tests.ServiceFixture();
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => service.Dispose();
         }
 
         public XElement Get(string sPath)
