@@ -1100,6 +1100,7 @@ namespace SilentPrintWebClient
                 EmptyResultTextFiles();
                 DeleteTrayOpenFlag();
 
+                PrinterList(ddPrinterList);
                 ResetNewTaskPanel();
                 ResetSideBarButtons(btnCreateTask);
                 SetSessionButton(btnCreateTask);
@@ -1108,7 +1109,6 @@ namespace SilentPrintWebClient
                 lblNewTaskHeaderText.Visible = true;
                 newTaskPanel.Visible = true;
 
-                PrinterList(ddPrinterList);
                 ShouldWeDisableTriggers(); 
             }
             catch (Exception ex)

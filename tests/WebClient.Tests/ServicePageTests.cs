@@ -75,8 +75,8 @@ namespace WebClient.Tests
         {
             site.Get("Default.aspx");
             site.ClickImage("btnCreateTask");
-            string html = site.Click("btnSaveNewTask", "txtTaskName", name, "txtInputName", Dir("in"), "ddPrinterList", "PDF",
-                       "txtPrintToFileExtension", "pdf", "txtCopies", "1", "txtFailedFolder", Dir("fail"), "ddPostProcessAction", "Delete");
+            site.PostBack("__EVENTTARGET", "ddPrinterList", "ddPrinterList", "PDF");
+            string html = site.Click("btnSaveNewTask", "txtTaskName", name, "txtInputName", Dir("in"), "txtFailedFolder", Dir("fail"));
             Assert.Contains(name + " has been successfully created", html);
             Assert.Equal(Dir("in"), Source("Watch Folder"));
         }
