@@ -199,7 +199,7 @@
               <table id="tblNewBatchJob" runat="server">
               <tr>
               <td>
-              <span>New Batch Job Name</span> <asp:TextBox ID="txtNewBatchJobName" runat="server" />
+              <span>New Batch Job Name</span> <asp:TextBox ID="txtNewBatchJobName" runat="server" /> <asp:Button ID="btnBatchBrowse" runat="server" OnClick="btnBatchBrowse_Click" Text="Batch Browse" />
               <asp:Table ID="BatchJobTable" runat="server" />
               <asp:Panel ID="pnlOrderBatchFiles" runat="server">
                 <span>Batch Order By</span> <asp:DropDownList ID="ddBatchOrderBy" runat="server" OnSelectedIndexChanged="ddBatchOrderBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Text="Order by..." Value="0" /><asp:ListItem Text="File Name (A-Z)" Value="1" /><asp:ListItem Text="File Name (Z-A)" Value="2" /><asp:ListItem Text="Date Modified (Oldest First)" Value="3" /><asp:ListItem Text="Date Modified (Newest First)" Value="4" /></asp:DropDownList>
@@ -212,7 +212,6 @@
                 <asp:CheckBox ID="chkDeleteFiles" runat="server" Text="Delete Files" />
                 <asp:CheckBox ID="chkDeleteJob" runat="server" Text="Delete Job" />
                 <span>Batch Task Input List</span> <asp:DropDownList ID="ddBatchTaskInputList" runat="server"></asp:DropDownList>
-                <asp:Button ID="btnBatchBrowse" runat="server" OnClick="btnBatchBrowse_Click" Text="Batch Browse" />
                 <asp:Button ID="btnSaveBatchJob" runat="server" OnClick="btnSaveBatchJob_Click" Text="Save Batch Job" />
                 <asp:Button ID="btnDeleteBatchJob" runat="server" OnClick="btnDeleteBatchJob_Click" Text="Delete Batch Job" />
                 <asp:Button ID="btnProcessBatchJob" runat="server" OnClick="btnProcessBatchJob_Click" Text="Process Batch Job" />

@@ -123,8 +123,14 @@ namespace WebClient.Tests
         {
             site.Get("Default.aspx");
             site.ClickImage("btnBatchJobs");
-            site.Click("btnNewBatchJob");
-            string html = site.Click("btnSaveBatchJob", "txtNewBatchJobName", "Job one", "hidBatchFileList", "/data/a.pdf,/data/b.pdf", "ddBatchTaskList", "Alpha");
+            site.TrayIsRunning();
+            string computer = Environment.MachineName.ToLower();
+            Assert.Contains("id=\"btnBatchBrowse\"", site.Click("btnNewBatchJob"));
+            site.Click("btnBatchBrowse", "txtNewBatchJobName", "Job one");
+            Assert.Equal("BatchSelect," + computer, File.ReadAllText(Path.Combine(site.Root, "Results", "Dialogue_" + computer + ".txt")));
+            File.WriteAllText(Path.Combine(site.Root, "Results", "Results_" + computer + ".txt"), "BatchSelect,/data/a.pdf,/data/b.pdf\n");
+            site.PostBack("__EVENTTARGET", "tmrBatchJob");
+            string html = site.Click("btnSaveBatchJob", "ddBatchTaskList", "Alpha");
             Assert.Contains("Batch job saved successfully", html);
             Assert.Equal("/data/a.pdf,/data/b.pdf,task=Alpha", File.ReadAllText(Path.Combine(site.Root, "Job_Files", "Job one.txt")));
         }
