@@ -96,6 +96,16 @@ namespace WebClient.Tests
 
 
         [Fact]
+        public void AWebsiteLinkAsksTheTrayToOpenItsAddress()
+        {
+            site.TrayIsRunning();
+            string computer = Environment.MachineName.ToLower();
+            site.Get("Default.aspx");
+            site.ClickImage("btnSupport");
+            Assert.Equal("openwebpage,https://www.vendor.example/user_account/support_tickets.asp", File.ReadAllText(Path.Combine(site.Root, "Results", "Dialogue_" + computer + ".txt")));
+        }
+
+        [Fact]
         public void TextFileMarginsAreSavedIntoEachTask()
         {
             service.Replies["http_func_tasks_get"] = a => FakeService.TaskList(new[] { "Alpha", "False" });
