@@ -83,13 +83,11 @@ namespace WebClient.Tests
         public void BrowseAsksTheTrayAndTakesItsAnswer()
         {
             site.TrayIsRunning();
-            string computer = Environment.MachineName.ToLower();
-            string results = Path.Combine(site.Root, "Results");
             site.Get("Default.aspx");
             site.ClickImage("btnCreateTask");
             site.Click("btnBrowseInputFolder");
-            Assert.Equal("input," + computer, File.ReadAllText(Path.Combine(results, "Dialogue_" + computer + ".txt")));
-            File.WriteAllText(Path.Combine(results, "Results_" + computer + ".txt"), "input,/data/watched\n");
+            Assert.Equal("input," + Site.Computer, site.TrayRequest());
+            site.TrayAnswers("input,/data/watched");
             string html = site.PostBack("__EVENTTARGET", "resultsTimer");
             Assert.Contains("value=\"/data/watched\"", html);
         }
@@ -99,10 +97,9 @@ namespace WebClient.Tests
         public void AWebsiteLinkAsksTheTrayToOpenItsAddress()
         {
             site.TrayIsRunning();
-            string computer = Environment.MachineName.ToLower();
             site.Get("Default.aspx");
             site.ClickImage("btnSupport");
-            Assert.Equal("openwebpage,https://www.vendor.example/user_account/support_tickets.asp", File.ReadAllText(Path.Combine(site.Root, "Results", "Dialogue_" + computer + ".txt")));
+            Assert.Equal("openwebpage,https://www.vendor.example/user_account/support_tickets.asp", site.TrayRequest());
         }
 
         [Fact]
@@ -134,11 +131,10 @@ namespace WebClient.Tests
             site.Get("Default.aspx");
             site.ClickImage("btnBatchJobs");
             site.TrayIsRunning();
-            string computer = Environment.MachineName.ToLower();
             Assert.Contains("id=\"btnBatchBrowse\"", site.Click("btnNewBatchJob"));
             site.Click("btnBatchBrowse", "txtNewBatchJobName", "Job one");
-            Assert.Equal("BatchSelect," + computer, File.ReadAllText(Path.Combine(site.Root, "Results", "Dialogue_" + computer + ".txt")));
-            File.WriteAllText(Path.Combine(site.Root, "Results", "Results_" + computer + ".txt"), "BatchSelect,/data/a.pdf,/data/b.pdf\n");
+            Assert.Equal("BatchSelect," + Site.Computer, site.TrayRequest());
+            site.TrayAnswers("BatchSelect,/data/a.pdf,/data/b.pdf");
             site.PostBack("__EVENTTARGET", "tmrBatchJob");
             string html = site.Click("btnSaveBatchJob", "ddBatchTaskList", "Alpha");
             Assert.Contains("Batch job saved successfully", html);

@@ -195,11 +195,26 @@ namespace WebClient.Tests
             return PostBack(all.ToArray());
         }
 
+        /// <summary>The name the page and the tray give their files in ~/Results</summary>
+        public static readonly string Computer = Environment.MachineName.ToLower();
+
         /// <summary>The tray marks itself present with ~/Results/open_&lt;computer name&gt;</summary>
         public void TrayIsRunning()
         {
             Directory.CreateDirectory(Path.Combine(Root, "Results"));
-            File.WriteAllText(Path.Combine(Root, "Results", "open_" + Environment.MachineName.ToLower()), "");
+            File.WriteAllText(Path.Combine(Root, "Results", "open_" + Computer), "");
+        }
+
+        /// <summary>What the page last asked the tray for, in ~/Results/Dialogue_&lt;computer name&gt;.txt</summary>
+        public string TrayRequest()
+        {
+            return File.ReadAllText(Path.Combine(Root, "Results", "Dialogue_" + Computer + ".txt"));
+        }
+
+        /// <summary>The tray's answer, as it writes ~/Results/Results_&lt;computer name&gt;.txt</summary>
+        public void TrayAnswers(string line)
+        {
+            File.WriteAllText(Path.Combine(Root, "Results", "Results_" + Computer + ".txt"), line + "\n");
         }
 
         public string Text(string id)
