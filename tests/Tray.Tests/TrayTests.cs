@@ -144,28 +144,34 @@ namespace Tray.Tests
         {
             using (TrayUnderTest tray = new TrayUnderTest(NoService))
             {
-                // xdg-open as the environment finds it: a stand-in that records the address
-                string opener = Path.Combine(tray.Root, "xdg-open");
-                string record = Path.Combine(tray.Root, "opened.txt");
-                File.WriteAllText(opener, "#!/bin/sh\necho \"$1\" > " + record + ".part && mv " + record + ".part " + record + "\n");
-                System.Diagnostics.Process.Start("chmod", "+x " + opener).WaitForExit();
-                string path = Environment.GetEnvironmentVariable("PATH");
-                Environment.SetEnvironmentVariable("PATH", tray.Root + ":" + path);
-                try
-                {
-                    tray.Request(request);
+                string record = tray.RecordOpenedPages();
+                tray.Request(request);
 
-                    Assert.Equal(shown, Program.strLastMessageShown);
-                    if (opened != null)
-                    {
-                        Assert.True(TrayUnderTest.WaitFor(() => File.Exists(record)));
-                    }
-                    Assert.Equal(opened, File.Exists(record) ? File.ReadAllText(record).Trim() : null);
-                }
-                finally
+                Assert.Equal(shown, Program.strLastMessageShown);
+                if (opened != null)
                 {
-                    Environment.SetEnvironmentVariable("PATH", path);
+                    Assert.True(TrayUnderTest.WaitFor(() => File.Exists(record)));
                 }
+                Assert.Equal(opened, File.Exists(record) ? File.ReadAllText(record).Trim() : null);
+            }
+        }
+
+        [Fact]
+        public void Requests_within_two_seconds_of_the_last_are_served_on_a_later_tick_of_the_dialogue_timer()
+        {
+            using (TrayUnderTest tray = new TrayUnderTest(NoService))
+            {
+                string record = tray.RecordOpenedPages();
+                tray.Icon.tmrDialogue.Enabled = true;
+                string[] pages = { "http://127.0.0.1:8080/home", "http://127.0.0.1:8080/downloads", "http://127.0.0.1:8080/help" };
+
+                // the web client writes each request over the last once the tray has emptied the file
+                for (int i = 0; i < pages.Length; i++)
+                {
+                    File.WriteAllText(tray.DialogueFile, "openwebpage," + pages[i] + "\r\n");
+                    Assert.True(TrayUnderTest.WaitFor(() => File.Exists(record) && File.ReadAllLines(record).Length == i + 1), "not opened: " + pages[i]);
+                }
+                Assert.Equal(pages, File.ReadAllLines(record));
             }
         }
 

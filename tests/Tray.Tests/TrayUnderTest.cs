@@ -105,6 +105,7 @@ namespace Tray.Tests
         public readonly string Root;
         public readonly string ConfigPath;
         public readonly ProcessIcon Icon;
+        private string path;
 
         public TrayUnderTest(string serviceUrl)
         {
@@ -134,7 +135,10 @@ namespace Tray.Tests
             Icon = new ProcessIcon();
             Program.pi = Icon;
             Set("strComputerName", "testpc");
+            // the dialogue timer as Display sets it; a test turns it on or ticks it itself
             Icon.tmrDialogue = new System.Windows.Forms.Timer();
+            Icon.tmrDialogue.Tick += (sender, e) => Call("tmrDialogue_Tick", sender, e);
+            Icon.tmrDialogue.Interval = 500;
         }
 
         public string InFolder
@@ -165,6 +169,18 @@ namespace Tray.Tests
             Call("tmrDialogue_Tick", null, EventArgs.Empty);
         }
 
+        /// <summary>Puts an xdg-open first on the path that records each address it is asked to open, one a line.</summary>
+        public string RecordOpenedPages()
+        {
+            string opener = Path.Combine(Root, "xdg-open");
+            string record = Path.Combine(Root, "opened.txt");
+            File.WriteAllText(opener, "#!/bin/sh\n(cat " + record + " 2>/dev/null; echo \"$1\") > " + record + ".part && mv " + record + ".part " + record + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + opener).WaitForExit();
+            path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Root + ":" + path);
+            return record;
+        }
+
         public string Results(string id)
         {
             return File.ReadAllText(Path.Combine(Root, "Results", "Results_" + id + ".txt")).Trim();
@@ -183,12 +199,17 @@ namespace Tray.Tests
             for (int i = 0; i < 100 && !condition(); i++)
             {
                 Thread.Sleep(100);
+                System.Windows.Forms.Application.DoEvents();
             }
             return condition();
         }
 
         public void Dispose()
         {
+            if (path != null)
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
             Icon.Dispose();
             Directory.Delete(Root, true);
         }

@@ -947,16 +947,16 @@ namespace SilentPrintSystemTray
 
                                 if (request != null && request.Length > 1)
                                 {
-                                    //Disable the timer and enable again once opened dialogue has been closed - ensures same dialogue can't open
-                                    tmrDialogue.Enabled = false;
-
-                                    //If dialogue was opened within the last 2 seconds don't open the dialogue
+                                    //If dialogue was opened within the last 2 seconds don't open the dialogue yet, the timer stays on and opens it on a later tick
                                     //This ensures that a dialogue isn't opened twice if the web page makes several request at the same time. The results of the first dialogue will 
                                     //be passed to the second within the dialogue file but the dialogue file notification won't be removed for 5 seconds        
                                     if (dtLastRequest.AddSeconds(2) > DateTime.Now)
                                     {
                                         return;
                                     }
+
+                                    //Disable the timer and enable again once opened dialogue has been closed - ensures same dialogue can't open
+                                    tmrDialogue.Enabled = false;
 
                                     //Update the time of the last request
                                     dtLastRequest = DateTime.Now;
