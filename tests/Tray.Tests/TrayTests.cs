@@ -165,7 +165,7 @@ namespace Tray.Tests
                 tray.Icon.tmrDialogue.Enabled = true;
                 string[] pages = { "http://127.0.0.1:8080/home", "http://127.0.0.1:8080/downloads", "http://127.0.0.1:8080/help" };
 
-                // the web client writes each request over the last once the tray has emptied the file
+                // the web client writes each request over the last; each is written once the tray has taken the one before
                 for (int i = 0; i < pages.Length; i++)
                 {
                     File.WriteAllText(tray.DialogueFile, "openwebpage," + pages[i] + "\r\n");

@@ -105,7 +105,7 @@ namespace Tray.Tests
         public readonly string Root;
         public readonly string ConfigPath;
         public readonly ProcessIcon Icon;
-        private string path;
+        private string savedPath;
 
         public TrayUnderTest(string serviceUrl)
         {
@@ -176,8 +176,8 @@ namespace Tray.Tests
             string record = Path.Combine(Root, "opened.txt");
             File.WriteAllText(opener, "#!/bin/sh\n(cat " + record + " 2>/dev/null; echo \"$1\") > " + record + ".part && mv " + record + ".part " + record + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + opener).WaitForExit();
-            path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", Root + ":" + path);
+            savedPath = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Root + ":" + savedPath);
             return record;
         }
 
@@ -206,10 +206,12 @@ namespace Tray.Tests
 
         public void Dispose()
         {
-            if (path != null)
+            if (savedPath != null)
             {
-                Environment.SetEnvironmentVariable("PATH", path);
+                Environment.SetEnvironmentVariable("PATH", savedPath);
             }
+            // a timer left on would tick in a later test's WaitFor, on that test's Results folder
+            Icon.tmrDialogue.Dispose();
             Icon.Dispose();
             Directory.Delete(Root, true);
         }
