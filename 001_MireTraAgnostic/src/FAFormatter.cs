@@ -58,7 +58,7 @@ namespace MireTra.Agnostic
 				if(!int.TryParse(sPos, out iTemp))
 					iTemp = -1;
 				else
-					sTemp = sTemp.Substring(0, sTemp.Length - 12);
+					sTemp = sTemp.Substring(0, sTemp.IndexOf(", position"));
 			}
 			// row number (XML Files are 1-Indexed)
 			iLine = -1;
