@@ -78,9 +78,8 @@ namespace MireTra.Agnostic
 			return -1;
 		}
 		/// <summary>
-		/// Probes integers upward from -1, so results come out ascending. The miss counter is never
-		/// reset, so the scan ends after three undefined values in total. For values 0, 1, 2, 5:
-		/// -1, 3 and 4 miss, so 5 is never reached.
+		/// Probes integers upward from -1, so results come out ascending. The miss counter is
+		/// reset on every hit, so the scan ends after three undefined values in a row.
 		/// </summary>
 		public static int[] getAllEnumValues(Type e)
 		{
@@ -96,6 +95,7 @@ namespace MireTra.Agnostic
 				if(Enum.IsDefined(e, iTemp))
 				{
 					iListVals.Add(iTemp);
+					iConsecutiveFails = 0;
 				}
 				else
 				{
@@ -120,6 +120,7 @@ namespace MireTra.Agnostic
 				if(Enum.IsDefined(e, iTemp))
 				{
 					iListVals.Add(Enum.GetName(e, iTemp));
+					iConsecutiveFails = 0;
 				}
 				else
 				{

@@ -95,9 +95,8 @@ namespace MireTra.Agnostic
             }
         }
         /// <summary>
-        /// Probes integers upward from -1 and stops after the third undefined value in total, not
-        /// the third in a row. Members 0,1,2,5 give [0,1,2], because misses at -1, 3 and 4 end the
-        /// scan before 5. Results come out ascending, which getMinEnumValue and getMaxEnumValue
+        /// Probes integers upward from -1 and stops after three undefined values in a row.
+        /// Results come out ascending, which getMinEnumValue and getMaxEnumValue
         /// rely on. Enum.IsDefined with an int argument throws for enums whose underlying type
         /// isn't int.
         /// </summary>
@@ -111,6 +110,7 @@ namespace MireTra.Agnostic
                 if (Enum.IsDefined(e, iVal))
                 {
                     iList.Add(iVal);
+                    iCount = 0;
                 }
                 else
                 {
@@ -136,6 +136,7 @@ namespace MireTra.Agnostic
                 if (Enum.IsDefined(e, iVal))
                 {
                     iList.Add(Enum.GetName(e, iVal));
+                    iCount = 0;
                 }
                 else
                 {
