@@ -88,7 +88,7 @@ namespace MireTra.Agnostic.File
             // already ends in one is left as it is.
             foreach (String sSubDirectory in sSubDirectories)
             {
-                sPath += sSubDirectory;
+                sPath = appendFolderSlashes(sPath) + sSubDirectory;
                 if (!sPath.EndsWith("\\"))
                     sPath += "\\";
             }
