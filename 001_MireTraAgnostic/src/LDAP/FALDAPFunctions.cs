@@ -26,21 +26,26 @@ namespace MireTra.Agnostic.LDAP
         {
             System.Collections.Generic.List<string> lReturn = new List<string>();
 
-            DirectoryEntry dDEntry = new DirectoryEntry("LDAP://" + sDomain);
-            DirectorySearcher ds = new DirectorySearcher(dDEntry);
+            using (DirectoryEntry dDEntry = new DirectoryEntry("LDAP://" + sDomain))
+            using (DirectorySearcher ds = new DirectorySearcher(dDEntry))
+            {
             ds.Filter = "(objectClass=computer)";
             
             ds.SizeLimit = Int32.MaxValue;
             ds.PageSize = Int32.MaxValue;
 
-            foreach (SearchResult resEnt in ds.FindAll())
+            using (SearchResultCollection results = ds.FindAll())
+            foreach (SearchResult resEnt in results)
             {
-                string sName = resEnt.GetDirectoryEntry().Name;
-                DirectoryEntry dirEntry = resEnt.GetDirectoryEntry();
+                using (DirectoryEntry dirEntry = resEnt.GetDirectoryEntry())
+                {
+                string sName = dirEntry.Name;
                 if (sName.ToLower().StartsWith("cn="))
                     sName = sName.Substring(3);
 
                 lReturn.Add(sName);
+                }
+            }
             }
             return lReturn.ToArray();
         }
