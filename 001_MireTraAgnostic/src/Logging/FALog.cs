@@ -288,8 +288,8 @@ namespace MireTra.Agnostic.Logging
             if (!isDelayedLocked())
             {
                 lockDelayed();
-                FALogLine[] fa = lDelayedLog.ToArray();
-                lDelayedLog.Clear();
+                FALogLine[] fa;
+                lock (lDelayedLog) { fa = lDelayedLog.ToArray(); lDelayedLog.Clear(); }
                 unlockDelayed();
                 return fa;
             }
@@ -339,8 +339,11 @@ namespace MireTra.Agnostic.Logging
         {
             ll.setDelayed();
             lockDelayed();
-            try { lDelayedLog.Enqueue(ll); }
-            catch { flushDelayed(); lDelayedLog.Enqueue(ll); }
+            lock (lDelayedLog)
+            {
+                try { lDelayedLog.Enqueue(ll); }
+                catch { flushDelayed(); lDelayedLog.Enqueue(ll); }
+            }
             unlockDelayed();
         }
 
@@ -372,25 +375,30 @@ namespace MireTra.Agnostic.Logging
         private void unlockCache() { bCacheLocked = false; }
         private void addLogLine(FALogLine ll)
         {
-            if (isDisabled() || ll == null) return;
+            if (isDisabled()) return;
             // A trivial line with the same text as the last written line is dropped.
-            if (lLastLog != null && ll.getLogPriority() == LogPriority.TRIVIAL && lLastLog.getMessage() == ll.getMessage()) return;
+            if (ll != null && lLastLog != null && ll.getLogPriority() == LogPriority.TRIVIAL && lLastLog.getMessage() == ll.getMessage()) return;
             // With caching on, lines below the minimum level still go to the .cache file. Without
             // caching, they are discarded here.
             if (isCachingLog()) cacheMaintenance();
             else
-                if (ll.getLogPriority() < lMinimumLoggingLevel)
+                if (ll != null && ll.getLogPriority() < lMinimumLoggingLevel)
                     return;
 
             // Re-entrant calls, and calls made while a read copy is being taken, only queue the
             // line.
-            if (bWritingToLog || bCopyingReadingLog)
+            bool bQueue;
+            lock (lDelayedLog)
             {
-                delayLogLine(ll);
+                bQueue = bWritingToLog || bCopyingReadingLog;
+                if (!bQueue) bWritingToLog = true;
+            }
+            if (bQueue)
+            {
+                if (ll != null) delayLogLine(ll);
             }
             else
             {
-                bWritingToLog = true;
                 dailyLogCleanup();
                 maxSizeLogMaintenance();
                 // This allows at most two attempts, because i goes 3→2→1. "bad" means the write
@@ -411,23 +419,23 @@ namespace MireTra.Agnostic.Logging
                                 else writeLogLine(getLogLinesPath(), f);
                             }
                         }
-                        if (isCachingLog() && ll.getLogPriority() < lMinimumLoggingLevel) writeLogLine(getCachedLogPath(), ll);
-                        else writeLogLine(getLogLinesPath(), ll);
+                        if (ll != null && isCachingLog() && ll.getLogPriority() < lMinimumLoggingLevel) writeLogLine(getCachedLogPath(), ll);
+                        else if (ll != null) writeLogLine(getLogLinesPath(), ll);
                         bad = true;
                     }
                     catch (Exception e)
                     {
                         // If the same error message repeats on the retry, the line is re-queued
                         // and the exception is passed to the caller.
-                        if (bigEx != null && e.Message == bigEx.Message) { delayLogLine(ll); bigEx = null; throw e; }
+                        if (bigEx != null && e.Message == bigEx.Message) { if (ll != null) delayLogLine(ll); bigEx = null; throw e; }
                         bigEx = e; Thread.Sleep(50);
                     }
                     finally
                     {
                         // A failed attempt puts the line back in the queue. A successful one
                         // records it for the duplicate-trivial check.
-                        if (!bad) delayLogLine(ll);
-                        else { bigEx = null; lLastLog = ll; }
+                        if (!bad) { if (ll != null) delayLogLine(ll); }
+                        else { bigEx = null; if (ll != null) lLastLog = ll; }
                         bWritingToLog = false;
                     }
                 }
@@ -489,7 +497,7 @@ namespace MireTra.Agnostic.Logging
         {
             lockDelayed();
             foreach (FALogLine l in lines) 
-                lDelayedLog.Enqueue(l);
+                lock (lDelayedLog) lDelayedLog.Enqueue(l);
             unlockDelayed();
             flushDelayed();
         }
