@@ -184,9 +184,14 @@ namespace MireTra.Agnostic.Net
 
         private void startlistener(object s)
         {
-            while (!isKillTime()) { ProcessRequest(); }
-            if (hListener != null && hListener.IsListening)
-                hListener.Stop();
+            HttpListener hOwn = hListener;
+            while (!isKillTime() && tListener == Thread.CurrentThread)
+            {
+                try { ProcessRequest(); }
+                catch (Exception) { if (tListener == Thread.CurrentThread) throw; }
+            }
+            if (hOwn != null && hOwn == hListener && hOwn.IsListening)
+                hOwn.Stop();
         }
 
         protected virtual void ProcessRequest()
@@ -225,7 +230,7 @@ namespace MireTra.Agnostic.Net
                         else
                             xReturn = parseFunction(sSegments[1].EndsWith("/") ? sSegments[1].Substring(0, sSegments[1].Length - 1) : sSegments[1], hContext.Request);
                     else
-                        xReturn = formatForXHTML(new XDocument());
+                        xReturn = formatForXHTML(new XDocument(new XElement("body", new XAttribute("title", ""))));
                 }
                 catch (Exception e)
                 {
