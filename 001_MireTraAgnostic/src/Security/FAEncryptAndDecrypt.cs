@@ -94,8 +94,9 @@ namespace MireTra.Agnostic.Security
             byte[] aRetVal = FADecrypt.decrypt(aDecrypt, aKey, getRijndael(aKey));
 
             SecureString sRetVal = new SecureString();
-            for (int i = 0; i < aRetVal.Length; i++)
-                sRetVal.AppendChar(Encoding.UTF8.GetString(aRetVal, i, 1).ToCharArray()[0]);
+            char[] aChars = Encoding.UTF8.GetChars(aRetVal);
+            for (int i = 0; i < aChars.Length; i++)
+                sRetVal.AppendChar(aChars[i]);
 
             return sRetVal;
         }
