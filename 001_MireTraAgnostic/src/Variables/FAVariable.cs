@@ -248,11 +248,13 @@ namespace MireTra.Agnostic.Variables
         }
         public Duplex getValueAsDuplex()
         {
-            // "duplex_short" maps to Horizontal and "duplex_long" to Vertical; anything else reads
-            // as Duplex.Default.
+            // "duplex_short" or "horizontal" maps to Horizontal and "duplex_long" or "vertical" to
+            // Vertical; anything else reads as Duplex.Default.
             switch (getValue().ToLower()) {
                 case "duplex_short" : return Duplex.Horizontal;
+                case "horizontal" : return Duplex.Horizontal;
                 case "duplex_long"  : return Duplex.Vertical;
+                case "vertical" : return Duplex.Vertical;
                 case "simplex": return Duplex.Simplex;
                 case "default" : return Duplex.Default;
             }
@@ -350,9 +352,8 @@ namespace MireTra.Agnostic.Variables
                 case FAVariableType.DUPLEX: return v1.getValueAsDuplex() != v2.getValueAsDuplex();
                 case FAVariableType.SCALE: return v1.getValueAsScale() != v2.getValueAsScale();
                 case FAVariableType.STRING: return v1.getValue().CompareTo(v2.getValue()) != 0;
-                // Equals also compares names, so two unnamed-type variables with equal values but
-                // different names count as different.
-                default: return !v1.Equals(v2);
+                // Matches ==, which compares the stored values only.
+                default: return v1.getValue() != v2.getValue();
             }
         }
         /// <summary>
@@ -380,14 +381,13 @@ namespace MireTra.Agnostic.Variables
                         catch { v1.setValue<uint>(0, FAVariableType.LONGINT); }
                         break;
                     case FAVariableType.DATE:
-                        // Both dates read from v1, so the difference always uses v1 twice; the
-                        // date parts are subtracted field by field, and a zero year, month or day
-                        // makes the constructor throw.
-                        DateTime d1 = v1.getValueAsDate(new DateTime(1)); DateTime d2 = v1.getValueAsDate(new DateTime(1));
+                        // The date parts are subtracted field by field, and a zero or negative
+                        // year, month or day makes the constructor throw.
+                        DateTime d1 = v1.getValueAsDate(new DateTime(1)); DateTime d2 = v2.getValueAsDate(new DateTime(1));
                         DateTime d3 = new DateTime((d1.Year - d2.Year),(d1.Month - d2.Month),(d1.Day - d2.Day));
                         v1.setValue<DateTime>(d3,FAVariableType.DATE);  break;
                     case FAVariableType.TIME:
-                        DateTime t1 = v1.getValueAsTime(new DateTime(1)); DateTime t2 = v1.getValueAsTime(new DateTime(1));
+                        DateTime t1 = v1.getValueAsTime(new DateTime(1)); DateTime t2 = v2.getValueAsTime(new DateTime(1));
                         // Negative field differences make the DateTime constructor throw, which
                         // surfaces as FAError_ParamCannotBeEmpty.
                         DateTime t3 = new DateTime(1, 1, 1, (t1.Hour - t2.Hour), (t1.Minute - t2.Minute), (t1.Second - t2.Second));
@@ -416,11 +416,11 @@ namespace MireTra.Agnostic.Variables
                         catch { v1.setValue<uint>(0, FAVariableType.LONGINT); }
                         break;
                     case FAVariableType.DATE:
-                        DateTime d1 = v1.getValueAsDate(new DateTime(1)); DateTime d2 = v1.getValueAsDate(new DateTime(1));
+                        DateTime d1 = v1.getValueAsDate(new DateTime(1)); DateTime d2 = v2.getValueAsDate(new DateTime(1));
                         DateTime d3 = new DateTime((d1.Year + d2.Year),(d1.Month + d2.Month),(d1.Day + d2.Day));
                         v1.setValue<DateTime>(d3, FAVariableType.DATE); break;
                     case FAVariableType.TIME:
-                        DateTime t1 = v1.getValueAsTime(new DateTime(1)); DateTime t2 = v1.getValueAsTime(new DateTime(1));
+                        DateTime t1 = v1.getValueAsTime(new DateTime(1)); DateTime t2 = v2.getValueAsTime(new DateTime(1));
                         // Sums above 23 hours or 59 minutes or seconds throw instead of carrying
                         // over.
                         DateTime t3 = new DateTime(1,1,1,(t1.Hour + t2.Hour),(t1.Minute + t2.Minute),(t1.Second + t2.Second));

@@ -819,9 +819,7 @@ namespace MireTra.Agnostic.Variables
                 case FAVariableType.STRING:
                     return !(v1.getValue().CompareTo(v2.getValue()) == 0);
                 default:
-                    // The default case uses Equals, which also compares names, so != is not always
-                    // the negation of ==.
-                    return !v1.Equals(v2);
+                    return (v1.getValue() != v2.getValue());
             }
         }
 
