@@ -78,7 +78,7 @@ namespace MireTra.Agnostic
                 }
                 else
                 {
-                    sT = sT.Substring(0, sT.Length - 12);
+                    sT = sT.Substring(0, sT.IndexOf(", position"));
                 }
             }
             // If "line" is absent, IndexOf leaves idxOf at -1 and the result is empty.
