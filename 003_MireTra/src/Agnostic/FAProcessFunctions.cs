@@ -97,6 +97,9 @@ namespace MireTra.Agnostic
             {
                 if (!bAsync)
                 {
+                    p.StandardInput.Close();
+                    p.BeginOutputReadLine();
+                    p.BeginErrorReadLine();
                     p.WaitForExit();
                     iExitResult = p.ExitCode;
                 }
