@@ -142,7 +142,7 @@ namespace MireTra.Agnostic.File
 
 		public static string getSpecialFolder(string sProductName, params string[] sSubDirectories)
 		{
-			string s = getSpecialFolder(sProductName);
+			string s = appendFolderSlashes(getSpecialFolder(sProductName));
 			foreach (var sSD in sSubDirectories)
 			{
 				// Each subdirectory gets a trailing backslash added only when it has none.
