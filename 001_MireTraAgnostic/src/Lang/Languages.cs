@@ -90,7 +90,7 @@ namespace MireTra.Agnostic.Lang
             sLanguageParam = Languages.getText(sLanguageParam);
             if (sLanguageParam.Length > 0)
             {
-                sLanguageParam = (sLanguageParam.ToUpperInvariant());
+                sLanguageParam = sLanguageParam.Substring(0, 1).ToUpperInvariant() + sLanguageParam.Substring(1);
             }
             return sLanguageParam;
         }

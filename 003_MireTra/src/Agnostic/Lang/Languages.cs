@@ -76,7 +76,7 @@ namespace MireTra.Agnostic.Lang
             sLanguageParam = getText(sLanguageParam);
             if (sLanguageParam.Length > 0)
             {
-                sLanguageParam = sLanguageParam.ToUpperInvariant();
+                sLanguageParam = sLanguageParam.Substring(0, 1).ToUpperInvariant() + sLanguageParam.Substring(1);
             }
             
             return sLanguageParam;
