@@ -7,8 +7,8 @@ namespace MireTra.Agnostic.Security
 {
     public class FARijndaelBase
     {
-        private static byte[] aSharedSalt = null;
-        private static int iIterations = 1000;
+        private byte[] aSharedSalt = null;
+        private int iIterations = 1000;
         private int iKeySize = 256;
         private int iBlockSize = 128;
 
