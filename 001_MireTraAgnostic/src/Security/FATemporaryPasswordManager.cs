@@ -12,19 +12,23 @@ namespace MireTra.Agnostic.Security
 	public class FATemporaryPasswordManager
 	{
 		static List<FATemporaryPassword> pList = new List<FATemporaryPassword>();
+		static readonly object pLock = new object();
 
 		/// <summary>
 		/// Rebuilds the list, keeping only unexpired entries.
 		/// </summary>
 		public static void clearExpiredPasswords()
 		{
-			FATemporaryPassword[] p = pList.ToArray();
-			int iCount = p.Length;
-			pList.Clear();
-			for(int iTemp = 0; iTemp < iCount; iTemp++)
+			lock(pLock)
 			{
-				if(!p[iTemp].isExpired())
-					addPassword(p[iTemp]);
+				FATemporaryPassword[] p = pList.ToArray();
+				int iCount = p.Length;
+				pList.Clear();
+				for(int iTemp = 0; iTemp < iCount; iTemp++)
+				{
+					if(!p[iTemp].isExpired())
+						addPassword(p[iTemp]);
+				}
 			}
 		}
 		private static void addPassword(FATemporaryPassword p)
@@ -39,27 +43,33 @@ namespace MireTra.Agnostic.Security
 		/// </summary>
 		public static string getNewPassword(string sKey, int iSeconds = 30, int iLength = 15, bool bReplaceIfExists = false)
 		{
-			clearExpiredPasswords();
-			int iIndex = getIndexOf(sKey);
-			if(iIndex > -1)
+			lock(pLock)
 			{
-				if(bReplaceIfExists)
-					pList.RemoveAt(iIndex);
-				else
-					return "";
+				clearExpiredPasswords();
+				int iIndex = getIndexOf(sKey);
+				if(iIndex > -1)
+				{
+					if(bReplaceIfExists)
+						pList.RemoveAt(iIndex);
+					else
+						return "";
+				}
+				FATemporaryPassword p = new FATemporaryPassword(sKey, iSeconds, iLength);
+				pList.Add(p);
+				return p.getPassword(sKey);
 			}
-			FATemporaryPassword p = new FATemporaryPassword(sKey, iSeconds, iLength);
-			pList.Add(p);
-			return p.getPassword(sKey);
 		}
 
 		public static string getPassword(string sKey)
 		{
-			clearExpiredPasswords();
-			int iIndex = getIndexOf(sKey);
-			if(iIndex > -1)
-				return pList[iIndex].getPassword(sKey);
-			return "";
+			lock(pLock)
+			{
+				clearExpiredPasswords();
+				int iIndex = getIndexOf(sKey);
+				if(iIndex > -1)
+					return pList[iIndex].getPassword(sKey);
+				return "";
+			}
 		}
 
 		private static int getIndexOf(string sKey)

@@ -10,19 +10,23 @@ namespace MireTra.Agnostic.Security
     public class FATemporaryPasswordManager
     {
         private static List<FATemporaryPassword> pList = new List<FATemporaryPassword>();
+        private static readonly object pLock = new object();
 
         public static void clearExpiredPasswords()
         {
-            // Rebuilds the list from a snapshot, keeping only the entries still inside their
-            // lifetime.
-            FATemporaryPassword[] arrP = FATemporaryPasswordManager.pList.ToArray();
-            int iLength = arrP.Length;
-            pList.Clear();
-            for (int i = 0; i < iLength; i++)
+            lock (pLock)
             {
-                if (!(arrP[i].isExpired()))
+                // Rebuilds the list from a snapshot, keeping only the entries still inside their
+                // lifetime.
+                FATemporaryPassword[] arrP = FATemporaryPasswordManager.pList.ToArray();
+                int iLength = arrP.Length;
+                pList.Clear();
+                for (int i = 0; i < iLength; i++)
                 {
-                    FATemporaryPasswordManager.addPassword(arrP[i]);
+                    if (!(arrP[i].isExpired()))
+                    {
+                        FATemporaryPasswordManager.addPassword(arrP[i]);
+                    }
                 }
             }
         }
@@ -37,30 +41,33 @@ namespace MireTra.Agnostic.Security
         /// </summary>
         public static String getNewPassword(String sKey, int iSeconds = 30, int iLength = 15, bool bReplaceIfExists = false)
         {
-            clearExpiredPasswords();
-
-            // check to see if we have a password for this key already
-            int iIndexOf = getIndexOf(sKey);
-            // An existing unexpired password for the key makes this return "" unless
-            // bReplaceIfExists is set. Callers must treat "" as a refusal.
-            if (iIndexOf > -1)
+            lock (pLock)
             {
-                if (bReplaceIfExists)
-                {
-                    FATemporaryPasswordManager.pList.RemoveAt(iIndexOf);
-                }
-                else
-                {
-                    return "";
-                }
-            }
+                clearExpiredPasswords();
 
-            FATemporaryPassword fa = new FATemporaryPassword(sKey, iSeconds, iLength);
-            FATemporaryPasswordManager.pList.Add(fa);
-            
-            // The caller can fetch the same password again with getPassword(sKey) until it
-            // expires.
-            return fa.getPassword(sKey);
+                // check to see if we have a password for this key already
+                int iIndexOf = getIndexOf(sKey);
+                // An existing unexpired password for the key makes this return "" unless
+                // bReplaceIfExists is set. Callers must treat "" as a refusal.
+                if (iIndexOf > -1)
+                {
+                    if (bReplaceIfExists)
+                    {
+                        FATemporaryPasswordManager.pList.RemoveAt(iIndexOf);
+                    }
+                    else
+                    {
+                        return "";
+                    }
+                }
+
+                FATemporaryPassword fa = new FATemporaryPassword(sKey, iSeconds, iLength);
+                FATemporaryPasswordManager.pList.Add(fa);
+
+                // The caller can fetch the same password again with getPassword(sKey) until it
+                // expires.
+                return fa.getPassword(sKey);
+            }
         }
 
         /// <summary>
@@ -68,12 +75,15 @@ namespace MireTra.Agnostic.Security
         /// </summary>
         public static String getPassword(String sKey)
         {
-            clearExpiredPasswords();
+            lock (pLock)
+            {
+                clearExpiredPasswords();
 
-            // check to see if we have a password for this key already
-            int iIndexOf = getIndexOf(sKey);
+                // check to see if we have a password for this key already
+                int iIndexOf = getIndexOf(sKey);
 
-            return ((iIndexOf > -1) ? FATemporaryPasswordManager.pList[iIndexOf].getPassword(sKey) : "");
+                return ((iIndexOf > -1) ? FATemporaryPasswordManager.pList[iIndexOf].getPassword(sKey) : "");
+            }
         }
 
         private static int getIndexOf(String sKey)
