@@ -91,13 +91,13 @@ namespace MireTra.Foreign.Email
 						nNLA.Add(t);
 					}
 				}
-				// Only attachments whose name appears in the body are saved.
-				foreach (int tt in nLA.ToArray())
+				// All attachments are saved, those whose name appears in the body first.
+				foreach (int tt in nLA.Concat(nNLA).ToArray())
 				{
 						int ttd = tt;
 						// A matched attachment under 1024 bytes is replaced by the first unmatched
 						// one with the same file name, and that one is saved instead.
-						if (tAs[tt].BinaryData != null && tAs[tt].BinaryData.LongLength < 1024)
+						if (nLA.Contains(tt) && tAs[tt].BinaryData != null && tAs[tt].BinaryData.LongLength < 1024)
 						{
 							foreach (int ttp in nNLA.ToArray())
 							{
