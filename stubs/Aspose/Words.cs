@@ -34,6 +34,7 @@ namespace Aspose.Words
     {
         /// <summary>A resolution of 0 (none stated in the image file) counts as 96 dpi.</summary>
         public static double PixelToPoint(double pixels, double resolution) { return pixels * 72.0 / (resolution > 0 ? resolution : 96); }
+        public static double InchToPoint(double inches) { return inches * 72.0; }
     }
 
     public class LoadOptions

@@ -24,8 +24,9 @@ namespace MireTra.Foreign.HTML
             Aspose.Pdf.HtmlLoadOptions hlo = new Aspose.Pdf.HtmlLoadOptions();
             if (!MireTra.Agnostic.Printing.FAPrinterSettings.isPrinterSettingsNull(ps))
             {
-                // The margin order here is left, bottom, right, top.
-                hlo.PageInfo.Margin = new Aspose.Pdf.MarginInfo(ps.DefaultPageSettings.Margins.Left, ps.DefaultPageSettings.Margins.Bottom, ps.DefaultPageSettings.Margins.Right, ps.DefaultPageSettings.Margins.Top);
+                // The margin order here is left, bottom, right, top, converted from hundredths of
+                // an inch to points.
+                hlo.PageInfo.Margin = new Aspose.Pdf.MarginInfo(ps.DefaultPageSettings.Margins.Left * 0.72, ps.DefaultPageSettings.Margins.Bottom * 0.72, ps.DefaultPageSettings.Margins.Right * 0.72, ps.DefaultPageSettings.Margins.Top * 0.72);
                 if (ps.DefaultPageSettings.Landscape)
                 {
                     hlo.PageInfo.IsLandscape = ps.DefaultPageSettings.Landscape;

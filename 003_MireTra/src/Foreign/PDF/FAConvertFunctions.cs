@@ -121,19 +121,19 @@ namespace MireTra.Foreign.PDF
             {
                 if (ps.DefaultPageSettings.PaperSize != null)
                 {
-                    // System.Drawing paper sizes are in hundredths of an inch and are assigned
-                    // without conversion.
-                    pdf.PageSetup.PageHeight = ps.DefaultPageSettings.PaperSize.Height;
-                    pdf.PageSetup.PageWidth = ps.DefaultPageSettings.PaperSize.Width;
+                    // System.Drawing paper sizes are in hundredths of an inch and are converted
+                    // to points.
+                    pdf.PageSetup.PageHeight = ps.DefaultPageSettings.PaperSize.Height * 0.72f;
+                    pdf.PageSetup.PageWidth = ps.DefaultPageSettings.PaperSize.Width * 0.72f;
                 }
 
-                pdf.PageSetup.Margin.Top = ps.DefaultPageSettings.Margins.Top;
-                pdf.PageSetup.Margin.Bottom = ps.DefaultPageSettings.Margins.Bottom;
-                pdf.PageSetup.Margin.Left = ps.DefaultPageSettings.Margins.Left;
-                pdf.PageSetup.Margin.Right = ps.DefaultPageSettings.Margins.Right;
+                pdf.PageSetup.Margin.Top = ps.DefaultPageSettings.Margins.Top * 0.72f;
+                pdf.PageSetup.Margin.Bottom = ps.DefaultPageSettings.Margins.Bottom * 0.72f;
+                pdf.PageSetup.Margin.Left = ps.DefaultPageSettings.Margins.Left * 0.72f;
+                pdf.PageSetup.Margin.Right = ps.DefaultPageSettings.Margins.Right * 0.72f;
 
-                float iTempHeight = pdf.HtmlInfo.PageHeight;
-                float iTempWidth = pdf.HtmlInfo.PageWidth;
+                float iTempHeight = ps.DefaultPageSettings.PaperSize != null ? pdf.PageSetup.PageHeight : pdf.HtmlInfo.PageHeight;
+                float iTempWidth = ps.DefaultPageSettings.PaperSize != null ? pdf.PageSetup.PageWidth : pdf.HtmlInfo.PageWidth;
 
                 if (ps is FAPrinterSettings && (ps as FAPrinterSettings).print_orient_auto)
                 {
@@ -150,8 +150,8 @@ namespace MireTra.Foreign.PDF
                 }
                 else
                 {
-                    // Here the swap uses the HtmlInfo page size and not the printer paper size set
-                    // above, and then overwrites that paper size.
+                    // Here the swap uses the printer paper size set above, or the HtmlInfo page
+                    // size when there is none.
                     if (ps.DefaultPageSettings.Landscape && iTempHeight > iTempWidth)
                     {
                         float iS = iTempWidth;
