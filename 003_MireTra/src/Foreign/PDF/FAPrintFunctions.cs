@@ -90,21 +90,21 @@ namespace MireTra.Foreign.PDF
                 // More than 100 pages or more than 3,000,000 bytes selects PrintLargePdf.
                 if ((iPageCount > 100) || (sSize > 3000000))
                 {
-                    // ps is dereferenced on this path even when it was found to be unset above.
-                    if (ps.DefaultPageSettings != null)
+                    // Without printer settings the default printer settings are used on this path.
+                    if ((ps != null) && (ps.DefaultPageSettings != null))
                     {
                         viewer.PrintLargePdf(sPath, ps.DefaultPageSettings, ps);
                     }
                     else
                     {
-                        viewer.PrintLargePdf(sPath, ps);
+                        viewer.PrintLargePdf(sPath, ps ?? new System.Drawing.Printing.PrinterSettings());
                     }
                 }
                 else
                 {
                     viewer.BindPdf(sPath);
 
-                    if ((ps.DefaultPageSettings != null) && (bUsePageSettings == true))
+                    if ((ps != null) && (ps.DefaultPageSettings != null) && (bUsePageSettings == true))
                     {
                         viewer.PrintDocumentWithSettings(ps.DefaultPageSettings, ps);
                     }
