@@ -139,10 +139,10 @@ namespace MireTra.Foreign
             {
                 if (iHeight <= ps[i].Height)
                 {
-                    // A fit at the smallest paper returns the custom size unless the largest size
-                    // is wanted; then the search continues and the largest size is returned.
+                    // A fit at the smallest paper returns the custom size unless a paper size is
+                    // wanted; then the smallest paper is returned.
                     if (i > 0) return ps[i];
-                    else if (!bUseLargestSize) return pCustom;
+                    else return bUseLargestSize ? ps[0] : pCustom;
                 }
             }
             // After the loop i equals the array length, so ps[i-1] is the tallest paper; the
