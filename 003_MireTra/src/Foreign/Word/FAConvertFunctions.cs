@@ -162,12 +162,12 @@ namespace MireTra.Foreign.Word
                         doc.Sections[i].PageSetup.PaperSize = ppz;
                     }
 
-                    // The margins are assigned directly from PageSettings.Margins, which
-                    // System.Drawing expresses in hundredths of an inch.
-                    doc.Sections[i].PageSetup.BottomMargin = ps.DefaultPageSettings.Margins.Bottom;
-                    doc.Sections[i].PageSetup.TopMargin = ps.DefaultPageSettings.Margins.Top;
-                    doc.Sections[i].PageSetup.LeftMargin = ps.DefaultPageSettings.Margins.Left;
-                    doc.Sections[i].PageSetup.RightMargin = ps.DefaultPageSettings.Margins.Right;
+                    // The margins come from PageSettings.Margins, which System.Drawing expresses
+                    // in hundredths of an inch, and are converted to points.
+                    doc.Sections[i].PageSetup.BottomMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Bottom / 100.0);
+                    doc.Sections[i].PageSetup.TopMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Top / 100.0);
+                    doc.Sections[i].PageSetup.LeftMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Left / 100.0);
+                    doc.Sections[i].PageSetup.RightMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Right / 100.0);
 
                     // The first text column takes the full page width; the later columns are left
                     // unchanged.
@@ -283,10 +283,10 @@ namespace MireTra.Foreign.Word
                         doc.Sections[i].PageSetup.PaperSize = ppz;
                     }
 
-                    doc.Sections[i].PageSetup.BottomMargin = ps.DefaultPageSettings.Margins.Bottom;
-                    doc.Sections[i].PageSetup.TopMargin = ps.DefaultPageSettings.Margins.Top;
-                    doc.Sections[i].PageSetup.LeftMargin = ps.DefaultPageSettings.Margins.Left;
-                    doc.Sections[i].PageSetup.RightMargin = ps.DefaultPageSettings.Margins.Right;
+                    doc.Sections[i].PageSetup.BottomMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Bottom / 100.0);
+                    doc.Sections[i].PageSetup.TopMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Top / 100.0);
+                    doc.Sections[i].PageSetup.LeftMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Left / 100.0);
+                    doc.Sections[i].PageSetup.RightMargin = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.Margins.Right / 100.0);
                 }
             }
 
@@ -335,10 +335,10 @@ namespace MireTra.Foreign.Word
 
                     if (!FAPrinterSettings.isPrinterSettingsNull(ps))
                     {
-                        // With printer settings the page takes the paper size unconverted, in
-                        // hundredths of an inch, and not the image size.
-                        ps1.PageWidth = ps.DefaultPageSettings.PaperSize.Width;
-                        ps1.PageHeight = ps.DefaultPageSettings.PaperSize.Height;
+                        // With printer settings the page takes the paper size, converted from
+                        // hundredths of an inch to points, and not the image size.
+                        ps1.PageWidth = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.PaperSize.Width / 100.0);
+                        ps1.PageHeight = Aspose.Words.ConvertUtil.InchToPoint(ps.DefaultPageSettings.PaperSize.Height / 100.0);
                     }
                     else
                     {
@@ -354,11 +354,11 @@ namespace MireTra.Foreign.Word
                     double iWidth = Aspose.Words.ConvertUtil.PixelToPoint(im.Height, im.VerticalResolution);
                     double iHeight = Aspose.Words.ConvertUtil.PixelToPoint(im.Width, im.HorizontalResolution);
 
-                    // Both position offsets are in pixels, although InsertImage reads them as
-                    // points.
+                    // Both position offsets are converted from pixels to points at the image's
+                    // own DPI.
                     builder.InsertImage(im,
-                            Aspose.Words.Drawing.RelativeHorizontalPosition.Page, borderAdjX * 0.5,
-                            Aspose.Words.Drawing.RelativeVerticalPosition.Page, borderAdjY * 0.5,
+                            Aspose.Words.Drawing.RelativeHorizontalPosition.Page, Aspose.Words.ConvertUtil.PixelToPoint(borderAdjX * 0.5, im.HorizontalResolution),
+                            Aspose.Words.Drawing.RelativeVerticalPosition.Page, Aspose.Words.ConvertUtil.PixelToPoint(borderAdjY * 0.5, im.VerticalResolution),
                             iHeight, iWidth, Aspose.Words.Drawing.WrapType.None);
                 }
             }
