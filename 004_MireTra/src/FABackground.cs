@@ -169,14 +169,13 @@ namespace MireTra
                 }
 
                 /// <summary>
-                /// Despite its name, this sets the flag to false, exactly as threadNameUnset does,
-                /// so isThreadNameSet never returns true from this class.
+                /// Sets the flag to true, so isThreadNameSet reports that the name has been set.
                 /// </summary>
                 protected
                     void
                     threadNameSet()
                 {
-                    bThreadNameSet = false;
+                    bThreadNameSet = true;
                 }
 
                 protected
@@ -380,11 +379,8 @@ namespace MireTra
                             development(LANG.io_log_error_stack_1p,
                                                                    sTraceback);
                         }
-
-                        bRunning = false;
-                        // Makes the worker restartable straight away. workerEnd also runs
-                        // afterwards and sets this again.
-                        bRestartReady = true;
+                        // workerEnd runs afterwards and marks the worker stopped and restartable,
+                        // once it is no longer busy.
                     }
                 }
 
