@@ -18,6 +18,7 @@ namespace MireTra.Native.Files
         private FABatchFile bFile;
         private int iMaxContent;
         private int iCurrentContent;
+        private int iIgnoredContent;
 
         private bool bOrderVerified = false;
         private string sOrderVariable = "";
@@ -42,7 +43,7 @@ namespace MireTra.Native.Files
         {
             this.setBatchName(fOrphan.getVariableSafe(LANG.func_var_string_batch_id, FAVariableType.STRING).getValue());
             // An orphan document starts the escrow with one expected file. Adding the header later
-            // replaces this count with the header's total.
+            // replaces this count with the header's total, less the documents already ignored.
             this.iMaxContent = 1;
             addFile(fOrphan);
         }
@@ -129,7 +130,7 @@ namespace MireTra.Native.Files
             // documents and the received count are kept.
             bFile = f;
             setBatchSettings(bFile.getID(), bFile.getVariableSafe(LANG.func_var_batch_order_by_variable, FAVariableType.STRING).getValue(), bFile.hasVariable(LANG.func_var_batch_order_ascending) ? bFile.getVariableByName(LANG.func_var_batch_order_ascending).getValueAsBool() : true);
-            iMaxContent = bFile.getVariableSafe(LANG.func_var_batch_order_total_file_count, FAVariableType.INT).getValueAsInt();
+            iMaxContent = bFile.getVariableSafe(LANG.func_var_batch_order_total_file_count, FAVariableType.INT).getValueAsInt() - iIgnoredContent;
 
             // The new header may change the sort variable or direction, so the cached order has to
             // be rebuilt.
@@ -165,6 +166,7 @@ namespace MireTra.Native.Files
             {
                 f.trivial(LANG.file_log_batch_escrow_already_exists);
                 lBatchFiles.Remove(f);
+                this.iCurrentContent -= 1;
             }
 
             // Documents flagged as removed or failed are not stored. The expected count is lowered
@@ -180,6 +182,7 @@ namespace MireTra.Native.Files
             else
             {
                 this.iMaxContent -= 1;
+                this.iIgnoredContent += 1;
                 f.trivial(LANG.file_log_batch_escrow_ignoring);
             }
         }
