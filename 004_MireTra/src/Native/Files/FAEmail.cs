@@ -25,6 +25,7 @@ namespace MireTra.Native.Files
         private int iFileCountLimit = -1;
         private long iFileSizeLimit = -1;
         private String sLastFileIDInBatch = "";
+        private HashSet<String> lBatchFileIDs = new HashSet<String>();
         private int iOf = 1;
         private String sSubject = "";
         private String sFrom = "";
@@ -69,9 +70,8 @@ namespace MireTra.Native.Files
                     }
                     else
                     {
-                        // Only consecutive repeats of an ID are skipped; an ID recurring after a
-                        // different one counts again.
-                        if (sLastFileIDInBatch != f.getID())
+                        // Each distinct ID is counted once; any repeat of an ID is skipped.
+                        if (lBatchFileIDs.Add(f.getID()))
                         {
                             //New File ID of a batch, not the entire batch being added
                             ++iBatchCount;
