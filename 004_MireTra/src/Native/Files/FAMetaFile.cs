@@ -39,15 +39,18 @@ namespace MireTra.Native.Files
 
         public void saveFormattedDataString(string sPath, bool bOverwrite)
         {
-            // With overwrite the existing file is deleted first; otherwise the text goes to a
-            // unique name derived from sPath, and the original file is left untouched.
-            if (bOverwrite)
-                FAFileFunctions.deleteFile(sPath);
-            else
-                sPath = FAFileFunctions.getUniqueName(sPath);
+            // The text first goes to a unique name derived from sPath. With overwrite that file
+            // then replaces the existing one; otherwise the original file is left untouched.
+            string sTarget = sPath;
+            sPath = FAFileFunctions.getUniqueName(sPath);
             try
             {
                 System.IO.File.WriteAllText(sPath, getFormattedDataString());
+                if (bOverwrite && sPath != sTarget)
+                {
+                    FAFileFunctions.deleteFile(sTarget);
+                    System.IO.File.Move(sPath, sTarget);
+                }
             }
             catch (System.Exception e)
             {
