@@ -270,7 +270,7 @@ namespace MireTra.Native.IPOs
 
         protected virtual XElement exportApplicableVariablesToXML()
         {
-            var x = new XElement(Languages.getTextLower(LANG.func_noun_applied_variables));
+            var x = new XElement(Languages.getTextLowerNoSpace(LANG.func_noun_applied_variables));
             var v = getAllVariablesToApply();
             if (v.Length > 0)
             {
@@ -1219,8 +1219,8 @@ namespace MireTra.Native.IPOs
 
                         try
                         {
-                            information(LANG.ipo_move_file_to_post_1p, (string)f);
                             removeFirstProcessFile();
+                            information(LANG.ipo_move_file_to_post_1p, (string)f);
                         }
                         catch (Exception ex)
                         {
