@@ -98,11 +98,12 @@ namespace MireTra.Native.IPOs
 					{
 						lockPrepareFiles();
 						lockPostFiles();
+						try{
 						String outputPath = "";
 						FAFileType prepareFile = getFirstPrepareFile();
 						try{
 							// If this throws, the file is retried once as a bad file; a second
-							// failure escapes the loop with both locks still held.
+							// failure escapes the loop after both locks are released.
 							outputPath = outputFile(prepareFile);
 							trivial(LANG.outproc_folder_log_copying_to_1p, outputPath);
 						}catch(Exception ex)
@@ -128,8 +129,10 @@ namespace MireTra.Native.IPOs
 						trivial(LANG.outproc_folder_log_copying_to_1p, outputPath);
 						removeFirstPrepareFile();
 						addPostFile(true, prepareFile);
+						}finally{
 						unlockPostFiles();
 						unlockPrepareFiles();
+						}
 						setCompleted(true);//turn progress bar on 100% until false.
 					}else{
 						trivial(LANG.outproc_folder_log_busy);
