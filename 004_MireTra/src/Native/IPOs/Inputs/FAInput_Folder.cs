@@ -412,6 +412,7 @@ namespace MireTra.Native.IPOs.Inputs
                             FAFileFunctions.createSubDirectoryInPath(diOut.FullName + "\\");
                         }
                         int iRetry = 3;
+                        retryCopy:
                         try
                         {
                             FileInfo fToCopy = new FileInfo(tempPath);
@@ -421,7 +422,7 @@ namespace MireTra.Native.IPOs.Inputs
                                 sDestName = (iFileNum++).ToString("D" + iNumDigits) + "_" + sDestName;
                                 bIncrementedNum = true;
                             }
-                            String sDest = diOut.FullName + sDestName;
+                            String sDest = Path.Combine(diOut.FullName, sDestName);
                             fToCopy.CopyTo(sDest);
 
                             if(iCopies > 0 && File.Exists(sDest))
@@ -453,7 +454,12 @@ namespace MireTra.Native.IPOs.Inputs
                                     {
                                         throw ex;
                                     }
-                                    break;
+                                    if (bIncrementedNum)
+                                    {
+                                        iFileNum--;
+                                        bIncrementedNum = false;
+                                    }
+                                    goto retryCopy;
                                 case FAAction.IGNORE:
                                     if (useBadFiles())
                                     {
@@ -473,7 +479,7 @@ namespace MireTra.Native.IPOs.Inputs
                                             }
                                             sBadFileName = (iFileNum++).ToString("D" + iNumDigits) + "_" + sBadFileName;
                                         }
-                                        bad.exportVariableFile(diOut.FullName + sBadFileName + ".spv", true);
+                                        bad.exportVariableFile(Path.Combine(diOut.FullName, sBadFileName + ".spv"), true);
                                         warning(LANG.input_log_bad_file_created_2p, bad.getID(), tempPath);
                                     }
                                     else
@@ -772,6 +778,8 @@ namespace MireTra.Native.IPOs.Inputs
                     if (!isPrepareFilesLocked())
                     {
                         lockPrepareFiles();
+                        try
+                        {
                         if (!isFull(0))
                         {
                             // A fresh gather starts when nothing is prepared or the sub folder
@@ -1134,7 +1142,8 @@ namespace MireTra.Native.IPOs.Inputs
                             trivial(LANG.input_log_full);
                             bMustDelay = true;
                         }
-                        unlockPrepareFiles();
+                        }
+                        finally { unlockPrepareFiles(); }
                     }
                     else
                     {
@@ -1557,8 +1566,8 @@ namespace MireTra.Native.IPOs.Inputs
         /// <returns>The first file path available from the post area.</returns>
         public String getFirstFilePath()
         {
-            // Reads the last post file, the same as getLastFilePath.
-            return (String)getLastPostFile();
+            // Reads the first post file, or null when none are queued.
+            return (getPostFileCount() > 0) ? ((String)getPostFile(0)) : (null);
         }
 
         /// <summary>
@@ -1570,8 +1579,8 @@ namespace MireTra.Native.IPOs.Inputs
         /// <returns>The first file path available from the post area.</returns>
         public FAFileType getFirstFile()
         {
-            // Returns the same entry as getLastFile.
-            return getLastPostFile();
+            // Returns the first entry, or null when none are queued.
+            return (getPostFileCount() > 0) ? (getPostFile(0)) : (null);
         }
 
         /// <summary>
