@@ -177,7 +177,7 @@ namespace MireTra.Native.IPOs.Inputs
 
                 //save view 
 
-                if (iCurrent < iTotal && iNumber != iTotal)
+                if (iCurrent < iTotal)
                 {
                     xOut.Save(getPath() + "\\" + sPartialBatchName + ".sppb");
                     if (new FileInfo(getPath() + "\\" + sPartialBatchName + ".sppb").Length > getVariableOverride(LANG.func_var_batch_split_size_bytes, null, 100000000L))
