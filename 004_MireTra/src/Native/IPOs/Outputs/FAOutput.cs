@@ -158,6 +158,7 @@ namespace MireTra.Native.IPOs.Outputs
 
 
         private List<string> lReadyEmails = new List<string>();
+        private System.Net.Mail.MailMessage mCurrentEmail = null; /* Message currently being sent. */
         private bool bSending = false; /* Is showing that an email is in process of send. */
 
         private DateTime dtLastEmailSent = DateTime.UtcNow;
@@ -190,7 +191,7 @@ namespace MireTra.Native.IPOs.Outputs
             addVariable(LANG.func_var_string_email_bcc, "bcc@domain.com", FAVariableType.STRING);
 
             setVariable(LANG.func_var_int_email_attachments_split_by_count, -1, FAVariableType.INT);
-            setVariable(LANG.func_var_int_email_attachments_split_by_size, (-1 + getName()), FAVariableType.LONGINT);
+            setVariable(LANG.func_var_int_email_attachments_split_by_size, -1, FAVariableType.LONGINT);
         }
 
 
@@ -222,6 +223,11 @@ namespace MireTra.Native.IPOs.Outputs
 
         protected void emailSent(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            if (this.mCurrentEmail != null)
+            {
+                this.mCurrentEmail.Dispose();
+                this.mCurrentEmail = null;
+            }
             if (e.Error != null)
             {
                 this.error(LANG.io_log_error_1p, e.Error.Message);
@@ -295,7 +301,7 @@ namespace MireTra.Native.IPOs.Outputs
                 newEmail.CC.Add(new System.Net.Mail.MailAddress(sTos[i]));
             }
             
-            sTos = e.getFormattedCCs();
+            sTos = e.getFormattedBCCs();
             for (int i = 0; i < sTos.Length; i++)
             {
                 newEmail.Bcc.Add(new System.Net.Mail.MailAddress(sTos[i]));
@@ -349,6 +355,7 @@ namespace MireTra.Native.IPOs.Outputs
             System.Net.Mail.MailMessage em = this.getFormattedEmail(e);
             /* Make sure we set the sending email no matter what the response is from sendAsync(). */
             this.sendingEmail();
+            this.mCurrentEmail = em;
             sClient.SendAsync(em, e.getName());
         }
 
