@@ -242,11 +242,11 @@ namespace MireTra.Native.IPOs.Outputs
 			string sRoot = sBaseFileName.Replace("_" + Languages.getTextUpper(LANG.func_adjective_incomplete), "");
 			FileInfo[] archives = di.GetFiles(Path.GetFileName(sRoot) + "*.zip");
 			FileInfo archive = null;
-			// When more than one archive matches, the second-to-last entry from GetFiles is the
-			// one measured against the limits; with a single match it is that match.
+			// When more than one archive matches, the last entry from GetFiles is the one
+			// measured against the limits; with a single match it is that match.
 			if(archives.Length > 1)
 			{
-				archive = archives[archives.Length-2];
+				archive = archives[archives.Length-1];
 			}
 			else
 			{
@@ -474,6 +474,13 @@ namespace MireTra.Native.IPOs.Outputs
 		/// <param name="sArchPath">path the file to change</param>
 		protected virtual void markArchiveComplete(string sArchPath)
 		{
+			//check if a new zip archive should be made a self extracting archive -> re-save the file
+			string sExePath = FAFileFunctions.getUniqueName(Path.GetDirectoryName(sArchPath) + "\\" + Path.GetFileNameWithoutExtension(sArchPath) + ".exe");
+			if(convertArchiveToSelfExtract(sArchPath))
+			{
+				sArchPath = sExePath;
+			}
+			
 			//remove "_INCOMPLETE" from path -> marking the file now public
 			string sFinalArchivePath = sArchPath.Replace("_" + Languages.getTextUpper(LANG.func_adjective_incomplete), "");
 			// With overwrite on, a finished archive with the same name is removed first; otherwise
@@ -486,9 +493,6 @@ namespace MireTra.Native.IPOs.Outputs
 			{
 				sFinalArchivePath = FAFileFunctions.getUniqueName(sFinalArchivePath);
 			}
-			
-			//check if a new zip archive should be made a self extracting archive -> re-save the file
-			convertArchiveToSelfExtract(sArchPath);
 			
 			//Rename to final path -> to public location
 			sFinalArchivePath = Path.GetFileName(sFinalArchivePath);
@@ -607,9 +611,9 @@ namespace MireTra.Native.IPOs.Outputs
 		protected void zipNextProcessFile()
 		{
 			FAFileType f = removeFirstProcessFile();
-			// zipFile returns the path without an extension, so ".zip" is appended here before it
-			// is recorded.
-			addToCompletedArchives(zipFile(f) + getArchiveExtension(f));
+			// zipFile returns the archive path with its extension, or an empty path for batch
+			// members, so it is recorded as it is.
+			addToCompletedArchives(zipFile(f));
 		}
 		
 		/// <summary>
@@ -634,6 +638,7 @@ namespace MireTra.Native.IPOs.Outputs
 			if(f.isPartOfBatch())
 			{
 				int i = 0;
+				bNewArchiveNameIfConflict = false;
 				if(f.isBatchFile())
 				{
 					string sName = ((FABatchFile)f).getName();
@@ -646,7 +651,7 @@ namespace MireTra.Native.IPOs.Outputs
 					//make sure the filename is not in use yet
 					if(!bNewArchiveNameIfConflict && batchRenames.containsKey(sPathOut))
 					{
-						sPathOut = batchRenames.getVal(sPathOut);
+						sPathOut = Path.ChangeExtension(batchRenames.getVal(sPathOut), null);
 					}
 					else
 					{
@@ -668,7 +673,7 @@ namespace MireTra.Native.IPOs.Outputs
 					//make sure the filename is not in use yet
 					if(!bNewArchiveNameIfConflict && batchRenames.containsKey(sPathOut))
 					{
-						sPathOut = batchRenames.getVal(sPathOut);
+						sPathOut = Path.ChangeExtension(batchRenames.getVal(sPathOut), null);
 					}
 					else
 					{
