@@ -56,7 +56,7 @@ namespace MireTra.Native.IPOs.Outputs {
                     sCorrespondingFile = f.copyTo(sCorrespondingFile, getOverwrite(), false);
                 }
                 string sFile = ((FABadFile)f).tryToGetCurrentFileName();
-                if ((string)f == "")
+                if (sFile == "")
                 {
                     sFile = ((FABadFile)f).getID();
                 }
@@ -107,6 +107,8 @@ namespace MireTra.Native.IPOs.Outputs {
                         // Locks are taken prepare then post and released in the reverse order.
                         lockPrepareFiles();
                         lockPostFiles();
+                        try
+                        {
                         string sNewFile = "";
                         FAFileType currentFile = getFirstPrepareFile();
                         try
@@ -144,8 +146,12 @@ namespace MireTra.Native.IPOs.Outputs {
                         // receives the possibly converted bad file.
                         removeFirstPrepareFile();
                         addPostFile(true, new FAFileType[] { currentFile });
-                        unlockPostFiles();
-                        unlockPrepareFiles();
+                        }
+                        finally
+                        {
+                            unlockPostFiles();
+                            unlockPrepareFiles();
+                        }
                         setCompleted(true);
                     }
                     else
