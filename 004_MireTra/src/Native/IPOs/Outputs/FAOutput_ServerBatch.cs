@@ -433,8 +433,10 @@ namespace MireTra.Native.IPOs.Outputs
                                 }
                                 else if (f.isBatchFile())
                                 {
-                                    // A batch file failure aborts the whole pass with both queues
-                                    // still locked.
+                                    // A batch file failure aborts the whole pass after releasing
+                                    // both queues.
+                                    unlockPostFiles();
+                                    unlockProcessFiles();
                                     throw;
                                 }
                                 else {
