@@ -229,12 +229,12 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             printFont = new Font(sFontName, iFontSize);
             bTextColour = new SolidBrush(System.Drawing.Color.FromName(sFontColour));
 
-            // The text margins are passed straight to Margins, which System.Drawing.Printing reads
-            // in hundredths of an inch.
-            pd.DefaultPageSettings.Margins.Top = getVariableOverride(LANG.func_var_int_txt_margin_top_mm, getCurrentFile(), 25);
-            pd.DefaultPageSettings.Margins.Bottom = getVariableOverride(LANG.func_var_int_txt_margin_bottom_mm, getCurrentFile(), 25);
-            pd.DefaultPageSettings.Margins.Left = getVariableOverride(LANG.func_var_int_txt_margin_left_mm, getCurrentFile(), 25);
-            pd.DefaultPageSettings.Margins.Right = getVariableOverride(LANG.func_var_int_txt_margin_right_mm, getCurrentFile(), 25);
+            // The text margins are given in millimetres and converted to the hundredths of an inch
+            // that System.Drawing.Printing reads for Margins.
+            pd.DefaultPageSettings.Margins.Top = PrinterUnitConvert.Convert(getVariableOverride(LANG.func_var_int_txt_margin_top_mm, getCurrentFile(), 25) * 10, PrinterUnit.TenthsOfAMillimeter, PrinterUnit.Display);
+            pd.DefaultPageSettings.Margins.Bottom = PrinterUnitConvert.Convert(getVariableOverride(LANG.func_var_int_txt_margin_bottom_mm, getCurrentFile(), 25) * 10, PrinterUnit.TenthsOfAMillimeter, PrinterUnit.Display);
+            pd.DefaultPageSettings.Margins.Left = PrinterUnitConvert.Convert(getVariableOverride(LANG.func_var_int_txt_margin_left_mm, getCurrentFile(), 25) * 10, PrinterUnit.TenthsOfAMillimeter, PrinterUnit.Display);
+            pd.DefaultPageSettings.Margins.Right = PrinterUnitConvert.Convert(getVariableOverride(LANG.func_var_int_txt_margin_right_mm, getCurrentFile(), 25) * 10, PrinterUnit.TenthsOfAMillimeter, PrinterUnit.Display);
 
             return pd;
         }
@@ -254,6 +254,8 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             {
                 textEncoding = FAFileFunctions.getFileEncoding(getCurrentFile().getPath(), Encoding.UTF8);
             }
+
+            sRemainingTextToPrint = "";
 
             streamToPrint = new StreamReader(getCurrentFile().getPath(), textEncoding);
         }
@@ -357,6 +359,8 @@ namespace MireTra.Native.IPOs.Outputs.Printing
             // the document.
             if (sLine != null || sRemainingTextToPrint.Length > 0)
             {
+                bFirstPage = false;
+                bLastPage = streamToPrint == null || streamToPrint.EndOfStream;
                 e.HasMorePages = true;
             }
             else
@@ -364,6 +368,8 @@ namespace MireTra.Native.IPOs.Outputs.Printing
                 // The page counter is reset here so the next document starts spooling again from
                 // page one.
                 this.lLastPage = 0;
+                bFirstPage = true;
+                bLastPage = false;
                 if (streamToPrint != null) streamToPrint.Close();
                 e.HasMorePages = false;
 
@@ -428,7 +434,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
                 // An empty tray setting, or the localised word for default, leaves the printer's
                 // default tray in place.
                 if (sSourceTray != "" && sSourceTray.ToLower() != Languages.getTextLower(LANG.func_noun_default))
-                    FAPrintFunctions.getPaperSource(pd.PrinterSettings.PaperSources, sSourceTray, pd.PrinterSettings.DefaultPageSettings.PaperSource);
+                    pd.DefaultPageSettings.PaperSource = FAPrintFunctions.getPaperSource(pd.PrinterSettings.PaperSources, sSourceTray, pd.PrinterSettings.DefaultPageSettings.PaperSource);
 
                 pd.PrintController = new StandardPrintController();
                 pd.DocumentName = getCurrentFile().getID();
@@ -559,10 +565,10 @@ namespace MireTra.Native.IPOs.Outputs.Printing
 
                     sRemainingTextToPrint = printTextToPageWordWrap(e, sString_For_Printing, ref y);
 
-                    iCountFilesPrinted++;
+                    if (sRemainingTextToPrint.Length == 0) iCountFilesPrinted++;
                 }
 
-                if (iCountFilesPrinted >= iFileCount) bPrintedList = true;
+                if (!bPrintList || iCountFilesPrinted >= iFileCount) bPrintedList = true;
             }
 
             //If it is still printing, print some more
@@ -637,6 +643,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
 
                 pd.BeginPrint += new PrintEventHandler(ImageBeginPrint);
                 pd.PrintPage += new PrintPageEventHandler(ImagePrintPage);
+                pd.QueryPageSettings += new QueryPageSettingsEventHandler(ImageQueryPageSettings);
 
                 printingStarting();
 
@@ -666,6 +673,21 @@ namespace MireTra.Native.IPOs.Outputs.Printing
 
         protected void ImageBeginPrint(object sender, PrintEventArgs e)
         {
+        }
+
+        private void ImageQueryPageSettings(object sender, QueryPageSettingsEventArgs e)
+        {
+            FAOrientation fao_orientation = (FAOrientation)getVariableOverride(LANG.func_var_enum_orientation, getCurrentFile(), (Enum)FAOrientation.AUTO);
+
+            if (fao_orientation == FAOrientation.FORCE_LANDSCAPE) e.PageSettings.Landscape = true;
+            else if (fao_orientation == FAOrientation.FORCE_PORTRAIT) e.PageSettings.Landscape = false;
+            else
+            {
+                using (Image image = Image.FromFile(getCurrentFile().getPath()))
+                {
+                    e.PageSettings.Landscape = image.Size.Width > image.Size.Height;
+                }
+            }
         }
 
         protected void ImagePrintPage(object sender, PrintPageEventArgs e)
