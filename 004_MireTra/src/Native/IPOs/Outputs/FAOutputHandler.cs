@@ -374,9 +374,9 @@ namespace MireTra.Native.IPOs.Outputs {
         }
 
         /// <summary>
-        /// Takes files into the ready list and always returns an empty array, meaning every file
-        /// was accepted; an empty call returns its input untouched. An exception from base.fileIn
-        /// is only logged, and the ready list is still unlocked.
+        /// Takes files into the ready list and returns an empty array, meaning every file was
+        /// accepted; an empty call returns its input untouched. If base.fileIn or addReadyFiles
+        /// throws, the ready list is unlocked and the files are returned, not taken.
         /// </summary>
         public override FAFileType[] fileIn(params FAFileType[] f) {
             if (f.Length > 0) {
@@ -388,6 +388,8 @@ namespace MireTra.Native.IPOs.Outputs {
                 }
                 catch (Exception e) {
                     warning(LANG.dev_log_stack_1p, e.Message);
+                    unlockReadyFiles();
+                    return f;
                 }
                 unlockReadyFiles();
                 iFileCount += f.Length;

@@ -325,9 +325,11 @@ namespace MireTra.Native.IPOs.Processes
                 catch (Exception e)
                 {
                     warning(LANG.dev_log_stack_1p, e.Message);
+                    unlockReadyFiles();
+                    return f;
                 }
                 unlockReadyFiles();
-                // Counted after the catch, so files are counted even when base.fileIn threw.
+                // Counted after the catch, so files are counted only once they are taken.
                 iFileCount += f.Length;
                 wakeUpAndStart();
                 makeReady();
