@@ -365,7 +365,7 @@ namespace MireTra.Native.Net
           {
             sw.Stop();
             important(LANG.service_log_url_command_3p, urlPath, hContext.Request.RemoteEndPoint.ToString(), sw.ElapsedMilliseconds.ToString());
-            Byte[] tOut = System.Text.Encoding.ASCII.GetBytes(xdTemp.ToString());
+            Byte[] tOut = System.Text.Encoding.UTF8.GetBytes(xdTemp.ToString());
             try
             {
               hContext.Response.AppendHeader("Access-Control-Allow-Origin", "*");
@@ -520,6 +520,7 @@ namespace MireTra.Native.Net
       {
         tSaver.Change(-1, -1);
         tSaver.Dispose();
+        tSaver = null;
       }
     }
     #endregion Timers
@@ -1353,6 +1354,12 @@ namespace MireTra.Native.Net
       XDocument xd = new XDocument();
       XElement xResult = new XElement(Languages.getTextLower(LANG.http_noun_result));
 
+      String sData = "";
+      using (var reader = new StreamReader(hLR.InputStream, hLR.ContentEncoding))
+      {
+        sData = reader.ReadToEnd();
+      }
+
       foreach (String arg in args)
       {
         bool bExists = false;
@@ -1360,12 +1367,6 @@ namespace MireTra.Native.Net
         {
           bExists = true;
           FAFormatter.resetIncrementNumber();
-        }
-
-        String sData = "";
-        using (var reader = new StreamReader(hLR.InputStream, hLR.ContentEncoding))
-        {
-          sData = reader.ReadToEnd();
         }
 
         XElement tXml = XElement.Parse(sData);
