@@ -87,7 +87,7 @@ namespace MireTra.Native.Net.Functions.Base
 
         public void setCacheRefresh(int iSeconds)
         {
-            if (getType() == FAFunctionType.Cached)
+            if (getType() == FAFunctionType.Cached || getType() == FAFunctionType.ConditionalCached)
             {
                 iCacheRefresh = iSeconds;
             }
@@ -312,7 +312,10 @@ namespace MireTra.Native.Net.Functions.Base
                     {
                         String[] ss1 = (String[])o;
                         String[] ss2 = (String[])b[i++];
-                        return arrayDiffer(ss1, ss2);
+                        if (arrayDiffer(ss1, ss2))
+                        {
+                            return true;
+                        }
                     }
                     catch
                     {
