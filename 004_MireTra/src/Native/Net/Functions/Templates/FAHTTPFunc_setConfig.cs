@@ -28,10 +28,11 @@ namespace MireTra.Native.Net.Functions.Templates
         {
             XDocument output = new XDocument();
             XElement result = new XElement(Languages.getTextLower(LANG.http_noun_result));
+            String sBody = null;
 
             foreach (String sTaskName in args)
             {
-                if (t.getTaskByName(sTaskName).isStopped() == false)
+                if (t.getTaskByName(sTaskName) != null && t.getTaskByName(sTaskName).isStopped() == false)
                 {
                     result.Add(new XElement(Languages.getText(LANG.func_noun_task),
                                             new XAttribute(Languages.getTextLowerNoSpace(LANG.func_noun_task_name), sTaskName),
@@ -49,18 +50,22 @@ namespace MireTra.Native.Net.Functions.Templates
                 XElement xFAtaskName = null;
                 Boolean bCompleteRead = false;
 
-                while (tNew.isDeleted() == false || bCompleteRead == false)
+                while ((tNew != null && tNew.isDeleted() == false) || bCompleteRead == false)
                 {
                     if (bCompleteRead == false)
                     {
-                        using (StreamReader stream = new StreamReader(hLR.InputStream, hLR.ContentEncoding))
+                        if (sBody == null)
                         {
-                            sRead = stream.ReadToEnd();
+                            using (StreamReader stream = new StreamReader(hLR.InputStream, hLR.ContentEncoding))
+                            {
+                                sBody = stream.ReadToEnd();
+                            }
                         }
+                        sRead = sBody;
                         xFAtask = XElement.Parse(sRead);
                         xFAtaskName = xFAtask.Element(Languages.getTextLower(LANG.func_noun_name));
                         bCompleteRead = true;
-                        if (xFAtaskName != null && xFAtaskName.Value.ToLower() != tNew.getName().ToLower())
+                        if (tNew != null && xFAtaskName != null && xFAtaskName.Value.ToLower() != tNew.getName().ToLower())
                         { // if it contains the name FAtask and it's not the one we're deleting, exit the loop and create a new task (we've failed the purge [or at least not completed it])
                             break;
                         }
@@ -69,7 +74,7 @@ namespace MireTra.Native.Net.Functions.Templates
                     else Thread.Sleep(10);
                 }
 
-                t.importFromXML(xFAtask, xFAtaskName.Value, true);
+                t.importFromXML(xFAtask, xFAtaskName != null ? xFAtaskName.Value : sTaskName, true);
 
                 if (bDeleted == true)
                 {
