@@ -71,7 +71,10 @@ namespace MireTra.Native.Net.Functions.Templates
                     }
                 }
 
-                xTasks.Add(FAHTTPFunc_getDetailedTaskStatus.getDetailedTaskStatus(ref tasks, task.getName()));
+                if (task != null)
+                {
+                    xTasks.Add(FAHTTPFunc_getDetailedTaskStatus.getDetailedTaskStatus(ref tasks, task.getName()));
+                }
             }
             else
             {
