@@ -565,11 +565,11 @@ namespace MireTra.Native.Tasks
             int iMinute = System.DateTime.Now.Minute;
 
             //off and on the same means the task is never off
-            if (getOffTime() == getOnTime())
+            if (getOffTime().TimeOfDay == getOnTime().TimeOfDay)
             {
                 bOff = false;
             }
-            else if (getOffTime() > getOnTime())
+            else if (getOffTime().TimeOfDay > getOnTime().TimeOfDay)
             {
                 // A same-day window (off later than on) is off when now is at or past off, or
                 // before on. Example: on 00:04, off 23:59 gives off from 23:59 until 00:04.
@@ -1671,7 +1671,9 @@ namespace MireTra.Native.Tasks
 
                 if (bWasStarted == true)
                 {
-                    start();
+                    allocateMemoryToInputs();
+                    startIPOs();
+                    setToStart(true);
                 }
             }
             else if (isSavingTime() == true)
