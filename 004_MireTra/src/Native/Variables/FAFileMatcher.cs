@@ -135,10 +135,11 @@ namespace MireTra.Native.Variables
                 }
 
                 // If we have a match, add a true match mark for ORs
-                if (aMatchResults[ii] == FAMatch.TRUE)
+                if (this.aVarMatches[ii].getGroupLogic() == FAGroupLogic.OR &&
+                        aMatchResults[ii] == FAMatch.TRUE)
                 {
-                    // Matches from any group are counted here, so a true REQUIRED or DEALBREAKER
-                    // rule also satisfies the check that at least one OR rule matched.
+                    // Only matches from OR rules are counted here, for the check that at least
+                    // one OR rule matched.
                     iORsTrue++;
                 }
 
