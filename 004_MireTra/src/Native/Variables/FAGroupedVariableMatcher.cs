@@ -57,9 +57,8 @@ namespace MireTra.Native.Variables
 
             // Iterate through all grouped variable matchers
             FAVariableMatcher[] fvm = this.lVariableGroups.ToArray();
-            // The foreach casts each matcher to FATriggerMatcher, so any other matcher type in the
-            // list throws InvalidCastException.
-            foreach (FATriggerMatcher faVM in fvm)
+            // Each matcher in the list exports its own XML element.
+            foreach (FAVariableMatcher faVM in fvm)
             {
                 xRoot.Add(faVM.exportToXML());
             }
