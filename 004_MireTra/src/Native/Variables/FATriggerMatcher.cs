@@ -113,7 +113,7 @@ namespace MireTra.Native.Variables
         {
             setDayOfWeekTrigger(DayOfWeek.Friday, FAGroupLogic.OR);
             setDayOfMonthTrigger(1, FAGroupLogic.OR);
-            setDateTrigger(31, 1, 2014, FAGroupLogic.OR);
+            setDateTrigger(2014, 1, 31, FAGroupLogic.OR);
             setTimeTrigger(13, 45, 50, FAGroupLogic.OR);
             setCountDownTrigger(600, FAGroupLogic.OR);
             setFileLimitTrigger(100, FAGroupLogic.OR);
