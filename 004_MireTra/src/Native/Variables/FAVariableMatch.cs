@@ -116,10 +116,10 @@ namespace MireTra.Native.Variables
                                 if((s1Mod.Contains(s)) && s1Mod.IndexOf(s) >= iLastMatchIndex)
                                 {
                                     iSplitMatches++;
-                                    // The index is taken from the unmodified s1, while the
-                                    // containment test above runs on s1Mod, which has earlier
-                                    // pieces removed.
-                                    iLastMatchIndex = s1.IndexOf(s);
+                                    // The index is taken from s1Mod, the same string the
+                                    // containment test above runs on, before this piece is
+                                    // removed.
+                                    iLastMatchIndex = s1Mod.IndexOf(s);
                                     // Every occurrence of the matched piece is removed, so a piece
                                     // repeated later in the pattern has to find a different
                                     // substring.
