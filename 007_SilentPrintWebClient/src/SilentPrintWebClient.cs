@@ -208,7 +208,7 @@ namespace SilentPrintWebClient {
                         break;
                     }
                 }
-                if (strStippedAddress.Trim() == hostIp.ToString()) {
+                if ((hostIp != null) && (strStippedAddress.Trim() == hostIp.ToString())) {
                     bFound = true;
                 }
                 if (bFound) {

@@ -576,7 +576,7 @@ namespace SilentPrintSystemTray
 
                 //If the local IP matches the hostIP the computer may be using a local IP address on the same machine, in this case just use the computer name
                 //If the service isn't on the same machine bad things can happen, such as 2 devices trying to use the same IP because the IP's are different but the names are the same
-                if (localAddr.ToString() == Program.Configuration.hostIP)
+                if (localAddr == null || localAddr.ToString() == Program.Configuration.hostIP)
                 {
                     strComputerName = Environment.MachineName.ToLower();
                 }

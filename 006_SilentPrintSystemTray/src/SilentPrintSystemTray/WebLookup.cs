@@ -278,7 +278,7 @@ namespace SilentPrintSystemTray
                         break;
                     }
                 }
-                if (strStippedAddress.Trim() == ip.ToString())
+                if ((ip != null) && (strStippedAddress.Trim() == ip.ToString()))
                 {
                     bLocalHost = true;
                 }
