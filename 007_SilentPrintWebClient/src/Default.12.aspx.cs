@@ -476,7 +476,7 @@ namespace SilentPrintWebClient
                         { "func_var_duplex_print_duplex", ignoreDuplex, processConfig.GetVariableType("func_var_duplex_print_duplex", "FAOutput_PrinterCombi", "variables"), "", "" },
                         { "func_var_enum_scale", ignoreScale, processConfig.GetVariableType("func_var_enum_scale", "FAOutput_PrinterCombi", "variables"), "", "" },
                         { "func_var_string_print_paper_source_main", ignorePaperSource, processConfig.GetVariableType("func_var_string_print_paper_source_main", "FAOutput_PrinterCombi", "variables"), "", "" },
-                        { "func_var_enum_orientation", ignoreOrientation, processConfig.GetVariableType("func_var_bool_print_portrait", "FAOutput_PrinterCombi", "variables"), "", "" },
+                        { "func_var_enum_orientation", ignoreOrientation, processConfig.GetVariableType("func_var_enum_orientation", "FAOutput_PrinterCombi", "variables"), "", "" },
                         { "func_var_bool_overwrite", overwrite?"True": "False", processConfig.GetVariableType("func_var_bool_overwrite", "FAOutput_PrinterCombi", "variables"), "", "" },
                         { "func_var_string_print_paper_size", ignorePaperSize, processConfig.GetVariableType("func_var_string_print_paper_size", "FAOutput_PrinterCombi", "variables"), "", "" }
                     };
