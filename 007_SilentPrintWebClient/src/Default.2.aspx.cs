@@ -265,13 +265,13 @@ namespace SilentPrintWebClient
                     tc5.Width = cell5Width;
                 }
 
-                tc3.Attributes.Add("onclick", "ChangeOrder('up'," + tc1.Text + ",'" + tc2.Text.Replace("\\", "\\\\")  + "');");
+                tc3.Attributes.Add("onclick", "ChangeOrder('up'," + tc1.Text + ",'" + HttpUtility.JavaScriptStringEncode(tc2.Text)  + "');");
                 tc3.CssClass = "pBt";
 
-                tc4.Attributes.Add("onclick", "ChangeOrder('down'," + tc1.Text + ",'" + tc2.Text.Replace("\\", "\\\\") + "');");
+                tc4.Attributes.Add("onclick", "ChangeOrder('down'," + tc1.Text + ",'" + HttpUtility.JavaScriptStringEncode(tc2.Text) + "');");
                 tc4.CssClass = "pBt";
 
-                tc5.Attributes.Add("onclick", "RemoveBatchJobFile('" + tc2.Text.Replace("\\", "\\\\") + "')");
+                tc5.Attributes.Add("onclick", "RemoveBatchJobFile('" + HttpUtility.JavaScriptStringEncode(tc2.Text) + "')");
                 tc5.CssClass = "pBt";
 
                 //add table cells to the row
@@ -794,7 +794,7 @@ namespace SilentPrintWebClient
             sFunctionHiddenValue = sHidden[0]; sTaskName = sHidden[1];
             
             //Boolean value of whether we are printing or not
-            if (sHidden[2].Length > 0)
+            if (sHidden.Length > 2 && sHidden[2].Length > 0)
             {
                 if (!bIsPrintingOrContinueAtIndex)
                 {                     
