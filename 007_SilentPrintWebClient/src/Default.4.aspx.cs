@@ -268,7 +268,7 @@ namespace SilentPrintWebClient
                 foreach (string strNameValue in detailsList)
                 {
                     //grab the attribute name...
-                    strName = strNameValue.Split(',');
+                    strName = strNameValue.Split(new char[] { ',' }, 2);
 
                     switch (strName[0])
                     {
@@ -319,7 +319,7 @@ namespace SilentPrintWebClient
                     }
 
                     //add the attribute...
-                    strTemp += "<td style='color:" + strColour + ";'>" + strName[1] + "</td>";
+                    strTemp += "<td style='color:" + strColour + ";'>" + HttpUtility.HtmlEncode(strName[1]) + "</td>";
                 }
 
                 Tracer.Trace("Returned=" + strTemp);
@@ -425,6 +425,7 @@ namespace SilentPrintWebClient
                 while (counter <= 25)
                 {
                     //if the file isn't there, the tray is not running...
+                    trayFile.Refresh();
                     if (trayFile.Exists)
                     {
                         blnRunning = true;
