@@ -150,17 +150,17 @@ namespace SilentPrintWebClient
 
                 XmlNode[,] nArrPossVariables;
                 // The possible-variable list is cached in session under the variable type string
-                // itself ("triggers", "filematches", and so on). Those keys must not collide with
-                // other session keys, and the cache is never invalidated here when the IPO type
-                // changes.
-                if (Session[hidActiveVariableType.Value] == null)
+                // ("triggers", "filematches", and so on) joined with the IPO type. Those keys must
+                // not collide with other session keys.
+                string strPossVarKey = hidActiveVariableType.Value + "|" + ddAdvEditorIPOType.Text;
+                if (Session[strPossVarKey] == null)
                 {
                     nArrPossVariables = tcf.PopulateAllPossibleVariables(hidActiveVariableType.Value, ddAdvEditorIPOType.Text);
-                    Session[hidActiveVariableType.Value] = nArrPossVariables;
+                    Session[strPossVarKey] = nArrPossVariables;
                 }
                 else
                 {
-                    nArrPossVariables = (XmlNode[,])Session[hidActiveVariableType.Value];
+                    nArrPossVariables = (XmlNode[,])Session[strPossVarKey];
                 }
 
                 for (int i = 0; i < nArrPossVariables.GetLength(0); i++)
@@ -590,9 +590,9 @@ namespace SilentPrintWebClient
                 Tracer.Trace("Updating the selected variable values");
                 //Updating value requires number of row values, so datatable must be in session!
                 DataTable dt = (DataTable)Session["CurrentVariableTable"];
-                // The expected format is "rowIndex,columnIndex,controlId,rowChange,value". A value
-                // containing a comma gets split across extra fields, and only field 4 is read.
-                string[] strVarInfoValues = hidVariableInformation.Value.Split(',');
+                // The expected format is "rowIndex,columnIndex,controlId,rowChange,value". The
+                // split stops at five fields, so a value containing a comma stays whole in field 4.
+                string[] strVarInfoValues = hidVariableInformation.Value.Split(new char[] { ',' }, 5);
 
 
                 int iTableRowId = Convert.ToInt32(strVarInfoValues[0]);
@@ -634,14 +634,15 @@ namespace SilentPrintWebClient
                 if (strControlID.LastIndexOf("ddVariablename") != -1)
                 {
                     XmlNode[,] nArrPossVariables;
-                    if (Session[hidActiveVariableType.Value] == null)
+                    string strPossVarKey = hidActiveVariableType.Value + "|" + ddAdvEditorIPOType.Text;
+                    if (Session[strPossVarKey] == null)
                     {
                         nArrPossVariables = tcf.PopulateAllPossibleVariables(hidActiveVariableType.Value, ddAdvEditorIPOType.Text);
-                        Session[hidActiveVariableType.Value] = nArrPossVariables;
+                        Session[strPossVarKey] = nArrPossVariables;
                     }
                     else
                     {
-                        nArrPossVariables = (XmlNode[,])Session[hidActiveVariableType.Value];
+                        nArrPossVariables = (XmlNode[,])Session[strPossVarKey];
                     }
 
                     // A single row sized to the possible-list width. It is filled only if a match

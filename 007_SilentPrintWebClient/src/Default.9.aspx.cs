@@ -537,14 +537,15 @@ namespace SilentPrintWebClient
                 DataTable dtVariables = (DataTable)Session["CurrentVariableTable"];
                 XmlNode[,] allVariables;
                 int intAttributeCount = 0;
-                if (Session[hidActiveVariableType.Value] == null)
+                string strPossVarKey = hidActiveVariableType.Value + "|" + ddAdvEditorIPOType.Text;
+                if (Session[strPossVarKey] == null)
                 {
                     allVariables = taskConfigFile.PopulateAllPossibleVariables(hidActiveVariableType.Value, ddAdvEditorIPOType.Text);
-                    Session[hidActiveVariableType.Value] = allVariables;
+                    Session[strPossVarKey] = allVariables;
                 }
                 else
                 {
-                    allVariables = (XmlNode[,])Session[hidActiveVariableType.Value];
+                    allVariables = (XmlNode[,])Session[strPossVarKey];
                 }
                 intAttributeCount = allVariables.GetLength(1);
                 DataRow newRow;
