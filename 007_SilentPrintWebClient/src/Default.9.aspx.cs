@@ -629,6 +629,7 @@ namespace SilentPrintWebClient
                         else
                         {
                             PopulateVariablesGrid(ddAdvEditorIPOType.Text, txtAdvEditorIPOName.Text, hidActiveVariableType.Value);
+                            dtRowData = (DataTable)Session["CurrentVariableTable"] ?? dtRowData;
                         }
                         string strVariableName = dtRowData.Rows[varRow].ItemArray[0].ToString();
                         taskConfigFile.DeleteVariableNode(ddAdvEditorIPOType.Text, txtAdvEditorIPOName.Text, hidActiveVariableType.Value, strVariableName, varRow);
