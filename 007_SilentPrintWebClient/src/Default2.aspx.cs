@@ -1214,6 +1214,7 @@ namespace SilentPrintWebClient
                                                                         switch (outputChild.Name)
                                                                         {
                                                                             case "Status":
+                                                                                btnAvailableResults = new string[2];
                                                                                 if (outputChild.InnerText == "started")
                                                                                 {
                                                                                     outputChild.InnerText = "<span style='color:green;'>Started</span>";
