@@ -118,7 +118,7 @@ namespace SilentPrintWebClient
 
                             //Immediately store the list as it is when returned from the Batch Assistant
                             //so that we can use it as it should be used if the user saves the Batch Job File
-                            ScriptManager.RegisterStartupScript(this, typeof(string), "update", "$('#hidBatchFileListOriginal').val('" + hidBatchFileList.Value.Replace(@"\", @"\\") + "');", true);
+                            ScriptManager.RegisterStartupScript(this, typeof(string), "update", "$('#hidBatchFileListOriginal').val('" + HttpUtility.JavaScriptStringEncode(hidBatchFileList.Value) + "');", true);
 
                             SilentPrintTracer.Tracer.Trace("hidBatchFileListOriginal value updated to " + hidBatchFileList.Value);
 
