@@ -422,7 +422,7 @@ namespace MireTra.Native.IPOs.Inputs
                                 sDestName = (iFileNum++).ToString("D" + iNumDigits) + "_" + sDestName;
                                 bIncrementedNum = true;
                             }
-                            String sDest = Path.Combine(diOut.FullName, sDestName);
+                            String sDest = diOut.FullName + sDestName;
                             fToCopy.CopyTo(sDest);
 
                             if(iCopies > 0 && File.Exists(sDest))
@@ -479,7 +479,7 @@ namespace MireTra.Native.IPOs.Inputs
                                             }
                                             sBadFileName = (iFileNum++).ToString("D" + iNumDigits) + "_" + sBadFileName;
                                         }
-                                        bad.exportVariableFile(Path.Combine(diOut.FullName, sBadFileName + ".spv"), true);
+                                        bad.exportVariableFile(diOut.FullName + sBadFileName + ".spv", true);
                                         warning(LANG.input_log_bad_file_created_2p, bad.getID(), tempPath);
                                     }
                                     else
