@@ -14,7 +14,7 @@ using MireTra.Agnostic.Lang;
 using MireTra.Agnostic.Branding;
 using MireTra.Agnostic.Variables;
 using MireTra.Foreign.Zip;
-using WelreNix = MireTra.Foreign.Zip.WelreNix;
+using FAZip = MireTra.Foreign.Zip.FAZip;
 using Ionic.Zip;
 using Ionic.Zlib;
 
@@ -31,7 +31,7 @@ namespace MireTra.Native.IPOs.Outputs
 		/// <summary>
 		/// All the zip files
 		/// </summary>
-		WelreNixHandler zippy = new WelreNixHandler();
+		FAZipHandler zippy = new FAZipHandler();
 		
 		/// <summary>
 		/// Completed archives.  These are archives that have been updated and can be finalized.
@@ -215,18 +215,18 @@ namespace MireTra.Native.IPOs.Outputs
 		/// <param name="f">sample file to get the variable values from</param>
 		/// <param name="sArchPath">archive path</param>
 		/// <returns></returns>
-		protected virtual WelreNix setZipSettings(FAFileType f, string sArchPath)
+		protected virtual FAZip setZipSettings(FAFileType f, string sArchPath)
 		{
 			// Archives are grouped by directory plus file name without extension, so the last zip
 			// tracked under that partial path is reused instead of opening the archive a second
 			// time.
 			string sZipPathPartial = Path.GetDirectoryName(sArchPath) + "\\" + Path.GetFileNameWithoutExtension(sArchPath);
-			WelreNix z = zippy.removeLastZipByPartialArchPath(sZipPathPartial);
+			FAZip z = zippy.removeLastZipByPartialArchPath(sZipPathPartial);
 			if(z == null)
 			{
 				//check if the file exists -> add it to zip object but do not save it.
 				//no different if it does/does not exists
-				z = new WelreNix(sArchPath);
+				z = new FAZip(sArchPath);
 			}
 			//give the zip file something to work with
 			if(!File.Exists(z.getArchivePath()))
@@ -263,7 +263,7 @@ namespace MireTra.Native.IPOs.Outputs
 					// The current archive stays tracked so it is still saved, and new files go
 					// into the split archive named below.
 					zippy.addZip(z);
-					z = new WelreNix(sArchPath.Replace(sBaseFileName, sBaseFileName + "_" + sSplits));
+					z = new FAZip(sArchPath.Replace(sBaseFileName, sBaseFileName + "_" + sSplits));
 					//set the split number
 					z.setSplit(iSplits);
 				}
@@ -273,7 +273,7 @@ namespace MireTra.Native.IPOs.Outputs
 				// The current zip is kept for saving, and the existing archive on disk is reopened
 				// to read its entry count.
 				zippy.addZip(z);
-				z = new WelreNix(archive.FullName);
+				z = new FAZip(archive.FullName);
 				if(z.getZipFileCount() > lMaxFileSize)
 				{
 					// The next split number comes from the reopened archive's own split, not from
@@ -283,7 +283,7 @@ namespace MireTra.Native.IPOs.Outputs
 					sSplitsInc = iSplitsInc.ToString("D" + (sSplitsInc.Length + 1).ToString()).ToString();
 					//break out the archive
 					z.Dispose();
-					z = new WelreNix(sArchPath.Replace(sBaseFileName, sBaseFileName + "_" + sSplitsInc));
+					z = new FAZip(sArchPath.Replace(sBaseFileName, sBaseFileName + "_" + sSplitsInc));
 					//set the split number
 					z.setSplit(iSplitsInc);
 				}
@@ -315,21 +315,21 @@ namespace MireTra.Native.IPOs.Outputs
 		/// <param name="f"></param>
 		/// <param name="sArchPath"></param>
 		/// <returns></returns>
-		protected virtual WelreNix setFAZipSettings(FAFileType f, string sArchPath)
+		protected virtual FAZip setFAZipSettings(FAFileType f, string sArchPath)
 		{
 			return setZipSettings(f, sArchPath);
 		}
 		
 		#region Zip File System
 		/// <summary>
-		/// Adds the file to the current WelreNix object.
-		/// If the WelreNix is too large it will be replaced.
+		/// Adds the file to the current FAZip object.
+		/// If the FAZip is too large it will be replaced.
 		/// </summary>
-		/// <param name="z">WelreNix</param>
+		/// <param name="z">FAZip</param>
 		/// <param name="f"></param>
 		/// <param name="sArchFolder"></param>
 		/// <returns></returns>
-		protected virtual int addFileToZipFile(ref WelreNix z, FAFileType f, string sArchFolder)
+		protected virtual int addFileToZipFile(ref FAZip z, FAFileType f, string sArchFolder)
 		{
 			// Entries that fail while the archive is being saved are skipped rather than aborting
 			// the whole archive.
@@ -404,7 +404,7 @@ namespace MireTra.Native.IPOs.Outputs
 			DateTime dStart = DateTime.UtcNow;
 			
 			//use fa zip
-			WelreNix z = setFAZipSettings(f, sArchPath);
+			FAZip z = setFAZipSettings(f, sArchPath);
 			iReturn = addFileToZipFile(ref z, f, sArchFolder);
 			//make a note of the file path for post changes
 			sArchiveName = z.getArchivePath();
@@ -774,7 +774,7 @@ namespace MireTra.Native.IPOs.Outputs
 					string sPath = "";
 					try
 					{
-						WelreNix z = zippy.removeZip(0);
+						FAZip z = zippy.removeZip(0);
 						
 						if(z != null)
 						{

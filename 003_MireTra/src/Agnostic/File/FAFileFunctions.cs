@@ -12,7 +12,7 @@ using MireTra.Agnostic.Lang;
 
 namespace MireTra.Agnostic.File
 {
-	public class WelreNix
+	public class FAZip
 	{
 	}
 

@@ -3,21 +3,21 @@ namespace MireTra.Foreign.Zip {
     using System.Collections.Generic;
 
     /// <summary>
-    /// A class to allow you to organize and handle several WelreNixs.
+    /// A class to allow you to organize and handle several FAZips.
     /// </summary>
-    public class WelreNixHandler : IDisposable {
+    public class FAZipHandler : IDisposable {
         /// <summary>
-        /// Our Local variable to hold all our WelreNix objects!
+        /// Our Local variable to hold all our FAZip objects!
         /// </summary>
-        private List<WelreNix> zips = new List<WelreNix>();
+        private List<FAZip> zips = new List<FAZip>();
 
         /// <summary>
-        /// Adds a new WelreNix to this handler instance
+        /// Adds a new FAZip to this handler instance
         /// </summary>
-        /// <param name="z"><see cref="WelreNix"/></param>
+        /// <param name="z"><see cref="FAZip"/></param>
         /// <returns>TRUE on success.  FALSE on failure.</returns>
-        public bool addZip(WelreNix z) {
-            // Archive paths must be unique in the handler; a second WelreNix whose path matches an
+        public bool addZip(FAZip z) {
+            // Archive paths must be unique in the handler; a second FAZip whose path matches an
             // existing one, ignoring case, is rejected and this stays false.
             bool b = false;
 
@@ -30,12 +30,12 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Returns the WelreNix object when given an index.
+        /// Returns the FAZip object when given an index.
         /// </summary>
         /// <param name="index"></param>
-        /// <returns><see cref="WelreNix"/></returns>
-        public WelreNix getZip(int index) {
-            WelreNix z;
+        /// <returns><see cref="FAZip"/></returns>
+        public FAZip getZip(int index) {
+            FAZip z;
 
             // Out-of-range indexes, including the -1 that the path lookups return on no match,
             // yield null instead of throwing.
@@ -50,12 +50,12 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Removes the WelreNix object when given an index.
+        /// Removes the FAZip object when given an index.
         /// </summary>
         /// <param name="index"></param>
-        /// <returns><see cref="WelreNix"/></returns>
-        public WelreNix removeZip(int index) {
-            WelreNix z = null;
+        /// <returns><see cref="FAZip"/></returns>
+        public FAZip removeZip(int index) {
+            FAZip z = null;
             if (getZipCount() > index && index >= 0) {
                 z = this.zips[index];
                 this.zips.RemoveAt(index);
@@ -70,22 +70,22 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Removes the WelreNix object when given an ArchivePath.
+        /// Removes the FAZip object when given an ArchivePath.
         /// </summary>
         /// <param name="archPath"></param>
-        /// <returns><see cref="WelreNix"/></returns>
-        public WelreNix removeZipByArchPath(string archPath) {
+        /// <returns><see cref="FAZip"/></returns>
+        public FAZip removeZipByArchPath(string archPath) {
             // Matching is exact apart from case; a partial path finds nothing and returns null.
             return removeZip(this.getIndexOfZipByArchivePath(archPath));
         }
 
         /// <summary>
-        /// Removes the last WelreNix object when given an ArchivePath.
+        /// Removes the last FAZip object when given an ArchivePath.
         /// (Does not need to be fully qualified path)
         /// </summary>
         /// <param name="archPath"></param>
-        /// <returns><see cref="WelreNix"/></returns>
-        public WelreNix removeLastZipByPartialArchPath(string archPath) {
+        /// <returns><see cref="FAZip"/></returns>
+        public FAZip removeLastZipByPartialArchPath(string archPath) {
             int c = getZipCount();
             int iIndex = -1, iHighestSplit = -1;
             for (int i = 0; i < c; i++) {
@@ -110,34 +110,34 @@ namespace MireTra.Foreign.Zip {
         /// Gets the Zip object matching the supplied archive path.
         /// </summary>
         /// <param name="path"></param>
-        /// <returns><see cref="WelreNix"/></returns>
-        public WelreNix getZipByArchivePath(string path) {
+        /// <returns><see cref="FAZip"/></returns>
+        public FAZip getZipByArchivePath(string path) {
             int i = getIndexOfZipByArchivePath(path);
             return getZip(i);
         }
 
         /// <summary>
-        /// Gets whether this Handler managers the supplied WelreNix object.
+        /// Gets whether this Handler managers the supplied FAZip object.
         /// </summary>
         /// <param name="z"></param>
         /// <returns>TRUE if it does.  FALSE if not.</returns>
-        public bool containsZip(WelreNix z) {
+        public bool containsZip(FAZip z) {
             return getIndexOfZip(z) >= 0;
         }
 
         /// <summary>
-        /// Gets the index of the supplied WelreNix object.
+        /// Gets the index of the supplied FAZip object.
         /// </summary>
         /// <param name="z"></param>
-        /// <returns>Index of the WelreNix object</returns>
-        public int getIndexOfZip(WelreNix z) {
-            // Identity here is the archive path, not the object reference, so two WelreNix objects
+        /// <returns>Index of the FAZip object</returns>
+        public int getIndexOfZip(FAZip z) {
+            // Identity here is the archive path, not the object reference, so two FAZip objects
             // for the same file count as the same archive.
             return getIndexOfZipByArchivePath(z.getArchivePath());
         }
 
         /// <summary>
-        /// Gets the index of the WelreNix object that has a matching Archive path.
+        /// Gets the index of the FAZip object that has a matching Archive path.
         /// </summary>
         /// <param name="path"></param>
         /// <returns>Integer Index. -1 if not found</returns>
@@ -155,7 +155,7 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Gets the internal flag of how many WelreNixs this instance
+        /// Gets the internal flag of how many FAZips this instance
         /// manages an object for.
         /// </summary>
         /// <returns></returns>
@@ -164,14 +164,14 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Removes all internal WelreNixs and their ZipFile objects.
+        /// Removes all internal FAZips and their ZipFile objects.
         /// </summary>
         public void Dispose() {
             Exception e = null;
-            // Each WelreNix is taken out of the list before it is disposed, so the loop always ends
+            // Each FAZip is taken out of the list before it is disposed, so the loop always ends
             // and the list is empty even when a Dispose throws.
             while (getZipCount() > 0) {
-                WelreNix z = removeZip(0);
+                FAZip z = removeZip(0);
                 try {
                     z.Dispose();
                 } catch (Exception ex) {
@@ -189,7 +189,7 @@ namespace MireTra.Foreign.Zip {
 
         /// <summary>
         /// Writes changes to the ZipArchive associated with the
-        /// WelreNix object of a given index.
+        /// FAZip object of a given index.
         /// </summary>
         /// <param name="index"></param>
         public void saveZip(int index) {
@@ -198,14 +198,14 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Writes changes to all managed WelreNixs to their
-        /// associated ZipArchives, and then removes the WelreNixs
+        /// Writes changes to all managed FAZips to their
+        /// associated ZipArchives, and then removes the FAZips
         /// and their associated ZipFile objects.
         /// </summary>
         public void saveAndDisposeAllZips() {
             Exception e = null;
             while (getZipCount() > 0) {
-                WelreNix z = removeZip(0);
+                FAZip z = removeZip(0);
                 try {
                     // If save throws, Dispose is skipped for that archive, but it has already been
                     // removed from the handler.

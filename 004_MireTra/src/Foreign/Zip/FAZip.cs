@@ -8,7 +8,7 @@ namespace MireTra.Foreign.Zip {
     /// A class to act as a container for a ZipFile object,
     /// and extrapolate some of its functionality further.
     /// </summary>
-    public class WelreNix : IDisposable {
+    public class FAZip : IDisposable {
         /// <summary>
         /// Used as the handler's identity key and as the save target, so changing it affects both
         /// lookups and where save writes.
@@ -26,7 +26,7 @@ namespace MireTra.Foreign.Zip {
         /// or creates a new one if it does not exist.
         /// </summary>
         /// <param name="sArchPath"></param>
-        public WelreNix(string sArchPath) {
+        public FAZip(string sArchPath) {
             if (File.Exists(sArchPath)) {
                 // An existing file is read so its current entries are kept; otherwise a new empty
                 // archive is created that is written only on save.
@@ -39,7 +39,7 @@ namespace MireTra.Foreign.Zip {
             setArchivePath(sArchPath);
         }
 
-        public WelreNix(ZipFile zip, string sArch) {
+        public FAZip(ZipFile zip, string sArch) {
             // The path is not checked against the ZipFile's own name; save writes to this path.
             setZipFile(zip);
             setArchivePath(sArch);
@@ -70,7 +70,7 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Gets the current split for this WelreNix.
+        /// Gets the current split for this FAZip.
         /// </summary>
         /// <returns></returns>
         public int getSplit() {
@@ -78,7 +78,7 @@ namespace MireTra.Foreign.Zip {
         }
 
         /// <summary>
-        /// Sets the current split of this WelreNix.
+        /// Sets the current split of this FAZip.
         /// </summary>
         /// <returns></returns>
         public void setSplit(int i) {

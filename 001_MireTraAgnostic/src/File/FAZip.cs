@@ -3,9 +3,9 @@ namespace MireTra.Agnostic.File
     /// <summary>
     /// Holds no state or behaviour yet; only a default constructor.
     /// </summary>
-    public class WelreNix
+    public class FAZip
     {
-        public WelreNix()
+        public FAZip()
         {
         }
     }
