@@ -3,9 +3,13 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security;
+using System.Threading.Tasks;
+using MireTra.Agnostic;
 using MireTra.Agnostic.Lang;
+using MireTra.Agnostic.Logging;
 using MireTra.Agnostic.Net;
 using MireTra.Agnostic.Security;
+using MireTra.Agnostic.Variables;
 using SilentPrintConfiguration;
 using SilentPrintTracer;
 using Xunit;
@@ -14,6 +18,8 @@ namespace Agnostic.Tests
 {
     public class LibraryTests
     {
+        enum Gapped { A = 0, B = 1, C = 2, D = 5 }
+
         static string tempFile(string sExt)
         {
             return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + sExt);
@@ -72,6 +78,7 @@ namespace Agnostic.Tests
             Assert.Equal("http_func_handshake", LANG.http_func_handshake);
             Assert.True(Languages.parameterExists(LANG.http_func_tasks_get));
             Assert.Equal("name", Languages.getTextLower(LANG.func_noun_name));
+            Assert.Equal("Name", Languages.getTextCapitalised(LANG.func_noun_name));
             Assert.Contains("7190", Languages.getTextFormatted(LANG.service_log_port_1p, "7190"));
             Assert.Equal("func_var_file_name", Languages.getText(LANG.func_var_file_name));
         }
@@ -117,6 +124,44 @@ namespace Agnostic.Tests
                 Assert.Equal(iBusy, FAPortFunctions.getLocalOpenPortNumber(false, iBusy, 0));
             }
             finally { busy.Stop(); }
+        }
+
+        [Fact]
+        public void LineOfAnExceptionWithATwoDigitPositionIsFound()
+        {
+            Assert.Equal("b", FAFormatter.extractLineCharException(new Exception("bad at Line 2, position 15."), new[] { "a", "b" }));
+        }
+
+        [Fact]
+        public async Task SynchronousLaunchEndsWhenTheChildReadsInputOrWritesMuch()
+        {
+            Task<int> cat = Task.Run(() => FAProcessFunctions.launchExecutableWithArgs("/bin/cat", false));
+            Assert.Same(cat, await Task.WhenAny(cat, Task.Delay(20000)));
+            Task<int> seq = Task.Run(() => FAProcessFunctions.launchExecutableWithArgs("/bin/sh", false, "-c", "\"seq 200000\""));
+            Assert.Same(seq, await Task.WhenAny(seq, Task.Delay(20000)));
+        }
+
+        [Fact]
+        public void AppendedLogLinesAreWrittenAtOnce()
+        {
+            FALog log = new FALog("append", tempFile(""), "test");
+            log.appendLogLines(new FALogLine(LogPriority.ERROR, "appended line 42"));
+            Assert.Contains("appended line 42", File.ReadAllText(log.getLogLinesPath()));
+        }
+
+        [Fact]
+        public void EnumValuesAndNamesPastAGapAreListed()
+        {
+            Assert.Equal(new[] { 0, 1, 2, 5 }, FATypeConversionFunctions.getAllEnumValues(typeof(Gapped)));
+            Assert.Equal(new[] { "A", "B", "C", "D" }, FATypeConversionFunctions.getAllEnumNames(typeof(Gapped)));
+        }
+
+        [Fact]
+        public void EqualArchiveValuesWithOtherNamesAreNotUnequal()
+        {
+            FAVariable a = new FAVariable("a", FAArchive.ZIP), b = new FAVariable("b", FAArchive.ZIP);
+            Assert.True(a == b);
+            Assert.False(a != b);
         }
     }
 }

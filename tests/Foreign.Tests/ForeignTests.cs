@@ -167,5 +167,29 @@ namespace Foreign.Tests
 
             Assert.Equal(bPrints, waitForPrinted(sToken, bPrints ? 60 : 8) != null);
         }
+
+        [Fact]
+        public void MailAttachmentNotNamedInBodyIsExtracted()
+        {
+            string sMsg = tempFile(".msg", "From: a@example.com\r\nTo: b@example.com\r\nSubject: s\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=\"b1\"\r\n\r\n--b1\r\nContent-Type: text/html\r\n\r\n<p>see attached</p>\r\n--b1\r\nContent-Type: text/plain; name=\"note.txt\"\r\nContent-Disposition: attachment; filename=\"note.txt\"\r\n\r\nattached text\r\n--b1--\r\n");
+            MireTra.Foreign.Email.FAReadFunctions.extractMail(sMsg, true);
+            string sOut = Path.Combine(Path.GetDirectoryName(sMsg), Path.GetFileNameWithoutExtension(sMsg) + "_01.txt");
+            Assert.Equal("attached text", File.ReadAllText(sOut).Trim());
+        }
+
+        [Fact]
+        public void ImageAndPdfEngineHtmlGetThePaperSizeInPoints()
+        {
+            FAPrinterSettings ps = pdfQueue("paper");
+            ps.html_convert_pdf_engine = true;
+            double dWidth = ps.DefaultPageSettings.PaperSize.Width * 0.72;
+            string sPng = tempFile(".png");
+            using (var bmp = new System.Drawing.Bitmap(200, 100)) bmp.Save(sPng, System.Drawing.Imaging.ImageFormat.Png);
+            string sImagePdf = MireTra.Foreign.Word.FAConvertFunctions.smallImageToPDF(sPng, true, tempFile(".pdf"), ps);
+            string sHtmlPdf = MireTra.Foreign.HTML.FAConvertFunctions.toPDF(tempFile(".html", "<html><body><p>paper</p></body></html>"), tempFile(".pdf"), ps);
+            foreach (string sPdf in new[] { sImagePdf, sHtmlPdf })
+                using (PdfDocument d = PdfDocument.Open(sPdf))
+                    Assert.InRange(d.GetPage(1).Width, dWidth - 1, dWidth + 1);
+        }
     }
 }
