@@ -250,6 +250,27 @@ namespace Pipeline.Tests
             }
         }
 
+        /// <summary>
+        /// The text margins are millimetres: the default 25 mm is 98 hundredths of an inch, which
+        /// Mono's print path draws as 98 pt (71 pt where the units are scaled).
+        /// </summary>
+        [Fact]
+        public void Printer_ReadsTextMarginsAsMillimetres()
+        {
+            DateTime since = DateTime.Now;
+            using (PipelineTask t = new PipelineTask("margin").Drop("ToPDF").Start())
+            {
+                t.Put("margin.txt", "MarginText" + t.Name);
+
+                string sJob = PipelineHost.PrintedJob(since, "MarginText" + t.Name);
+                Assert.NotNull(sJob);
+                using (var d = UglyToad.PdfPig.PdfDocument.Open(sJob))
+                {
+                    Assert.InRange(d.GetPage(1).Letters.Min(l => l.StartBaseLine.X), 70, 100);
+                }
+            }
+        }
+
         [Fact]
         public void Printer_PrintsToFile()
         {
@@ -363,7 +384,7 @@ namespace Pipeline.Tests
                 t.Var("FAOutput_Email", "func_var_string_smtp_anon", "True");
                 t.Var("FAOutput_Email", "func_var_string_email_to", "pipeline@example.com");
                 t.Var("FAOutput_Email", "func_var_string_email_cc", "");
-                t.Var("FAOutput_Email", "func_var_string_email_bcc", "");
+                t.Var("FAOutput_Email", "func_var_string_email_bcc", "hidden@example.com");
                 t.Var("FAOutput_Email", "func_var_string_email_subject", sSubject);
                 t.Var("FAOutput_Email", "func_var_bool_email_use_file_as_attachment", "True");
                 t.Start();
@@ -372,6 +393,7 @@ namespace Pipeline.Tests
                 string sMail = null;
                 Assert.True(PipelineHost.WaitFor(() => Directory.Exists(sMaildir) && (sMail = Directory.GetFiles(sMaildir).Select(File.ReadAllText).FirstOrDefault(m => m.Contains(sSubject))) != null));
                 Assert.Contains("To: pipeline@example.com", sMail);
+                Assert.Matches(@"X-RcptTo: .*hidden@example\.com", sMail);
                 Assert.Contains("attachment; filename=", sMail);
             }
         }

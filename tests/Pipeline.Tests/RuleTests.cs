@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using MireTra.Agnostic.Error;
 using MireTra.Agnostic.Logging;
@@ -52,6 +53,43 @@ namespace Pipeline.Tests
             }
         }
 
+        [Fact]
+        public void InputMask_NeedsOneOfItsOrRules()
+        {
+            FATask_SP_Business t = task("or");
+            try
+            {
+                FAIPO watch = t.getInputHandler().getIPOs()[0];
+                watch.addFileMatch(new FAVariableMatch(new FAVariable("func_var_file_extension", "dat", FAVariableType.STRING), FAMatchLogic.EQUALS_CASE_INSENSITIVE, FAGroupLogic.REQUIRED));
+                watch.addFileMatch(new FAVariableMatch(new FAVariable("func_var_file_extension", "txt", FAVariableType.STRING), FAMatchLogic.EQUALS_CASE_INSENSITIVE, FAGroupLogic.OR));
+                List<FALogLine> logs = new List<FALogLine>();
+
+                Assert.False(watch.fileMatch(new FAFile("/in/c.dat"), ref logs));
+            }
+            finally
+            {
+                t.cleanUp();
+            }
+        }
+
+        [Fact]
+        public void InputMask_WildcardMatchesPiecesThatFollowEachOther()
+        {
+            FATask_SP_Business t = task("wild");
+            try
+            {
+                FAIPO watch = t.getInputHandler().getIPOs()[0];
+                watch.addFileMatch(new FAVariableMatch(new FAVariable("func_var_file_name", "report*2024*final", FAVariableType.STRING), FAMatchLogic.CONTAINS, FAGroupLogic.OR));
+                List<FALogLine> logs = new List<FALogLine>();
+
+                Assert.True(watch.fileMatch(new FAFile("/in/report_2024_final.pdf"), ref logs));
+            }
+            finally
+            {
+                t.cleanUp();
+            }
+        }
+
         [Theory]
         [InlineData("count", new[] { "/in/a.txt" }, false)]
         [InlineData("count", new[] { "/in/a.txt", "/in/b.txt" }, true)]
@@ -95,6 +133,64 @@ namespace Pipeline.Tests
             escrow.reOrderFiles();
 
             Assert.Equal(expected, escrow.getAllFiles().Select(f => f.getVariableByName("func_var_file_name_without_extension").getValue()).ToArray());
+        }
+
+        [Fact]
+        public void BatchEscrow_CompletesWhenAFailedDocumentCameBeforeTheHeader()
+        {
+            FABatchFile batch = new FABatchFile("rule_escrow");
+            FAFile a = new FAFile("/in/a.txt"), b = new FAFile("/in/b.txt");
+            batch.addFile(a);
+            batch.addFile(b);
+            b.setVariable(new FAVariable("func_var_file_failed", true));
+            FABatchEscrow escrow = new FABatchEscrow(b);
+            escrow.addFile(a);
+
+            escrow.addFile(batch);
+
+            Assert.True(escrow.isBatchComplete());
+        }
+
+        [Fact]
+        public void Email_IsReadyWhenEachBatchDocumentArrived_EvenWithARepeat()
+        {
+            FABatchFile batch = new FABatchFile("rule_mail");
+            FAFile x = new FAFile("/in/x.txt"), y = new FAFile("/in/y.txt");
+            batch.addFile(x);
+            batch.addFile(y);
+            FAEmail e = new FAEmail("rule_mail");
+
+            e.addFiles(true, x, y, x, batch);
+
+            Assert.True(e.isReady());
+        }
+
+        /// <summary>
+        /// With overwrite, a summary whose text can't be made leaves the file it would replace as
+        /// it was, and a summary for a path not yet taken is written there.
+        /// </summary>
+        [Fact]
+        public void MetaFile_Overwrite_KeepsTheOldFileWhenWritingFails_AndWritesANewPath()
+        {
+            string sDir = Path.Combine(Path.GetTempPath(), "pl_rule_meta_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(sDir);
+            try
+            {
+                string sOld = Path.Combine(sDir, "old.txt");
+                File.WriteAllText(sOld, "old");
+                new FAMetaFile(sOld, "meta").saveFormattedDataString(sOld, true);
+                Assert.Equal("old", File.ReadAllText(sOld));
+
+                FABatchFile batch = new FABatchFile("rule_meta");
+                batch.addFile(new FAFile("/in/a.txt"));
+                string sNew = Path.Combine(sDir, "new.txt");
+                batch.saveFormattedDataString(sNew, true);
+                Assert.True(File.Exists(sNew));
+            }
+            finally
+            {
+                Directory.Delete(sDir, true);
+            }
         }
 
         /// <summary>
@@ -155,6 +251,23 @@ namespace Pipeline.Tests
                 {
                     Assert.Contains(t.getName(), e.Message);
                 }
+            }
+            finally
+            {
+                t.cleanUp();
+            }
+        }
+
+        /// <summary>An off time at the on time's time of day never turns the task off.</summary>
+        [Fact]
+        public void OffTime_IsComparedByTimeOfDay()
+        {
+            FATask_SP_Business t = task("off");
+            try
+            {
+                t.setOffTime(t.getOnTimeAsString());
+
+                Assert.False(t.isOffTime());
             }
             finally
             {

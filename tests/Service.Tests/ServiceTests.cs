@@ -121,6 +121,22 @@ namespace Service.Tests
             deleteTask(sNewName);
         }
 
+        [Fact]
+        public void ConfigSet_OfANewName_AddsIt()
+        {
+            try
+            {
+                XElement r = f.Post("http_func_config_set/svc_test_set", blankTask("svc_test_set").ToString());
+
+                Assert.Equal("Added", (string)r.Element("Task"));
+                Assert.Equal("svc_test_set", f.Get("http_func_config_get/svc_test_set").Element("task").Element("name").Value);
+            }
+            finally
+            {
+                deleteTask("svc_test_set");
+            }
+        }
+
         [Theory]
         [InlineData("http_func_config_add", "http_message_no_parameter_supplied")]
         [InlineData("http_func_config_get/svc_test_no_such_task", "Http message unhandled http exception")]

@@ -48,6 +48,25 @@ namespace WebClient.Tests
             Assert.DoesNotContain("LogArchivist", html);
         }
 
+        [Fact]
+        public void ADeleteWithoutTheThirdPartStillDeletes()
+        {
+            site.Get("Default.aspx");
+            string html = site.Click("btnHiddenStartStopTask", "hidTaskName", "DeleteTask,Alpha");
+            Assert.DoesNotContain("could not be deleted", html);
+            Assert.Single(service.CallsTo("http_func_config_delete/Alpha"));
+        }
+
+        [Fact]
+        public void AnOutputsStatusAfterAnotherChildGetsItsButton()
+        {
+            service.Replies["http_func_tasks_status"] = a => "<result><tasks><Task taskName=\"Alpha\"><outputs><output Name=\"Printer\"><errors /><Status>started</Status></output></outputs></Task></tasks></result>";
+            site.Get("Default.aspx");
+            site.ClickImage("hidbtnTaskStatus", "hidTaskStatusClicked", "Alpha");
+            string html = site.Click("btnHiddenStartStopTask", "hidTaskName", "showDetail,Alpha,false");
+            Assert.Contains("StartStopTaskElement(&#39;startStopIPO,Alpha,Printer&#39;,&#39;True&#39;)", html);
+        }
+
         [Theory]
         [InlineData(2, true)]
         [InlineData(5, false)]
