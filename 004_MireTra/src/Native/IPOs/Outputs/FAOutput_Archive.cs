@@ -242,16 +242,9 @@ namespace MireTra.Native.IPOs.Outputs
 			string sRoot = sBaseFileName.Replace("_" + Languages.getTextUpper(LANG.func_adjective_incomplete), "");
 			FileInfo[] archives = di.GetFiles(Path.GetFileName(sRoot) + "*.zip");
 			FileInfo archive = null;
-			// When more than one archive matches, the last entry from GetFiles is the one
-			// measured against the limits; with a single match it is that match.
-			if(archives.Length > 1)
-			{
-				archive = archives[archives.Length-1];
-			}
-			else
-			{
-				archive = archives[archives.Length-1];
-			}
+			// The last entry from GetFiles is the one measured against the limits; with a single
+			// match it is that match.
+			archive = archives[archives.Length-1];
 			if((lMaxFileSize = getVariableOverride(LANG.func_var_int_zip_max_file_size, f, 0)) != 0)
 			{
 				if(archive.Length > lMaxFileSize)
