@@ -1580,7 +1580,7 @@ namespace MireTra.Native.IPOs.Inputs
         public FAFileType getFirstFile()
         {
             // Returns the first entry, or null when none are queued.
-            return (getPostFileCount() > 0) ? (getPostFile(0)) : (null);
+            return getFirstPostFile();
         }
 
         /// <summary>
