@@ -49,6 +49,12 @@ namespace SilentPrintWebClient
                     // Move onto SPServiceIP
                 }
 
+                // Only a request from this machine may point the website at another service
+                if (!context.Request.IsLocal)
+                {
+                    throw new ConfigurationFileUpdateException("The SilentPrint Service IP address can only be updated from this machine", null);
+                }
+
                 if (SPGlobalVariables.SPConfig == null)
                 {
                     SPGlobalVariables.SPConfig = new SilentPrintConfigurationFile((int)SilentPrintApplicationTypes.Interface);
