@@ -52,6 +52,21 @@ namespace Service.Tests
         }
 
         [Fact]
+        public void Answers_AreForTheServicesOwnPagesOnly()
+        {
+            using (System.Net.WebClient w = new System.Net.WebClient())
+            {
+                string sOwn = f.BaseUrl.TrimEnd('/');
+                w.Headers["Origin"] = sOwn;
+                Assert.Contains("Client Service Handshake", w.DownloadString(f.BaseUrl + "http_func_handshake/up"));
+                Assert.Equal(sOwn, w.ResponseHeaders["Access-Control-Allow-Origin"]);
+
+                w.Headers["Origin"] = "http://localhost:8080";
+                Assert.DoesNotContain("Client Service Handshake", w.DownloadString(f.BaseUrl + "http_func_handshake/up"));
+            }
+        }
+
+        [Fact]
         public void List_NamesTheRegisteredFunctions_AndManDescribesOne()
         {
             string[] listed = f.Get("http_func_list").Elements("func").Select(e => e.Value).ToArray();

@@ -355,6 +355,11 @@ namespace MireTra.Native.Net
             urlPath = hContext.Request.Url.AbsolutePath;
 
             sw.Start();
+            // A page from another site may neither drive the service nor read its answers
+            if (hContext.Request.Headers["Origin"] != null && hContext.Request.Headers["Origin"] != hContext.Request.Url.GetLeftPart(UriPartial.Authority))
+            {
+              throw new UnauthorizedAccessException(hContext.Request.Headers["Origin"]);
+            }
             xdTemp = processCallBack(hContext);
           }
           catch (System.Exception e)
@@ -368,7 +373,7 @@ namespace MireTra.Native.Net
             Byte[] tOut = System.Text.Encoding.UTF8.GetBytes(xdTemp.ToString());
             try
             {
-              hContext.Response.AppendHeader("Access-Control-Allow-Origin", "*");
+              hContext.Response.AppendHeader("Access-Control-Allow-Origin", hContext.Request.Url.GetLeftPart(UriPartial.Authority));
               hContext.Response.OutputStream.Write(tOut, 0, tOut.Length);
               hContext.Response.StatusCode = 200;
               try
