@@ -779,6 +779,9 @@ namespace MireTra.Native.IPOs.Outputs
 							}
 							catch(Exception e1)
 							{
+								// An archive that wasn't saved isn't marked complete
+								sCompletedArchs.Remove(sPath);
+								warning(LANG.output_archive_zip_save_exception_1p, sPath);
 								development(LANG.dev_log_message_1p, "inner: " + e1.Message);
 								development(LANG.dev_log_stack_1p, "inner: " + e1.StackTrace);
 							}
