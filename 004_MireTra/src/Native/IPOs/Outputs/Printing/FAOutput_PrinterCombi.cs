@@ -835,7 +835,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
 
                         if (paperSource == null)
                         {
-                            throw new FAError_PrintTrayError(sLastPageTray, sMainPaperTray);
+                            throw new FAError_PrintTrayError(sFirstPageTray, sMainPaperTray);
                         }
 
                         pd.PrinterSettings.DefaultPageSettings.PaperSource = paperSource;
@@ -861,7 +861,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
                             paperSource = FAPrintFunctions.getPaperSource(pSources, sMiddlePageTray, this.sMainPaperTray);
                             if (paperSource == null)
                             {
-                                throw new FAError_PrintTrayError(sLastPageTray, sMainPaperTray);
+                                throw new FAError_PrintTrayError(sMiddlePageTray, sMainPaperTray);
                             }
 
                             pd.PrinterSettings.DefaultPageSettings.PaperSource = paperSource;
@@ -1249,7 +1249,7 @@ namespace MireTra.Native.IPOs.Outputs.Printing
 
                         if (paperSource == null)
                         {
-                            throw new FAError_PrintTrayError(sLastPageTray, sMainPaperTray);
+                            throw new FAError_PrintTrayError(sFirstPageTray, sMainPaperTray);
                         }
 
                         printPartialPDFFromSource(ps, 1, bSimplex ? 1 : 2, paperSource);
@@ -1264,12 +1264,12 @@ namespace MireTra.Native.IPOs.Outputs.Printing
                         {
                             paperSource = FAPrintFunctions.getPaperSource(pSources, sMiddlePageTray, this.sMainPaperTray);
 
-                            // An unresolved middle tray skips the middle pages silently, unlike
-                            // the first and last trays, which throw.
-                            if (paperSource != null)
+                            if (paperSource == null)
                             {
-                                printPartialPDFFromSource(ps, bSimplex ? 2 : 3, bSimplex || ((iPageCount % 2) != 0) ? (iPageCount - 1) : (iPageCount - 2), paperSource);
+                                throw new FAError_PrintTrayError(sMiddlePageTray, sMainPaperTray);
                             }
+
+                            printPartialPDFFromSource(ps, bSimplex ? 2 : 3, bSimplex || ((iPageCount % 2) != 0) ? (iPageCount - 1) : (iPageCount - 2), paperSource);
 
                             information(LANG.file_log_print_middle_pages_1p, new string[] { sMiddlePageTray });
                             getCurrentFile().information(LANG.file_log_print_middle_pages_1p, new string[] { sMiddlePageTray });
