@@ -95,14 +95,15 @@ namespace Pipeline.Tests
         [InlineData("count", new[] { "/in/a.txt", "/in/b.txt" }, true)]
         [InlineData("name", new[] { "/in/a.txt" }, false)]
         [InlineData("name", new[] { "/in/a.txt", "/in/release.txt" }, true)]
+        [InlineData("count and name", new[] { "/in/release.txt" }, false)]
         public void Trigger_FiresOnItsCondition(string sKind, string[] files, bool bFires)
         {
             FATriggerMatcher m = new FATriggerMatcher();
-            if (sKind == "count")
+            if (sKind.Contains("count"))
             {
                 m.setFileLimitTrigger(2, FAGroupLogic.AND);
             }
-            else
+            if (sKind.Contains("name"))
             {
                 m.setFileNameTrigger("release", FAGroupLogic.AND);
             }

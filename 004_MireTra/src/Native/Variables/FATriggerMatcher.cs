@@ -52,13 +52,13 @@ namespace MireTra.Native.Variables
                 new FAVariableMatch(new FAVariable(LANG.func_var_day_of_week, 
                     MireTra.Agnostic.FATypeConversionFunctions.enumValueNameToString(day), 
                     FAVariableType.DAYOFWEEK), 
-                FAMatchLogic.EQUALS)});
+                FAMatchLogic.EQUALS, andOr)});
         }
 
         public void setDayOfMonthTrigger(int day, FAGroupLogic andOr)
         {
             
-                setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_day_of_month, day.ToString(), FAVariableType.INT), FAMatchLogic.EQUALS)});
+                setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_day_of_month, day.ToString(), FAVariableType.INT), FAMatchLogic.EQUALS, andOr)});
         }
         public void setDateTrigger(int year, int month, int day, FAGroupLogic andOr)
         {
@@ -66,7 +66,7 @@ namespace MireTra.Native.Variables
                 new FAVariableMatch(new FAVariable(LANG.func_var_date,
                     year+"_"+month+"_"+day, 
                     FAVariableType.DATE), 
-                FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+                FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
         public void setTimeTrigger(int hour, int minute, int second, FAGroupLogic andOr)
         {
@@ -74,36 +74,36 @@ namespace MireTra.Native.Variables
                 new FAVariableMatch(new FAVariable(LANG.func_var_time,
                     hour + ":" + minute + ":" + second,
                     FAVariableType.TIME),
-                FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+                FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
 
         public void setCountDownTrigger(long seconds, FAGroupLogic andOr)
         {
-            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_countdown, seconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_countdown, seconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
         public void setFileLimitTrigger(int iAmount, FAGroupLogic andOr)
         {
-            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_file_limit, iAmount.ToString(), FAVariableType.INT), FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_file_limit, iAmount.ToString(), FAVariableType.INT), FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
         public void setFileNameTrigger(String sPattern, FAGroupLogic andOr)
         {
-            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_file_name, sPattern, FAVariableType.STRING), FAMatchLogic.CONTAINS)});
+            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_file_name, sPattern, FAVariableType.STRING), FAMatchLogic.CONTAINS, andOr)});
         }
         public void setLastReadTimeTrigger(long iSeconds, FAGroupLogic andOr)
         {
-            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_time_after_last_read, iSeconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_time_after_last_read, iSeconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
         public void setLastWriteTimeTrigger(long iSeconds, FAGroupLogic andOr)
         {
-            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_time_after_last_write, iSeconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_time_after_last_write, iSeconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
         public void setCreatedTimeTrigger(long iSeconds, FAGroupLogic andOr)
         {
-            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_time_after_create, iSeconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_time_after_create, iSeconds.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
         public void setFileSizeTrigger(long iBytes, FAGroupLogic andOr)
         {
-            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_size_bytes, iBytes.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL)});
+            setMatch(new FAVariableMatch[]{new FAVariableMatch(new FAVariable(LANG.func_var_size_bytes, iBytes.ToString(), FAVariableType.LONGINT), FAMatchLogic.GREATER_THAN_OR_EQUAL, andOr)});
         }
 
         /// <summary>
