@@ -41,11 +41,10 @@ namespace MireTra.Native.Net.Functions.Base
                 || ( isCacheNull() || htmlDiffers( bHTML ) ) )
             {
                 setDocument( customFunction( bHTML, ref t, args ) );
+                // The last arguments are those the cached document was built for
+                lastArgs = inArgs.Length == 0 ? args : inArgs;
             }
 
-            // The last arguments and format are stored after every call, whether the function ran
-            // or not.
-            lastArgs = inArgs.Length == 0 ? args : inArgs;
             bLastHTML = bHTML;
             return getDocument();
         }
