@@ -315,9 +315,8 @@ namespace MireTra.Agnostic.File
 			var iEx = 0;
 			foreach (var fi in aFiles)
 			{
-				// System files are excluded only when bIncludeSystemFiles is true, which is the
-				// reverse of what the name suggests.
-				if (bIncludeSystemFiles && fi.Attributes.HasFlag(FileAttributes.System))
+				// System files are excluded unless bIncludeSystemFiles is true.
+				if (!bIncludeSystemFiles && fi.Attributes.HasFlag(FileAttributes.System))
 				{
 					iEx++;
 					continue;
