@@ -39,7 +39,10 @@ namespace MireTra.Agnostic.Net
 
         public IPAddress[] getAllActiveIPs()
         {
-            return this.iActive.ToArray();
+            lock (this.iActive)
+            {
+                return this.iActive.ToArray();
+            }
         }
 
         private void pingAddress(IPAddress ip)
@@ -51,18 +54,28 @@ namespace MireTra.Agnostic.Net
 
         private void pingBack(object sender, PingCompletedEventArgs arg)
         {
-            if (arg.Reply != null && arg.Reply.Status == IPStatus.Success)
+            // Callbacks come on several threads at once
+            lock (this.iActive)
             {
-                this.iActive.Add(arg.Reply.Address);
-            }
+                if (arg.Reply != null && arg.Reply.Status == IPStatus.Success)
+                {
+                    this.iActive.Add(arg.Reply.Address);
+                }
                 
-            // Counted whatever the outcome, so completion doesn't wait forever on silent hosts.
-            this.iPortsReturned++;
+                // Counted whatever the outcome, so completion doesn't wait forever on silent hosts.
+                this.iPortsReturned++;
+            }
         }
 
         public void asycPingAllLocalActiveIPv4InSubNet(IPAddress iNeighbourhood, IPAddress iSubNet)
         {
             this.bBuildingPortRange = true;
+            // A new sweep starts from no answers
+            lock (this.iActive)
+            {
+                this.iActive.Clear();
+                this.iPortsReturned = 0;
+            }
 
             // Both addresses must be IPv4; only the first four bytes are read. A 255 byte in
             // iSubNet marks a position to sweep; any other value copies that byte from
@@ -92,10 +105,27 @@ namespace MireTra.Agnostic.Net
                         //...then take that value from this
                         bIP[i] = breakCondition[i];
 
-                        // ... and move on to the next value until 255 is reached
-                        if (breakCondition[i] + 1 <= 255)
+                        // ... and move on to the next value until 255 is reached, once every
+                        // wildcard byte after it has had all its values, like an odometer
+                        bool bStep = true;
+                        for (int j = i + 1; j < 4; j++)
+                        {
+                            if (bSubNet[j] == 255 && breakCondition[j] < 254)
+                            {
+                                bStep = false;
+                            }
+                        }
+                        if (bStep && breakCondition[i] + 1 <= 255)
                         {
                             breakCondition[i]++;
+                            // ... and start it again while a wildcard byte before it has values left
+                            for (int j = 0; j < i; j++)
+                            {
+                                if (bSubNet[j] == 255 && breakCondition[j] < 255 && breakCondition[i] == 255)
+                                {
+                                    breakCondition[i] = 0;
+                                }
+                            }
                         }
                     }
                     else
