@@ -163,5 +163,35 @@ namespace Agnostic.Tests
             Assert.True(a == b);
             Assert.False(a != b);
         }
+
+        [Fact]
+        public void VariableSumsAndDifferencesCarryOver_AndLeaveTheLeftOperand()
+        {
+            FAVariable a = new FAVariable("a", new DateTime(1, 1, 1, 13, 30, 0), FAVariableType.TIME);
+            FAVariable sum = a + new FAVariable("b", new DateTime(1, 1, 1, 14, 45, 0), FAVariableType.TIME);
+            Assert.Equal("4:15:0", sum.getValue());
+            Assert.Equal("13:30:0", a.getValue());
+
+            FAVariable gap = new FAVariable("c", new DateTime(2026, 12, 17), FAVariableType.DATE) - new FAVariable("d", new DateTime(2026, 12, 1), FAVariableType.DATE);
+            Assert.Equal(16, (gap.getValueAsDate(DateTime.MinValue) - DateTime.MinValue).Days);
+        }
+
+        [Fact]
+        public void SubnetSweepFindsEachLoopbackAddressOnce_AgainOnASecondSweep()
+        {
+            FASubNetPing p = new FASubNetPing(1000);
+            for (int i = 0; i < 2; i++)
+            {
+                p.asycPingAllLocalActiveIPv4InSubNet(IPAddress.Parse("127.0.0.1"), IPAddress.Parse("0.0.0.255"));
+                for (int j = 0; j < 300 && !p.isPingAllLocalActiveIPsInSubNeIPv4AsyncCompleted(); j++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+                // No late answer may undo the completion
+                System.Threading.Thread.Sleep(1000);
+                Assert.True(p.isPingAllLocalActiveIPsInSubNeIPv4AsyncCompleted());
+                Assert.Equal(255, p.getAllActiveIPs().Length);
+            }
+        }
     }
 }

@@ -365,12 +365,12 @@ namespace MireTra.Agnostic.Variables
         { return v1 < v2 || v1 == v2; }
 
         /// <summary>
-        /// Arithmetic changes v1 in place and returns it, so the left operand is altered as a side
-        /// effect.
+        /// Arithmetic works on a copy of v1 and returns it, so the left operand is left as it is.
         /// </summary>
         public static FAVariable operator -(FAVariable v1, FAVariable v2)
         {
             try {
+                v1 = new FAVariable(v1);
                 switch (v1.getType()) {
                     case FAVariableType.INT:
                         int n1 = v1.getValueAsInt(); int n2 = v2.getValueAsInt();
@@ -381,16 +381,16 @@ namespace MireTra.Agnostic.Variables
                         catch { v1.setValue<uint>(0, FAVariableType.LONGINT); }
                         break;
                     case FAVariableType.DATE:
-                        // The date parts are subtracted field by field, and a zero or negative
-                        // year, month or day makes the constructor throw.
+                        // The difference is a span, kept as that long after 0001-01-01; a later d2
+                        // throws.
                         DateTime d1 = v1.getValueAsDate(new DateTime(1)); DateTime d2 = v2.getValueAsDate(new DateTime(1));
-                        DateTime d3 = new DateTime((d1.Year - d2.Year),(d1.Month - d2.Month),(d1.Day - d2.Day));
+                        DateTime d3 = DateTime.MinValue + (d1 - d2);
                         v1.setValue<DateTime>(d3,FAVariableType.DATE);  break;
                     case FAVariableType.TIME:
                         DateTime t1 = v1.getValueAsTime(new DateTime(1)); DateTime t2 = v2.getValueAsTime(new DateTime(1));
-                        // Negative field differences make the DateTime constructor throw, which
+                        // Negative fields borrow from the one above; a negative total throws, which
                         // surfaces as FAError_ParamCannotBeEmpty.
-                        DateTime t3 = new DateTime(1, 1, 1, (t1.Hour - t2.Hour), (t1.Minute - t2.Minute), (t1.Second - t2.Second));
+                        DateTime t3 = new DateTime(1, 1, 1).AddHours(t1.Hour - t2.Hour).AddMinutes(t1.Minute - t2.Minute).AddSeconds(t1.Second - t2.Second);
                         v1.setValue<DateTime>(t3, FAVariableType.TIME); break;
                     case FAVariableType.STRING: case FAVariableType.ARCHIVE:
                         string a1 = v1.getValue(); string a2 = v2.getValue();
@@ -405,6 +405,7 @@ namespace MireTra.Agnostic.Variables
         {
             try
             {
+                v1 = new FAVariable(v1);
                 switch (v1.getType())
                 {
                     case FAVariableType.INT:
@@ -417,13 +418,12 @@ namespace MireTra.Agnostic.Variables
                         break;
                     case FAVariableType.DATE:
                         DateTime d1 = v1.getValueAsDate(new DateTime(1)); DateTime d2 = v2.getValueAsDate(new DateTime(1));
-                        DateTime d3 = new DateTime((d1.Year + d2.Year),(d1.Month + d2.Month),(d1.Day + d2.Day));
+                        DateTime d3 = new DateTime((d1.Year + d2.Year), 1, 1).AddMonths(d1.Month + d2.Month - 1).AddDays(d1.Day + d2.Day - 1);
                         v1.setValue<DateTime>(d3, FAVariableType.DATE); break;
                     case FAVariableType.TIME:
                         DateTime t1 = v1.getValueAsTime(new DateTime(1)); DateTime t2 = v2.getValueAsTime(new DateTime(1));
-                        // Sums above 23 hours or 59 minutes or seconds throw instead of carrying
-                        // over.
-                        DateTime t3 = new DateTime(1,1,1,(t1.Hour + t2.Hour),(t1.Minute + t2.Minute),(t1.Second + t2.Second));
+                        // Sums above 23 hours or 59 minutes or seconds carry over.
+                        DateTime t3 = new DateTime(1, 1, 1).AddHours(t1.Hour + t2.Hour).AddMinutes(t1.Minute + t2.Minute).AddSeconds(t1.Second + t2.Second);
                         v1.setValue<DateTime>(t3, FAVariableType.TIME); break;
                     case FAVariableType.STRING: case FAVariableType.ARCHIVE:
                         string a1 = v1.getValue(); string a2 = v2.getValue();
@@ -438,6 +438,7 @@ namespace MireTra.Agnostic.Variables
         {
             try
             {
+                v1 = new FAVariable(v1);
                 switch (v1.getType())
                 {
                     case FAVariableType.INT:
@@ -460,6 +461,7 @@ namespace MireTra.Agnostic.Variables
         {
             try
             {
+                v1 = new FAVariable(v1);
                 switch (v1.getType())
                 {
                     case FAVariableType.INT:

@@ -845,10 +845,11 @@ namespace MireTra.Agnostic.Variables
         /// </summary>
         public static FAVariable operator -(FAVariable v1, FAVariable v2)
         {
-            // Every arithmetic operator changes v1 in place and returns it, so a + b also modifies
-            // a. Types without a case are returned unchanged.
+            // Every arithmetic operator works on a copy of v1 and returns it, so a + b leaves a as
+            // it is. Types without a case are returned unchanged.
             try
             {
+                v1 = new FAVariable(v1);
                 switch (v1.getType())
                 {
                     case FAVariableType.INT:
@@ -863,15 +864,14 @@ namespace MireTra.Agnostic.Variables
                         break;
                     case FAVariableType.DATE:
                         DateTime dt1 = v1.getValueAsDate(new DateTime(1)), dt2 = v2.getValueAsDate(new DateTime(1));
-                        // Subtraction is done field by field, not as a span. A result that is not
-                        // a valid date, for example a month of 0, throws and is wrapped in the
-                        // outer catch.
-                        DateTime dtFinal = new DateTime((dt1.Year - dt2.Year), (dt1.Month - dt2.Month), (dt1.Day - dt2.Day));
+                        // The difference is a span, kept as that long after 0001-01-01. A later
+                        // v2 throws and is wrapped in the outer catch.
+                        DateTime dtFinal = DateTime.MinValue + (dt1 - dt2);
                         v1.setValue(dtFinal, FAVariableType.DATE);
                         break;
                     case FAVariableType.TIME:
                         DateTime dtt1 = v1.getValueAsTime(new DateTime(1)), dtt2 = v2.getValueAsTime(new DateTime(1));
-                        DateTime dttFinal = new DateTime(1, 1, 1, (dtt1.Hour - dtt2.Hour), (dtt1.Minute - dtt2.Minute), (dtt1.Second - dtt2.Second));
+                        DateTime dttFinal = new DateTime(1, 1, 1).AddHours(dtt1.Hour - dtt2.Hour).AddMinutes(dtt1.Minute - dtt2.Minute).AddSeconds(dtt1.Second - dtt2.Second);
                         v1.setValue(dttFinal, FAVariableType.TIME);
                         break;
                     case FAVariableType.STRING:
@@ -896,6 +896,7 @@ namespace MireTra.Agnostic.Variables
         {
             try
             {
+                v1 = new FAVariable(v1);
                 switch (v1.getType())
                 {
                     case FAVariableType.INT:
@@ -908,14 +909,14 @@ namespace MireTra.Agnostic.Variables
                         break;
                     case FAVariableType.DATE:
                         DateTime dt1 = v1.getValueAsDate(new DateTime(1)), dt2 = v2.getValueAsDate(new DateTime(1));
-                        // Adds field by field, so month or day totals past their range throw. For
-                        // example a month of 7 plus a month of 8 gives 15.
-                        DateTime dtFinal = new DateTime((dt1.Year + dt2.Year), (dt1.Month + dt2.Month), (dt1.Day + dt2.Day));
+                        // Adds field by field; month or day totals past their range carry over. For
+                        // example a month of 7 plus a month of 8 gives March of the next year.
+                        DateTime dtFinal = new DateTime((dt1.Year + dt2.Year), 1, 1).AddMonths(dt1.Month + dt2.Month - 1).AddDays(dt1.Day + dt2.Day - 1);
                         v1.setValue(dtFinal, FAVariableType.DATE);
                         break;
                     case FAVariableType.TIME:
                         DateTime dtt1 = v1.getValueAsTime(new DateTime(1)), dtt2 = v2.getValueAsTime(new DateTime(1));
-                        DateTime dttFinal = new DateTime(1, 1, 1, (dtt1.Hour + dtt2.Hour), (dtt1.Minute + dtt2.Minute), (dtt1.Second + dtt2.Second));
+                        DateTime dttFinal = new DateTime(1, 1, 1).AddHours(dtt1.Hour + dtt2.Hour).AddMinutes(dtt1.Minute + dtt2.Minute).AddSeconds(dtt1.Second + dtt2.Second);
                         v1.setValue(dttFinal, FAVariableType.TIME);
                         break;
                     case FAVariableType.STRING:
@@ -939,6 +940,7 @@ namespace MireTra.Agnostic.Variables
         {
             try
             {
+                v1 = new FAVariable(v1);
                 switch (v1.getType())
                 {
                     case FAVariableType.INT:
@@ -969,6 +971,7 @@ namespace MireTra.Agnostic.Variables
         {
             try
             {
+                v1 = new FAVariable(v1);
                 switch (v1.getType())
                 {
                     case FAVariableType.INT:
