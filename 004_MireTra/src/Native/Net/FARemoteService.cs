@@ -356,9 +356,10 @@ namespace MireTra.Native.Net
 
             sw.Start();
             // A page from another site may neither drive the service nor read its answers
-            if (hContext.Request.Headers["Origin"] != null && hContext.Request.Headers["Origin"] != hContext.Request.Url.GetLeftPart(UriPartial.Authority))
+            String sOrigin = hContext.Request.Headers["Origin"];
+            if (sOrigin != null && sOrigin != hContext.Request.Url.GetLeftPart(UriPartial.Authority))
             {
-              throw new UnauthorizedAccessException(hContext.Request.Headers["Origin"]);
+              throw new UnauthorizedAccessException(sOrigin);
             }
             xdTemp = processCallBack(hContext);
           }
